@@ -1,0 +1,50 @@
+using System;
+using UnityEngine;
+    
+    [RequireComponent(typeof(EchelonView))]
+	public class EchelonTouchReciever : TouchReciever {
+		private EchelonView _echelon;
+        public Action<EchelonView> OnClick;
+
+		public void Awake() {
+			_echelon = GetComponent<EchelonView>();
+		}
+		
+		/// <summary>
+		/// In campaign 1, tutorial steps 5 and 6 clear the tutorial objects before the click is
+		/// forwarded. Step 5 passes true.
+		/// </summary>
+		public override void OnClicked() {
+		    if (MenuLoader.CampaignIndex == 1)
+		    {
+		        if (GlobalTutorial.tutorialcount == 5)
+		        {
+		            TutoralObject.DestroyObjects(true);
+		        }
+                if (GlobalTutorial.tutorialcount == 6)
+                {
+                    TutoralObject.DestroyObjects();
+                }
+		    }
+			if (OnClick != null) {
+				OnClick(_echelon);
+			}
+		}
+
+		public override void OnLongClick() {
+			
+		}
+
+		public override void OnPoolInitialization() {
+			
+		}
+
+		public override void OnPoolActivation() {
+			
+		}
+
+		public override void OnPoolDeactivation() {
+			// Awake fills this again.
+			_echelon = null;
+		}
+	}

@@ -1,0 +1,39 @@
+using UnityEngine;
+
+public class GlobalHelpNGUI : JournalWindowNGUI
+{
+    public GlobalHelpNGUI()
+    { }
+
+    /// <summary>
+    /// This hides the base method with new, so a call through a base-type reference skips the MapUI
+    /// tab.
+    /// </summary>
+    public new void Initialize()
+    {
+        base.Initialize();
+        OnTabClick("MapUI");
+    }
+
+    public override void OnTabClick(string iconName)
+    {
+        base.OnTabClick(iconName);
+        // Only panels carrying GlobalHelpMapUI are initialized.
+        if(CurrentPannel != null)
+        {
+            var global = CurrentPannel.GetComponent<GlobalHelpMapUI>();
+            if(global != null)
+            {
+                global.Initialize();
+            }
+            else return;
+        }
+    }
+
+    public override void OnButtonBackPush()
+    {
+        MapCore.Map.MapGui.OnBigWindowClose();
+        base.OnButtonBackPush();
+    }
+
+  }

@@ -1,0 +1,67 @@
+using System.Collections.Generic;
+
+public class QuestReward { 
+
+    private static char[] _argSeparator = new char[] { ',' };
+    private static char[] _listSeparator = new char[] { '*' };
+
+    public QuestReward () {
+    }
+
+    public RewardType Reward {
+        get;
+        private set;
+    }
+
+    public List<string> Args {
+        get;
+        private set;
+    }
+
+    /// <summary>
+    /// Entries are split on '*' and fields on ','. An empty string or "none" in any case gives an
+    /// empty list.
+    /// </summary>
+    public static List<QuestReward> ParseQuestRewardList(string source) {
+        if (string.IsNullOrEmpty(source) || source.Equals("none", System.StringComparison.InvariantCultureIgnoreCase)) {
+            return new List<QuestReward>();
+        }
+
+        var list = new List<QuestReward>();
+        var movementList = source.Split(_listSeparator, System.StringSplitOptions.RemoveEmptyEntries);
+        foreach (var item in movementList) {
+            list.Add(ParseQuestReward(item));
+        }
+        return list;
+    }
+
+    public static QuestReward ParseQuestReward(string source) {
+        // Drops the first and last character, so "[food,10]" gives Reward Food with Args ["10"].
+        source = source.Substring(1, source.Length - 2);
+        var values = source.Split(_argSeparator, System.StringSplitOptions.RemoveEmptyEntries);
+        if (string.IsNullOrEmpty(source) || values.Length < 1) {
+            return null;
+        }
+
+        var trigger = new QuestReward();
+        // Case-insensitive; an unknown name throws ArgumentException.
+        trigger.Reward               = (RewardType) System.Enum.Parse(typeof(RewardType), values[0], true);
+        trigger.Args                 = new List<string>();
+
+        for (int i = 1; i < values.Length; i++)
+        {
+            trigger.Args.Add (values [i]);
+        }
+    
+
+        return trigger;
+    }
+
+    public enum RewardType {
+        Bullets,
+		Food, 
+
+        Unit,
+        Experience, SetReputation, AddReputation,
+    }
+}

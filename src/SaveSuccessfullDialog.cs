@@ -1,0 +1,10 @@
+/// <summary>
+/// Confirmation shown after saving; Exit only closes it.
+/// </summary>
+public class SaveSuccessfullDialog : BaseInterface
+{
+    public void Exit()
+    {
+        StartCoroutine(Close());
+    }
+}

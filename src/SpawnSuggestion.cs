@@ -1,0 +1,17 @@
+using System.Collections.Generic;
+using System.Xml.Serialization;
+
+/// <summary>
+/// Init has nothing to prepare, and Names stays null unless it is assigned.
+/// </summary>
+public class SpawnSuggestion : IListSuggestion, IAnySuggestion, ITagSuggestion
+{
+	public bool Any { get; set; }
+	public string Tag { get; set; }
+	public List<string> Names { get; set; }
+
+	public void Init ()
+	{
+
+	}
+}

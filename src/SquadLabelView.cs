@@ -1,0 +1,17 @@
+using UnityEngine;
+
+/// <summary>
+/// Start and Update are empty, so this component does nothing each frame.
+/// </summary>
+public class SquadLabelView : MonoBehaviour
+{
+    void Start ()
+    {
+    
+    }
+    
+    void Update ()
+    {
+    
+    }
+}

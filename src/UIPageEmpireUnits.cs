@@ -1,0 +1,14 @@
+public class UIPageEmpireUnits : UIPaperPage<int>
+{
+    /// <summary>
+    /// Shows nothing and ignores its int context.
+    /// </summary>
+    protected override void OnInitialized(int contextArg1)
+    {
+
+    }
+
+    public override void Cleanup()
+    {
+    }
+}

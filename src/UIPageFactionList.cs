@@ -1,0 +1,154 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Grid of faction items, rebuilt from the map's players in a fixed display order.
+/// </summary>
+public class UIPageFactionList : MonoBehaviour
+{
+    #region Inspector
+
+    [SerializeField]
+    private UIGrid _list;
+
+    [SerializeField]
+    private UIFactionItem _factionItemPrefab;
+
+    public List<UIFactionItem> allitems;
+
+    #endregion
+
+    public Action<Player> FactionSelected;
+
+    private int _currentPage;
+
+    /// <summary>
+    /// Display order used by FactionSort. A faction missing from this list gets index -1 and sorts
+    /// first.
+    /// </summary>
+    private List<Faction> _factionList = new List<Faction>()
+    {     
+        Faction.Hanse,      
+       
+        Faction.Red,
+        Faction.Reich,
+        Faction.State,
+        Faction.Trockist,
+        
+        Faction.Arbat,
+        Faction.VDNH,
+        Faction.Bauman,
+        Faction.Konfederation,
+        Faction.BanditsPike,
+        Faction.BanditsHearts,
+        Faction.BanditsCross,
+        Faction.Paveleckaya,
+        Faction.Most,
+        Faction.Printers,
+        Faction.Factories,
+        Faction.Oktyabarskaya,
+        Faction.Savelovskaya,  
+        
+        Faction.Wild,
+        Faction.Satan,
+        Faction.Mutants,
+        Faction.Botanist,     
+    };
+
+    SelectionGroup _selectionGroup = new SelectionGroup();
+
+    public void Initialize()
+    {
+        Refresh();
+       
+    }
+
+    /// <summary>
+    /// Comparer by position in _factionList. Equal indexes compare as 0.
+    /// </summary>
+    public int FactionSort(Player first, Player second)
+    {
+        var list = _factionList;
+        int firstIndex = list.IndexOf(first.Faction);
+        int secondIndex = list.IndexOf(second.Faction);
+
+        if (firstIndex == secondIndex)
+        {
+            return 0;
+        }
+        return firstIndex < secondIndex ? -1 : 1;
+    }
+
+    public Faction GetFirstFaction()
+    {
+        return _factionList[0];
+    }
+
+    /// <summary>
+    /// Comparer that puts players with diplomacy available before those without.
+    /// </summary>
+    public int FactionAvalabilitySort(Player first, Player second)
+    {
+        if (first.DiplomacyAvailable == second.DiplomacyAvailable)
+        {
+            return 0;
+        }
+
+        return !first.DiplomacyAvailable && second.DiplomacyAvailable ? 1 : -1;
+    }
+
+    public void Refresh()
+    {
+        var data = new List<Player>();
+        foreach (var item in MapCore.Map.Players)
+        {
+            // Emerald, Science and None never get an item.
+            if(item.Faction != Faction.Emerald && item.Faction != Faction.Science && item.Faction != Faction.None)
+                data.Add(item);
+        }
+        data.Sort(FactionSort);
+        
+        var gridChilds = _list.GetComponentsInChildren<UIFactionItem>();
+        foreach (var item in gridChilds)
+        {
+            item.Clear();
+            // DestroyImmediate removes the old items at once, so Reposition below lays out only
+            // the new ones.
+            GameObject.DestroyImmediate(item.gameObject);
+            
+        }
+        
+        foreach (var item in data)
+        {
+            var instance = NGUITools.AddChild(_list.gameObject, _factionItemPrefab.gameObject);
+            var background = instance.GetComponent<UIFactionItem>();
+            allitems.Add(background);
+            background.PushContext(item);
+            background.FactionClick += OnFactionSelected;
+
+        }
+        _list.Reposition();
+    }
+
+    public void OnFactionSelected(Player selected)
+    {
+        if (FactionSelected != null)
+        {
+            FactionSelected(selected);
+        }
+    }
+
+    /// <summary>
+    /// The faction is ignored; the whole list is rebuilt.
+    /// </summary>
+    public void Refresh(Faction faction)
+    {
+        Refresh();
+    }
+
+    public void Cleanup()
+    {
+        FactionSelected = null;
+    }
+}

@@ -1,0 +1,60 @@
+using System.Collections.Generic;
+
+public class UIStationJournal : UIJournal<Station> {
+
+	protected override UIJournalTab CreateTab( JournalTab tab )
+	{
+		switch( tab ){
+			case JournalTab.Overview:	return CreateOverview();
+			case JournalTab.Units:		return CreateUnits();
+			case JournalTab.Buildings:	return CreateBuildings();
+			// Tabs other than these three get no content and yield null.
+			default:					return null;
+		}
+	}
+
+	UIJournalTabStationBuildings CreateBuildings()
+	{
+		var table = new UIJournalTabStationBuildings( Left, Right );
+		table.Initialize( ContextArg1 );
+		return table;
+	}
+
+	UIJournalTabStationOverview CreateOverview()
+	{
+		var overview = new UIJournalTabStationOverview( Left,  Right );
+		overview.Initialize( ContextArg1 );
+		return overview;
+	}
+
+	UIJournalTabStationUnits CreateUnits()
+	{
+		var tooltipPanel = new UIJournalTabStationUnits( Left, Right );
+		tooltipPanel.Initialize( ContextArg1 );
+		return tooltipPanel;
+	}
+
+	protected override void OnJournalExit()
+	{
+		// Order: hide the open tab, tell the map GUI the big window is closing, then start the
+		// close coroutine.
+		if( SelectedTab != null ){
+			SelectedTab.Hide();
+		}
+
+		MapCore.Map.MapGui.OnBigWindowClose();
+
+		StartCoroutine( Close() );
+	}
+
+	public override void OnButtonBackPush()
+	{
+		OnJournalExit();
+	}
+
+	public void Show( Station station )
+	{
+		// Always opens with these three tabs, starting on Overview.
+		Initialize( station, new List<JournalTab>{ JournalTab.Overview, JournalTab.Units, JournalTab.Buildings }, JournalTab.Overview );
+	}
+}
