@@ -69,7 +69,11 @@ namespace UnityEngine
         /// <summary>Forgets every object and timer, and starts the clock again (tests call it between runs).</summary>
         public static void Reset()
         {
-            foreach (GameObject go in Objects.ToList()) go.Destroyed = true;
+            foreach (GameObject go in Objects.ToList())
+            {
+                go.Destroyed = true;
+                foreach (Component c in go.Components) c.Destroyed = true;
+            }
             Objects.Clear(); PendingDestroy.Clear(); Running.Clear(); Timers.Clear(); Errors.Clear();
             _pendingScene = null; LoadedScene = null;
             Now = RealNow = 0; FrameCount = 0; Time.timeScale = 1;

@@ -186,8 +186,7 @@ namespace UnityEngine
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             bool received = false;
-            foreach (var c in Components.OfType<MonoBehaviour>().ToList()) received |= Messages.Send(c, methodName, value);
-            foreach (var c in Components.Where(c => !(c is MonoBehaviour)).ToList()) received |= Messages.Send(c, methodName, value);
+            foreach (Component c in Components.ToList()) received |= Messages.Send(c, methodName, value);
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
@@ -407,14 +406,12 @@ namespace UnityEngine
         internal static bool Send(Component c, string name, object value)
         {
             if (c.Destroyed) return false;
-            MethodInfo m = Find(c.GetType(), name, 1);
-            object[] args = { value };
-            Type p = m == null ? null : m.GetParameters()[0].ParameterType;
-            if (m == null || (value != null ? !p.IsInstanceOfType(value) : p.IsValueType && Find(c.GetType(), name, 0) != null))
-            {
-                m = Find(c.GetType(), name, 0);
-                args = null;
-            }
+            // With no value the parameterless form is taken first; with a value, the form whose
+            // parameter takes it.
+            MethodInfo m0 = Find(c.GetType(), name, 0), m1 = Find(c.GetType(), name, 1);
+            bool takesValue = m1 != null && (value == null ? m0 == null : m1.GetParameters()[0].ParameterType.IsInstanceOfType(value));
+            MethodInfo m = takesValue ? m1 : m0;
+            object[] args = takesValue ? new[] { value } : null;
             if (m == null) return false;
             object result = Engine.Guard(() => m.Invoke(c, args));
             if (result is IEnumerator && c is MonoBehaviour) ((MonoBehaviour)c).StartCoroutine((IEnumerator)result);
