@@ -121,6 +121,10 @@ namespace UnityEngine
             List<MonoBehaviour> behaviours = LiveBehaviours();
             foreach (MonoBehaviour mb in behaviours)
                 if (!mb.Started && mb.isActiveAndEnabled) { mb.Started = true; Messages.Send(mb, "Start", null); }
+            // One fixed step a frame; it stands still while the time scale is 0, as the engine's does.
+            if (Time.timeScale > 0)
+                foreach (MonoBehaviour mb in behaviours)
+                    if (mb.Started && mb.isActiveAndEnabled) Messages.Send(mb, "FixedUpdate", null);
             foreach (MonoBehaviour mb in behaviours)
                 if (mb.Started && mb.isActiveAndEnabled) Messages.Send(mb, "Update", null);
 

@@ -211,6 +211,9 @@ namespace UnityEngine
         public Material() { }
         public Material(Material source) { color = source.color; name = source.name; }
         private readonly Dictionary<string, Vector2> _offsets = new Dictionary<string, Vector2>();
+        private readonly Dictionary<string, float> _floats = new Dictionary<string, float>();
+        public void SetFloat(string property, float value) { _floats[property] = value; }
+        public float GetFloat(string property) { float v; return _floats.TryGetValue(property, out v) ? v : 0f; }
         public void SetTextureOffset(string property, Vector2 offset) { _offsets[property] = offset; }
         public Vector2 GetTextureOffset(string property) { Vector2 v; return _offsets.TryGetValue(property, out v) ? v : Vector2.zero; }
     }
