@@ -1,0 +1,9 @@
+/// <summary>
+/// The tabs of the station journal.
+/// </summary>
+public enum JournalTab
+{
+    Overview,
+    Units,
+    Buildings
+}

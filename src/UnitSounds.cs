@@ -1,0 +1,10 @@
+/// <summary>
+/// The voice sounds a unit plays.
+/// </summary>
+public enum UnitSounds
+{
+    None,
+    Move,
+    Cover,
+    Hit
+}
