@@ -17,6 +17,7 @@ namespace Tests
             PlayerPrefs.Reload();
             Engine.Reset();
             UnityEngine.Random.InitState(1);
+            MenuLoader.CampaignIndex = 1;
         }
     }
 }

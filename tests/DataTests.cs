@@ -1,0 +1,116 @@
+using System.Linq;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>The campaigns' tables load through the game's own table classes, and their cells
+    /// parse by the rules the battle and the map rest on.</summary>
+    public class DataTests : GameTest
+    {
+        [Theory]
+        [InlineData(1)]
+        [InlineData(2)]
+        public void Tables_OfEachCampaignLoadEveryRow(int campaign)
+        {
+            MenuLoader.CampaignIndex = campaign;
+            var units = new UnitDataBase(campaign);
+            var abilities = new AbilityDataBase(campaign);
+            var presets = new SquadPresetDataBase(campaign);
+
+            Assert.Equal(5, units.Raw.Count);
+            Assert.Equal(3, presets.Count());
+            // Every ability a unit names, and every ability an ability adds, has its row.
+            foreach (var unit in units)
+                foreach (var binding in unit.Abilities)
+                {
+                    AbilityData ability = abilities[binding.SysName];
+                    Assert.NotNull(ability);
+                    foreach (var added in ability.SecondaryEffects.SelectMany(x => x))
+                        Assert.NotNull(abilities[added.EffectSystemName]);
+                }
+            // Every unit a preset names has its row.
+            foreach (var preset in presets)
+                Assert.All(preset.AvailableUnits.SelectMany(x => x), pair => Assert.NotNull(units[pair.UnitName]));
+        }
+
+        [Fact]
+        public void Unit_AbilityBindingsAndLevels()
+        {
+            var units = new UnitDataBase(1);
+            UnitOriginalData medic = units["MEDIC"];
+
+            Assert.Equal(80, medic.Health);
+            Assert.Equal(new[] { -1, 80, 110, 140 }, medic.HireCost);
+            Assert.Equal(0.2f, medic.Resistance[(int)UnitOriginalData.ResistanceType.Poison]);
+            Assert.Equal(new[] { AbilityBehavior.Heal, AbilityBehavior.Attack }, medic.AiBehavior);
+
+            AbilityRequirementsInfo firstAid = medic.Abilities[0], punch = medic.Abilities[1], rage = medic.Abilities[2];
+            Assert.True(firstAid.IsDefaultAbility && firstAid.IsBaseAbility);
+            Assert.True(punch.IsBaseAbility && !punch.IsDefaultAbility);
+            Assert.Equal(2, rage.RequireUnitLevel);
+            Assert.False(rage.Check(medic, 1));
+            Assert.True(rage.Check(medic, 2));
+            Assert.Equal(UnitSounds.Hit, units["stalker"].Abilities[0].VoiceSound);
+
+            Assert.Equal(1, medic.GetLevel(99));
+            Assert.Equal(2, medic.GetLevel(100));
+            Assert.Equal(3, medic.GetLevel(250));
+            Assert.Null(units["nobody"]);
+        }
+
+        [Fact]
+        public void Ability_LevelsEffectsAndAddedAbilities()
+        {
+            var abilities = new AbilityDataBase(1);
+
+            AbilityData shot = abilities["shot"];
+            Assert.Equal(2, shot.Levels);
+            Assert.Equal(AbilityData.UsageType.Manual, shot.Type);
+            Assert.Equal(AbilityData.VisualType.ManualEnemy, shot.Visual);
+            EffectData second = shot.PrimaryEffect[1];
+            Assert.Equal(CharacteristicType.Health, second.Characteristic);
+            Assert.Equal(SpreadingType.Point, second.Spreading);
+            Assert.Equal(-25f, second.EffectParameter.MaximumValue);
+            Assert.InRange(second.EffectParameter.Value, -35f, -25f);
+            Assert.Equal(new[] { 75f, 80f }, shot.Accuracy.Select(x => x.Value));
+            Assert.Equal(new[] { 10f, 10f }, shot.AccuracyFading.Select(x => x.Value));
+            AbilityBinding bleed = shot.SecondaryEffects[1].Single();
+            Assert.Equal("bleed", bleed.EffectSystemName);
+            Assert.Equal(0.4f, bleed.EffectsChance.Value);
+            Assert.Equal(3f, bleed.Parameters.Single().Value);
+            Assert.False(shot.IsMeele);
+            Assert.Null(shot.Projectiles);
+            Assert.Empty(shot.Condition);
+
+            AbilityData firstAid = abilities["firstaid"];
+            Assert.Equal(1f, firstAid.PreCharge[0].Value);
+            Assert.Equal(3f, firstAid.Recharge[0].Value);
+            Assert.Equal(0f, abilities["punch"].PreCharge[0].Value);
+            Assert.Single(abilities["punch"].SecondaryEffects);
+            Assert.Empty(abilities["punch"].SecondaryEffects[0]);
+
+            AbilityData call = abilities["call"];
+            Assert.Equal(AbilityData.VisualType.Summon, call.Visual);
+            Assert.True(call.MoveToSpawn);
+            Assert.Null(call.PrimaryEffect);
+            Assert.Equal("rat", call.SpawnObjects.Single().SpawnObject);
+            Assert.Equal(1, call.SpawnObjects.Single().Level);
+            Assert.Equal(AbilityData.VisualType.AuraPositive, abilities["rage"].Visual);
+        }
+
+        [Fact]
+        public void SquadPreset_RollsOneUnitForEachSlotAndDropsEmptyOnes()
+        {
+            var presets = new SquadPresetDataBase(1);
+
+            SquadPreset rats = presets["rats"];
+            Assert.Equal(SquadAiName.Pack, rats.SquadAiName);
+            Assert.InRange(rats.Units.Count, 3, 4);
+            Assert.Equal("ratking", rats.Units.Last().UnitName);
+            SquadPreset bandits = presets["bandits"];
+            Assert.Equal(SquadAiName.Basic, bandits.SquadAiName);
+            Assert.All(bandits.AvailableUnits, slot => Assert.DoesNotContain(slot, pair => pair.UnitName == "empty"));
+            Assert.Equal(120, bandits.AvailableUnits[2].Single().Exp);
+        }
+    }
+}
