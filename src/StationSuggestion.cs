@@ -39,7 +39,7 @@ public class StationSuggestion : IListSuggestion, IAnySuggestion, ITagSuggestion
 			} else {
 				string nextName;
 				List<string> random = new List<string> ();
-				for (int i = 0; i < Names.Count; i++) {
+				for (int i = 0; i < RandomCount; i++) {
 					do {
 						// RandomInteger's result is used as an index, so its upper bound must be
 						// exclusive.

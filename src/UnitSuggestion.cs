@@ -24,7 +24,7 @@ public class UnitSuggestion : IListSuggestion, IAnySuggestion, ITagSuggestion, I
 			} else {
 				string nextName;
 				List<string> random = new List<string> ();
-				for (int i = 0; i < Names.Count; i++) {
+				for (int i = 0; i < RandomCount; i++) {
 					do {
 						nextName = Names [RuntimeVariables.RandomInteger (0, Names.Count)];
 					} while (random.Any (x => x == nextName) && Names.Any (x => random.Any (y => y != x)));

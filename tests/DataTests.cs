@@ -112,5 +112,55 @@ namespace Tests
             Assert.All(bandits.AvailableUnits, slot => Assert.DoesNotContain(slot, pair => pair.UnitName == "empty"));
             Assert.Equal(120, bandits.AvailableUnits[2].Single().Exp);
         }
+
+        [Fact]
+        public void Suggestions_ParseEachForm()
+        {
+            StationSuggestion names = GlobalParser.ParseSuggestionStation("depot|market");
+            Assert.Equal(new[] { "depot", "market" }, names.Names);
+            Assert.False(names.Any);
+            Assert.True(GlobalParser.ParseSuggestionStation("any").Any);
+            Assert.Equal("_red", GlobalParser.ParseSuggestionStation("tag@_red").Tag);
+            StationSuggestion random = GlobalParser.ParseSuggestionStation("random@1@depot|market|square");
+            Assert.Single(random.RandomizedNames);
+            Assert.Contains(random.RandomizedNames[0], random.Names);
+            StationSuggestion closest = GlobalParser.ParseSuggestionStation("closest@reich@hanse");
+            Assert.True(closest.Closest);
+            Assert.Equal(Faction.Reich, closest.FactionFrom);
+            Assert.Equal(Faction.Hanse, closest.FactionTo);
+
+            Assert.Equal(new[] { Faction.Red, Faction.Hanse }, GlobalParser.ParseSuggestionFaction("red|hanse").Factions);
+            Assert.True(GlobalParser.ParseSuggestionFaction("human").Human);
+            Assert.Empty(GlobalParser.ParseSuggestionFaction("playable").Factions);
+            Assert.Empty(GlobalParser.ParseSuggestionSquad("any").Names);
+
+            var behaviours = GlobalParser.ParseSuggestionSquadBehaviour("raid@reich|patrol").Behaviours;
+            Assert.Equal(SquadBehaviour.Raid, behaviours[0].Behaviour);
+            Assert.Equal("reich", behaviours[0].Target);
+            Assert.Equal(string.Empty, behaviours[1].Target);
+            Assert.Throws<System.ArgumentException>(() => GlobalParser.ParseEnumFaction("nobody"));
+        }
+
+        [Fact]
+        public void Localization_EachLanguageHasTheSameKeysAndStationTagsLoad()
+        {
+            var english = new GameLocalization();
+            english.LoadLocalization(GameLocalization.Language.English);
+            var russian = new GameLocalization();
+            russian.LoadLocalization(GameLocalization.Language.Russian);
+            var units = new UnitDataBase(1);
+            var abilities = new AbilityDataBase(1);
+
+            foreach (var unit in units)
+            {
+                Assert.NotEqual("", english.LocalizeString(unit.LocalizationKey));
+                Assert.NotEqual("", russian[unit.LocalizationKey]);
+                foreach (var binding in unit.Abilities)
+                    Assert.NotEqual("", russian[abilities[binding.SysName].LocalizationKey]);
+            }
+            Assert.Equal("Rat king", english["UNIT-RATKING"]);
+            Assert.Equal("", english["no-such-key"]);
+            Assert.Equal(new[] { "_red", "start" }, new StationTags().TagsByStation("Depot"));
+        }
     }
 }
