@@ -179,12 +179,35 @@ namespace UnityEngine
                         for (int i = 0; i < ListSize; i++) list.Add(Child(c, f.Name + i, Concrete(ft.GetGenericArguments()[0]), false));
                         f.SetValue(c, list);
                     }
+                    else
+                    {
+                        f.SetValue(c, Plain(ft, 0));
+                    }
                 }
             }
             finally
             {
                 InProgress.RemoveAt(InProgress.Count - 1);
             }
+        }
+
+        /// <summary>
+        /// What the serializer gives a null field of a plain type: an empty string, an empty list
+        /// or array, or a new instance of a [Serializable] class with its own fields filled the
+        /// same way. Other types (and references to other engine objects) stay null.
+        /// </summary>
+        private static object Plain(Type t, int depth)
+        {
+            if (t == typeof(string)) return "";
+            if (t.IsArray && t.GetArrayRank() == 1) return Array.CreateInstance(t.GetElementType(), 0);
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(t);
+            if (depth > MaxDepth || t.IsAbstract || t.IsInterface || t.IsValueType || typeof(Object).IsAssignableFrom(t)
+                || !t.IsSerializable || (t.Namespace ?? "").StartsWith("System") || t.GetConstructor(Type.EmptyTypes) == null)
+                return null;
+            object o = Activator.CreateInstance(t);
+            foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Where(Fields.IsSerialized))
+                if (f.GetValue(o) == null) f.SetValue(o, Plain(f.FieldType, depth + 1));
+            return o;
         }
 
         private static readonly Dictionary<Type, Type> ConcreteTypes = new Dictionary<Type, Type>();
