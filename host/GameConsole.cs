@@ -99,6 +99,9 @@ namespace Host
                 if (shown != null) own.Append(' ').Append(shown);
             }
             if (IsClickable(go)) own.Append(Enabled(go) ? " [click]" : " [disabled]");
+            // Things on the map (tk2d) show where they stand.
+            if (own.Length > 0 && (go.GetComponent<tk2dBaseSprite>() != null || go.GetComponent<tk2dUIItem>() != null))
+                own.Append(string.Format(CultureInfo.InvariantCulture, " @{0:0.##},{1:0.##}", go.transform.position.x, go.transform.position.y));
             var children = new StringBuilder();
             foreach (var child in Children(go)) Describe(child.Value, path + "/" + child.Key, depth + 1, children);
             if (own.Length == 0 && children.Length == 0 && depth > 0) return false;

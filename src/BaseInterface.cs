@@ -1,4 +1,5 @@
 using System.Collections;
+using Assets.Scripts.GUIHelpers;
 using UnityEngine;
 
 /// <summary>

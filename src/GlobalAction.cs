@@ -2,6 +2,36 @@ using UnityEngine;
 using System.Linq;
 
 /// <summary>
+/// Base for scripted actions. PushSource only stores the string, and it is parsed on the first
+/// Execute, when the map exists. PushSource must therefore come before that Execute, and a later
+/// push is never parsed.
+/// </summary>
+public abstract class GlobalAction
+{
+	private string _source = string.Empty;
+
+	private bool _initialized = false;
+
+	protected abstract void Init(string source);
+	protected abstract void InternalExecute(LocalDataContext context);
+
+	public void Execute(LocalDataContext context)
+	{
+		if (!_initialized)
+		{
+			Init(_source);
+			_initialized = true;
+		}
+		InternalExecute(context);
+	}
+
+	public void PushSource(string source)
+	{
+		_source = source;
+	}
+}
+
+/// <summary>
 /// Spawns squads only for the first faction in the suggestion, at stations that are neutral or
 /// already held by that faction and have no visible squads of another faction.
 /// </summary>

@@ -13,6 +13,20 @@ using System.Linq;
 /// condition means) is one argument: "any", a list of names ("a|b"), "tag@T", "random@N@a|b"
 /// (N of the names at random), and for stations "closest@A@B" (the station of faction A closest
 /// to faction B); factions also take "playable" and "human"; behaviours are "kind[@target]".
+///
+/// Scripts name their kind by a keyword, the class name in lower case without its suffix
+/// ("ownstation", "addsquadoffaction", "shownews", "bullets", "killunit"), and give its
+/// arguments after SeparatorConcrete, split by SeparatorArguments:
+///   condition = kind ":" arguments            e.g. "ownstation:bridge,human"
+///   value     = kind ":" arguments            e.g. "bullets:hanse"
+///   actions   = "none" | action {"+" action}, action = kind [":" arguments]
+///               e.g. "shownews:news_bridge+startsidequest:c1_tunnel"
+///   triggers  = "none" | trigger {"&amp;" trigger}, trigger = kind [":" arguments] "=" actions
+///               e.g. "turn=shownews:news_raid&amp;killunit:ratking,any=playerwin"
+///   map points = "any" | names                e.g. "ruins|tunnel"
+/// "none" (or an empty cell) is no condition (null) and no actions or triggers (an empty list).
+/// Parsing only creates the objects and pushes their sources; each reads its arguments on its
+/// first use, when the map exists.
 /// </summary>
 public static class GlobalParser
 {
@@ -22,6 +36,130 @@ public static class GlobalParser
     public static readonly char[] SeparatorParameter = { '@' };
     public static readonly char[] SeparatorConcrete = { ':' };
     public static readonly char[] SeparatorTrigger = { '&' };
+    /// <summary>Splits a cell's actions.</summary>
+    public static readonly char[] SeparatorActions = { '+' };
+    /// <summary>Parts a trigger from the actions it runs.</summary>
+    public static readonly char[] SeparatorTriggerActions = { '=' };
+
+    private static readonly Dictionary<string, Func<GlobalCondition>> Conditions = new Dictionary<string, Func<GlobalCondition>>(StringComparer.OrdinalIgnoreCase)
+    {
+        { "isplayer", () => new IsPlayerCondition() },
+        { "squadpersistance", () => new SquadPersistanceCondition() },
+        { "unitpersistance", () => new UnitPersistanceCondition() },
+        { "ownstation", () => new OwnStationCondition() },
+        { "quest", () => new QuestCondition() },
+        { "building", () => new BuildingCondition() },
+        { "hunger", () => new HungerCondition() },
+        { "spawn", () => new SpawnCondition() }
+    };
+
+    private static readonly Dictionary<string, Func<GlobalValue>> Values = new Dictionary<string, Func<GlobalValue>>(StringComparer.OrdinalIgnoreCase)
+    {
+        { "reputation", () => new ReputationValue() },
+        { "bullets", () => new BulletsValue() },
+        { "food", () => new FoodValue() },
+        { "bulletsincome", () => new BulletsIncomeValue() },
+        { "foodincome", () => new FoodIncomeValue() },
+        { "stationscount", () => new StationsCountValue() },
+        { "squadscount", () => new SquadsCountValue() }
+    };
+
+    private static readonly Dictionary<string, Func<GlobalAction>> Actions = new Dictionary<string, Func<GlobalAction>>(StringComparer.OrdinalIgnoreCase)
+    {
+        { "addsquadoffaction", () => new AddSquadOfFactionAction() },
+        { "addsquad", () => new AddSquadAction() },
+        { "addbuilding", () => new AddBuildingAction() },
+        { "blockstation", () => new BlockStation() },
+        { "unblockstation", () => new UnBlockStation() },
+        { "closesign", () => new CloseSign() },
+        { "addsign", () => new AddSign() },
+        { "playerwin", () => new PlayerWin() },
+        { "playerlose", () => new PlayerLose() },
+        { "shownews", () => new ShowNews() },
+        { "startsidequest", () => new StartSideQuest() }
+    };
+
+    private static readonly Dictionary<string, Func<GlobalTrigger>> Triggers = new Dictionary<string, Func<GlobalTrigger>>(StringComparer.OrdinalIgnoreCase)
+    {
+        { "turn", () => new TurnTrigger() },
+        { "killunit", () => new KillUnitTrigger() },
+        { "capturestation", () => new CaptureStationTrigger() }
+    };
+
+    /// <summary>A condition "kind:arguments"; "none" gives null.</summary>
+    public static GlobalCondition ParseCondition(string source)
+    {
+        if (IsNone(source))
+        {
+            return null;
+        }
+        string arguments;
+        var condition = Create(source, Conditions, out arguments);
+        condition.PushSource(arguments);
+        return condition;
+    }
+
+    /// <summary>A value "kind:arguments".</summary>
+    public static GlobalValue ParseValue(string source)
+    {
+        string arguments;
+        var value = Create(source, Values, out arguments);
+        value.PushSource(arguments);
+        return value;
+    }
+
+    /// <summary>Actions "kind[:arguments]" split by SeparatorActions; "none" gives an empty list.</summary>
+    public static List<GlobalAction> ParseGlobalActions(string source)
+    {
+        var actions = new List<GlobalAction>();
+        if (IsNone(source))
+        {
+            return actions;
+        }
+        foreach (var item in source.Split(SeparatorActions, StringSplitOptions.RemoveEmptyEntries))
+        {
+            string arguments;
+            var action = Create(item, Actions, out arguments);
+            action.PushSource(arguments);
+            actions.Add(action);
+        }
+        return actions;
+    }
+
+    /// <summary>
+    /// Triggers "kind[:arguments]=actions" split by SeparatorTrigger; "none" gives an empty list.
+    /// A trigger without actions runs none.
+    /// </summary>
+    public static List<GlobalTrigger> ParseTriggers(string source)
+    {
+        var triggers = new List<GlobalTrigger>();
+        if (IsNone(source))
+        {
+            return triggers;
+        }
+        foreach (var item in source.Split(SeparatorTrigger, StringSplitOptions.RemoveEmptyEntries))
+        {
+            var parts = item.Split(SeparatorTriggerActions, 2);
+            string arguments;
+            var trigger = Create(parts[0], Triggers, out arguments);
+            trigger.PushSource(arguments, parts.Length > 1 ? parts[1] : "none");
+            triggers.Add(trigger);
+        }
+        return triggers;
+    }
+
+    /// <summary>
+    /// The map points of the names, or every point for "any". It reads the map, so only a
+    /// condition's Init calls it.
+    /// </summary>
+    public static List<MapPoint> ParseMapPoints(string source)
+    {
+        if (source.Trim() == "any")
+        {
+            return new List<MapPoint>(MapCore.Map.MapPoints);
+        }
+        return Names(source).Select(x => MapCore.Map.GetPoint(x)).ToList();
+    }
 
     /// <summary>A faction by name, ignoring case; an unknown name throws.</summary>
     public static Faction ParseEnumFaction(string source)
@@ -32,6 +170,11 @@ public static class GlobalParser
     public static QuestState ParseEnumQuestState(string source)
     {
         return ParseEnum<QuestState>(source);
+    }
+
+    public static StationBlockData.BlockType ParseEnumBlockType(string source)
+    {
+        return ParseEnum<StationBlockData.BlockType>(source);
     }
 
     public static StationSuggestion ParseSuggestionStation(string source)
@@ -139,6 +282,27 @@ public static class GlobalParser
         }
         result.Init();
         return result;
+    }
+
+    private static bool IsNone(string source)
+    {
+        return string.IsNullOrEmpty(source) || source.Trim().Equals("none", StringComparison.OrdinalIgnoreCase);
+    }
+
+    /// <summary>
+    /// The object of the keyword before SeparatorConcrete; the rest of the source is its
+    /// arguments. An unknown keyword throws.
+    /// </summary>
+    private static T Create<T>(string source, Dictionary<string, Func<T>> kinds, out string arguments)
+    {
+        var parts = source.Trim().Split(SeparatorConcrete, 2);
+        arguments = parts.Length > 1 ? parts[1] : string.Empty;
+        Func<T> create;
+        if (!kinds.TryGetValue(parts[0], out create))
+        {
+            throw new ArgumentException("Unknown script keyword: " + parts[0]);
+        }
+        return create();
     }
 
     private static List<string> Names(string source)

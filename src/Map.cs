@@ -648,7 +648,7 @@ public partial class Map : MonoBehaviour
         {
             return;
         }
-        if (point.PointType == MapPoint.Type.Station)
+        if (point.PointType == PointType.Normal)
         {
             if (SelectedSquad == null)
             {

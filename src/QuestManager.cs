@@ -139,7 +139,7 @@ public class QuestManager {
                     if (GlobalSettings.RatingNeeded (quest.SystemName))
                         UniRate.Instance.PromptIfNetworkAvailable ();
                 }
-                if (quest.CheckFail ()) {
+                else if (quest.CheckFail ()) {
                     quest.ExecuteFail ();
                     _passedQuests.Add (new PassedQuestState { State = QuestState.Failed, SystemName = quest.SystemName, Place = quest.PlaceType, Type = quest.Type });
                     _activeQuests.RemoveAt (i);

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 
 using Assets.Scripts.GUIHelpers;
 
-using ElleRel;
-
 using UnityEngine;
 
 public class SaveMenuNGUI : BaseInterface

@@ -82,7 +82,7 @@ public class UIPageUnitInfo : UIPaperPage<UnitContext> {
 
         FillResistance( _resPhysical, data.PhysicResistance );
         FillResistance( _resFire, data.FireResistance );
-        FillResistance( _resLigtning, data.PhysicResistance );
+        FillResistance( _resLigtning, data.ElectricResistance );
         FillResistance( _resPoison, data.PoisonResistance );
 
         _movementType.text = GlobalSettings.Localization[Constants.Strings.CreateMovementKey( data.MovementType )];

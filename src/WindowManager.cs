@@ -3,81 +3,84 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-/// <summary>
-/// Opens the scene's windows (BaseInterface) by type or by prefab name, keeps them in the order
-/// they opened, and sends the back button (Escape) to the topmost one.
-/// </summary>
-public class WindowManager : MonoBehaviour
+namespace Assets.Scripts.GUIHelpers
 {
-    private const int DepthStep = 10;
-
-    public List<BaseInterface> OpenInterfaces = new List<BaseInterface>();
-
-    /// <summary>True while any window is open; the map takes no input meanwhile.</summary>
-    public bool InterfaceOpened
-    {
-        get
-        {
-            OpenInterfaces.RemoveAll(x => x == null);
-            return OpenInterfaces.Count > 0;
-        }
-    }
-
     /// <summary>
-    /// Opens a window of type T over the open ones. Unless stack is set, an open window of the same
-    /// type is closed first, so there is one of a kind.
+    /// Opens the scene's windows (BaseInterface) by type or by prefab name, keeps them in the order
+    /// they opened, and sends the back button (Escape) to the topmost one.
     /// </summary>
-    public T ShowInterface<T>(bool stack) where T : BaseInterface
+    public class WindowManager : MonoBehaviour
     {
-        if (!stack)
+        private const int DepthStep = 10;
+
+        public List<BaseInterface> OpenInterfaces = new List<BaseInterface>();
+
+        /// <summary>True while any window is open; the map takes no input meanwhile.</summary>
+        public bool InterfaceOpened
         {
-            foreach (var open in OpenInterfaces.OfType<T>().ToList())
+            get
             {
-                OpenInterfaces.Remove(open);
-                Destroy(open.gameObject);
+                OpenInterfaces.RemoveAll(x => x == null);
+                return OpenInterfaces.Count > 0;
             }
         }
-        return (T)Open(typeof(T), typeof(T).Name);
-    }
 
-    /// <summary>
-    /// Opens the window of that prefab name: the window class of the same name, or a plain window
-    /// of that name.
-    /// </summary>
-    public BaseInterface ShowInterface(string name)
-    {
-        var type = typeof(BaseInterface).Assembly.GetTypes()
-            .FirstOrDefault(x => x.Name == name && typeof(BaseInterface).IsAssignableFrom(x));
-        return Open(type ?? typeof(BaseInterface), name);
-    }
-
-    public T GetInterface<T>() where T : BaseInterface
-    {
-        return OpenInterfaces.OfType<T>().LastOrDefault(x => x != null);
-    }
-
-    private BaseInterface Open(Type type, string name)
-    {
-        // Built inactive, so the window's Awake already sees its manager and depth.
-        var window = new GameObject(name);
-        window.SetActive(false);
-        window.transform.SetParent(transform, false);
-        var component = (BaseInterface)window.AddComponent(type);
-        component.Manager = this;
-        component.StartDepth = DepthStep * (OpenInterfaces.Count + 1);
-        OpenInterfaces.Add(component);
-        window.SetActive(true);
-        return component;
-    }
-
-    void Update()
-    {
-        if (Input.GetKeyDown(KeyCode.Escape) && InterfaceOpened)
+        /// <summary>
+        /// Opens a window of type T over the open ones. Unless stack is set, an open window of the same
+        /// type is closed first, so there is one of a kind.
+        /// </summary>
+        public T ShowInterface<T>(bool stack) where T : BaseInterface
         {
-            var top = OpenInterfaces[OpenInterfaces.Count - 1];
-            if (top.BackButtonWork)
+            if (!stack)
             {
-                top.OnButtonBackPush();
+                foreach (var open in OpenInterfaces.OfType<T>().ToList())
+                {
+                    OpenInterfaces.Remove(open);
+                    Destroy(open.gameObject);
+                }
+            }
+            return (T)Open(typeof(T), typeof(T).Name);
+        }
+
+        /// <summary>
+        /// Opens the window of that prefab name: the window class of the same name, or a plain window
+        /// of that name.
+        /// </summary>
+        public BaseInterface ShowInterface(string name)
+        {
+            var type = typeof(BaseInterface).Assembly.GetTypes()
+                .FirstOrDefault(x => x.Name == name && typeof(BaseInterface).IsAssignableFrom(x));
+            return Open(type ?? typeof(BaseInterface), name);
+        }
+
+        public T GetInterface<T>() where T : BaseInterface
+        {
+            return OpenInterfaces.OfType<T>().LastOrDefault(x => x != null);
+        }
+
+        private BaseInterface Open(Type type, string name)
+        {
+            // Built inactive, so the window's Awake already sees its manager and depth.
+            var window = new GameObject(name);
+            window.SetActive(false);
+            window.transform.SetParent(transform, false);
+            var component = (BaseInterface)window.AddComponent(type);
+            component.Manager = this;
+            component.StartDepth = DepthStep * (OpenInterfaces.Count + 1);
+            OpenInterfaces.Add(component);
+            window.SetActive(true);
+            return component;
+        }
+
+        void Update()
+        {
+            if (Input.GetKeyDown(KeyCode.Escape) && InterfaceOpened)
+            {
+                var top = OpenInterfaces[OpenInterfaces.Count - 1];
+                if (top.BackButtonWork)
+                {
+                    top.OnButtonBackPush();
+                }
             }
         }
     }

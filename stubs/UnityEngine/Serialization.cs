@@ -143,7 +143,7 @@ namespace UnityEngine
     internal static class Wiring
     {
         /// <summary>How many children a serialized list or array of components gets.</summary>
-        public const int ListSize = 3;
+        public const int ListSize = 5;
         private const int MaxDepth = 4;
         private static readonly List<Type> InProgress = new List<Type>();
 

@@ -1,0 +1,162 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+/// <summary>
+/// The map's interface: the turn and the human player's resources, the end-turn and menu buttons,
+/// the selected station's frame, the order indicator, the quest bubble, and the map's views
+/// brought up to date when squads, points or relations change.
+/// </summary>
+public class MapGUI : MonoBehaviour
+{
+    public IndicatorGUI IndicatorGui;
+    public StationFrameGui StationFrameGui;
+
+    [SerializeField]
+    private UILabel _turnLabel;
+    [SerializeField]
+    private UILabel _moneyLabel;
+    [SerializeField]
+    private UILabel _foodLabel;
+    [SerializeField]
+    private UIButton _endTurnButton;
+    [SerializeField]
+    private UIButton _menuButton;
+    [SerializeField]
+    private GameObject _questBubble;
+
+    public MapCameraControlls MapCameraControlls
+    {
+        get { return MapCameraControlls.Instance; }
+    }
+
+    void Awake()
+    {
+        _endTurnButton.onClick.Add(new EventDelegate(this, "EndTurn"));
+        _menuButton.onClick.Add(new EventDelegate(this, "OpenMenu"));
+    }
+
+    void Update()
+    {
+        var map = MapCore.Map;
+        if (map == null || map.HumanPlayer == null)
+        {
+            return;
+        }
+        var resources = map.HumanPlayer.Resources;
+        _turnLabel.text = string.Format(GlobalSettings.Localization.LocalizeString("ui-turn"), map.TurnNumber);
+        _moneyLabel.text = resources.Money.ToString();
+        _foodLabel.text = resources.Food + "/" + map.HumanPlayer.StorageCapacity;
+        _endTurnButton.isEnabled = map.MapControllsIsActive;
+    }
+
+    public void EndTurn()
+    {
+        MapCore.Map.DeselectSquad();
+        MapCore.Map.EndPlayerPhase();
+    }
+
+    public void OpenMenu()
+    {
+        if (!MapCore.InterfaceManager.InterfaceOpened)
+        {
+            MapCore.InterfaceManager.ShowInterface<MapMenuNGUI>(false);
+        }
+    }
+
+    /// <summary>The squads on a point changed: its station shows them again.</summary>
+    public void RefreshMapPoint(MapPoint point)
+    {
+        var station = point.GetStation();
+        if (station != null && station.View != null)
+        {
+            station.View.ResetSquadIndicators();
+        }
+        if (point == MapCore.Map.SelectedMapPoint)
+        {
+            IndicatorGui.Refresh();
+        }
+    }
+
+    /// <summary>Relations changed: the stations show their owners' relations again.</summary>
+    public void RefreshIndicators(List<Station> stations)
+    {
+        foreach (var station in stations.Where(x => x.View != null))
+        {
+            station.View.ResetStationDiplomaticIndicators();
+        }
+    }
+
+    public void SquadSelect()
+    {
+        StationFrameGui.Show(MapCore.Map.SelectedMapPoint);
+        IndicatorGui.Refresh();
+    }
+
+    public void MapPointSelect(MapPoint point)
+    {
+        StationFrameGui.Show(point);
+        IndicatorGui.Refresh();
+    }
+
+    /// <summary>The squad icons show again whether each squad can still move.</summary>
+    public void RefreshSquads()
+    {
+        foreach (var squad in MapCore.Map.Squads.Where(x => x.SquadView != null && x.Alive))
+        {
+            squad.SquadView.CheckMoveAbility();
+        }
+    }
+
+    public void RefreshMapSquadsIndicators(SquadName squadName, bool canMove)
+    {
+        foreach (var squad in MapCore.Map.HumanPlayer.Squads.Where(x => x.SquadName == squadName && x.SquadView != null))
+        {
+            squad.SquadView.CheckMoveAbility();
+        }
+    }
+
+    /// <summary>A tap on a point with no squad selected picks the human's squad standing there.</summary>
+    public void CheckAndSelectSquads(MapPoint point)
+    {
+        var squad = point.GetSquards().FirstOrDefault(x => x.Player.IsHuman && x.Movable);
+        if (squad != null)
+        {
+            MapCore.Map.SelectSquad(squad);
+        }
+    }
+
+    /// <summary>Selects the human's squad of that name and shows it.</summary>
+    public void OnSquadClick(SquadName squadName)
+    {
+        var squad = MapCore.Map.HumanPlayer.Squads.FirstOrDefault(x => x.SquadName == squadName && x.Alive);
+        if (squad != null && MapCore.Map.SelectSquad(squad))
+        {
+            StartCoroutine(MapCore.Map.OnlySelectMapPoint(squad.CurrentPoint, true));
+        }
+    }
+
+    public void SetQuestBubbleStatus(bool status)
+    {
+        _questBubble.SetActive(status);
+    }
+
+    /// <summary>Opens the station's journal.</summary>
+    public void OpenJournal(MapPoint point)
+    {
+        Debug.LogWarning("The station journal is not in the build yet: " + point.SysName);
+    }
+
+    /// <summary>Opens the diplomacy page of the faction.</summary>
+    public void ShowFaction(Faction faction)
+    {
+        Debug.LogWarning("The diplomacy page is not in the build yet: " + faction);
+    }
+
+    /// <summary>A big window (journal, station) closed: the map's interface comes back.</summary>
+    public void OnBigWindowClose()
+    {
+        StationFrameGui.SetMode(StationFrameGui.ViewMode.Normal);
+        IndicatorGui.Refresh();
+    }
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// The screen layout the interface uses.
+/// </summary>
+public enum UILayout
+{
+    Phone,
+    Tablet
+}
