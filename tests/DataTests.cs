@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using Xunit;
 
@@ -7,30 +9,45 @@ namespace Tests
     /// parse by the rules the battle and the map rest on.</summary>
     public class DataTests : GameTest
     {
+        private static int Rows(int campaign, string table)
+        {
+            string text = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "CSV", "campaign-" + campaign, table + ".csv"));
+            return table == "quests"
+                ? text.Split("<>").Count(x => x.Split('\n').Any(l => l.Trim().Length > 0 && !l.TrimStart().StartsWith("#")))
+                : text.Split('\n').Count(l => l.Trim().Length > 0 && !l.TrimStart().StartsWith("#"));
+        }
+
         [Theory]
         [InlineData(1)]
         [InlineData(2)]
-        public void Tables_OfEachCampaignLoadEveryRow(int campaign)
+        public void DataBase_LoadsEveryRowOfEachCampaign(int campaign)
         {
             MenuLoader.CampaignIndex = campaign;
-            var units = new UnitDataBase(campaign);
-            var abilities = new AbilityDataBase(campaign);
-            var presets = new SquadPresetDataBase(campaign);
+            var db = new DataBase(campaign);
 
-            Assert.Equal(5, units.Raw.Count);
-            Assert.Equal(3, presets.Count());
+            Assert.Equal(Rows(campaign, "units"), db.Units.Raw.Count);
+            Assert.Equal(Rows(campaign, "buildings"), db.Buildings.Count());
+            Assert.Equal(Rows(campaign, "technologies"), db.Technologies.Count());
+            Assert.Equal(Rows(campaign, "spawns"), db.Spawns.Count());
+            Assert.Equal(Rows(campaign, "squadPresets"), db.Squads.Count());
+            Assert.Equal(Rows(campaign, "news"), db.News.Count());
+            Assert.Equal(Rows(campaign, "quests"), db.Quests.Count());
             // Every ability a unit names, and every ability an ability adds, has its row.
-            foreach (var unit in units)
+            foreach (var unit in db.Units)
                 foreach (var binding in unit.Abilities)
                 {
-                    AbilityData ability = abilities[binding.SysName];
+                    AbilityData ability = db.Abilities[binding.SysName];
                     Assert.NotNull(ability);
                     foreach (var added in ability.SecondaryEffects.SelectMany(x => x))
-                        Assert.NotNull(abilities[added.EffectSystemName]);
+                        Assert.NotNull(db.Abilities[added.EffectSystemName]);
                 }
-            // Every unit a preset names has its row.
-            foreach (var preset in presets)
-                Assert.All(preset.AvailableUnits.SelectMany(x => x), pair => Assert.NotNull(units[pair.UnitName]));
+            // Every unit a preset or a building names, and every preset a spawn names, has its row.
+            foreach (var preset in db.Squads)
+                Assert.All(preset.AvailableUnits.SelectMany(x => x), pair => Assert.NotNull(db.Units[pair.UnitName]));
+            foreach (var building in db.Buildings)
+                Assert.All(building.UnitsToHire, hire => Assert.NotNull(db.Units[hire.SysName]));
+            foreach (var spawn in db.Spawns)
+                Assert.NotNull(db.Squads[spawn.Squad]);
         }
 
         [Fact]
@@ -96,6 +113,56 @@ namespace Tests
             Assert.Equal("rat", call.SpawnObjects.Single().SpawnObject);
             Assert.Equal(1, call.SpawnObjects.Single().Level);
             Assert.Equal(AbilityData.VisualType.AuraPositive, abilities["rage"].Visual);
+        }
+
+        [Fact]
+        public void Building_RequirementsHiresAndProduction()
+        {
+            var buildings = new BuildingDataBase(1);
+
+            BuildingOriginalData forpost = buildings["forpost"];
+            Assert.True(forpost.UnConstructableByPlayer);
+            Assert.True(forpost.IsForpost());
+            Assert.Equal(Faction.Station, forpost.RelationRequirements.Single().Faction);
+            Assert.Equal(FactionRelation.Owner, forpost.RelationRequirements.Single().FactionRelation);
+            Assert.Equal(4, forpost.Workers);
+            Assert.Equal(1f, forpost.ProductionAdditions.Food);
+            Assert.Equal(2f, forpost.ProductionAdditions.Money);
+            Assert.Equal(20, forpost.StorageCapacity);
+
+            BuildingOriginalData barracks = buildings["barracks"];
+            Assert.Equal(new[] { "stalker", "medic" }, barracks.UnitsToHire.Select(x => x.SysName));
+            Assert.Equal(new[] { "armor" }, barracks.Technologies);
+            Assert.Equal(-3f, barracks.ProductionAdditions.Money);
+            BuildingOriginalData market = buildings["bigmart"];
+            Assert.Equal(20f, market.ResourceReq.Food);
+            Assert.Equal(120f, market.ResourceReq.Money);
+            Assert.Equal(1, market.MaxPerPlayer);
+            Assert.Equal(3, market.BuildTime);
+        }
+
+        [Fact]
+        public void Quest_ConditionsActionsTriggersAndRewards()
+        {
+            MenuLoader.CampaignIndex = 2;
+            var quests = new QuestsDataBase(2).ToDictionary(x => x.SystemName);
+
+            Quest front = quests["c2_front"];
+            Assert.Equal(QuestType.Main, front.Type);
+            Assert.IsType<QuestCondition>(front.ConditionStart);
+            Assert.IsType<OwnStationCondition>(front.ConditionSuccess);
+            Assert.Null(front.ConditionFail);
+            Assert.IsType<PlayerWin>(front.ActionsOnSuccess.Single());
+            Assert.IsType<CaptureStationTrigger>(front.Triggers.Single());
+            Assert.Equal(2, front.QuestTargets.Count);
+
+            Quest ruins = quests["c2_ruins"];
+            Assert.True(ruins.IsRejectable);
+            Assert.Equal(2, ruins.QuestRewards.Count);
+            Assert.Equal(2, ruins.QuestDialogDatas.Count);
+            Assert.Equal(3, quests["c2_raids"].EventCooldown);
+            Assert.IsType<TurnTrigger>(quests["c2_raids"].Triggers.Single());
+            Assert.Empty(quests["c2_defend"].ActionsOnStart);
         }
 
         [Fact]
