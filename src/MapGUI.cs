@@ -52,7 +52,6 @@ public class MapGUI : MonoBehaviour
 
     public void EndTurn()
     {
-        MapCore.Map.DeselectSquad();
         MapCore.Map.EndPlayerPhase();
     }
 
@@ -99,12 +98,12 @@ public class MapGUI : MonoBehaviour
         IndicatorGui.Refresh();
     }
 
-    /// <summary>The squad icons show again whether each squad can still move.</summary>
+    /// <summary>The squads on the map show where they stand, and whether they can still move.</summary>
     public void RefreshSquads()
     {
-        foreach (var squad in MapCore.Map.Squads.Where(x => x.SquadView != null && x.Alive))
+        foreach (var squad in MapCore.Map.Squads.Where(x => x.SquadView != null && x.Alive && x.IsVisible))
         {
-            squad.SquadView.CheckMoveAbility();
+            squad.SquadView.Show();
         }
     }
 

@@ -30,6 +30,7 @@ public partial class Map
                 yield return StartCoroutine(HandleContinueMovement(player));
                 if (player.IsHuman)
                 {
+                    MapGui.RefreshSquads();
                     MapGui.IndicatorGui.Refresh();
                     while (!_startPLayerAutoMove)
                     {

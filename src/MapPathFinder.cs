@@ -109,9 +109,9 @@ public class MapPathFinder
                     if (station != null)
                     {
                         FactionRelation faction = squad.Player.GetRelation(station.Owner.Faction);
-                        // Neutral and Friendly-or-better owners can be entered. Any lower relation
-                        // blocks the point, including when it is the finish.
-                        if (faction != FactionRelation.Neutral && faction < FactionRelation.Friendly)
+                        // Neutral and Friendly-or-better owners can be passed. Any lower relation
+                        // blocks the point on the way; the finish itself can be entered.
+                        if (faction != FactionRelation.Neutral && faction < FactionRelation.Friendly && connection.End != finishPoint)
                         {
                             continue;
                         }
@@ -213,7 +213,7 @@ public class MapPathFinder
                     if (station != null)
                     {
                         FactionRelation faction = squad.Player.GetRelation(station.Owner.Faction);
-                        if (faction != FactionRelation.Neutral && faction < FactionRelation.Friendly)
+                        if (faction != FactionRelation.Neutral && faction < FactionRelation.Friendly && !finishPoints.Contains(connection.End))
                         {
                             continue;
                         }

@@ -217,13 +217,9 @@ public class Squad
         return true;
     }
 
+    /// <summary>Takes the drawn path off the map; the order stands.</summary>
     public void ResetPath()
     {
-        if (!IsMoving)
-        {
-            Destination = null;
-            Path = null;
-        }
         if (SquadView != null)
         {
             SquadView.ClearMarkers();
