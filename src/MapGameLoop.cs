@@ -30,6 +30,11 @@ public partial class Map
                 yield return StartCoroutine(HandleContinueMovement(player));
                 if (player.IsHuman)
                 {
+                    var starving = player.UpkeepLog.StarvationLog.Station;
+                    if (!string.IsNullOrEmpty(starving))
+                    {
+                        MapCore.InterfaceManager.ShowInterface<HungerScreenNGUI>(false).Initialise(GetPoint(starving).GetStation());
+                    }
                     MapGui.RefreshSquads();
                     MapGui.IndicatorGui.Refresh();
                     while (!_startPLayerAutoMove)

@@ -68,8 +68,78 @@ namespace Assets.Scripts.GUIHelpers
             component.Manager = this;
             component.StartDepth = DepthStep * (OpenInterfaces.Count + 1);
             OpenInterfaces.Add(component);
+            BuildPrefab(component);
             window.SetActive(true);
             return component;
+        }
+
+        /// <summary>
+        /// What a window's prefab holds beyond its serialized fields: the buttons wired to its
+        /// handlers, and the components of the prefabs it copies.
+        /// </summary>
+        private static void BuildPrefab(BaseInterface window)
+        {
+            if (window is LoadMenuNGUI)
+            {
+                // The slot buttons, in slot order: autosave, new day, then the player's slots.
+                var handlers = new[] { "LoadAutoSlot", "LoadNextDaySlot", "LoadSlot1", "LoadSlot2", "LoadSlot3" };
+                var buttons = window.GetComponentsInChildren<UIButton>(true);
+                for (int i = 0; i < handlers.Length && i < buttons.Length; i++)
+                {
+                    buttons[i].onClick.Add(new EventDelegate(window, handlers[i]));
+                }
+            }
+            else if (window is SaveMenuNGUI)
+            {
+                AddButtons(window, "SaveToSlot1", "SaveToSlot2", "SaveToSlot3");
+            }
+            else if (window is MapMenuNGUI)
+            {
+                AddButtons(window, "CloseWindow", "SavePush", "LoadPush", "ToMainMenu", "RatePush", "OpenPrivacy", "OpenMail");
+            }
+            else if (window is HungerScreenNGUI)
+            {
+                AddButtons(window, "OnClose", "OnCentrate");
+            }
+            else if (window is SaveSuccessfullDialog)
+            {
+                AddButtons(window, "Exit");
+            }
+            else if (window is WinScreen)
+            {
+                AddButtons(window, "OnExitClick", "onConfirmClick");
+            }
+            else if (window is TutorialWinScreen)
+            {
+                AddButtons(window, "OnExitClick");
+            }
+            else if (window is LooseScreen)
+            {
+                AddButtons(window, "OnMenuClick");
+            }
+            else if (window is RateWindowNGUI)
+            {
+                AddButtons(window, "Rate", "NextTime", "Never");
+            }
+            else if (window is RateMeWindow)
+            {
+                AddButtons(window, "ButtonClickYes", "ButtonClickLater", "ButtonClickNo");
+            }
+            else if (window is QuestOverviewWindowNGUI)
+            {
+                window.transform.Find("_questListItemPrefab").gameObject.AddComponent<QuestListItem>();
+            }
+        }
+
+        /// <summary>A button a handler, named after it.</summary>
+        private static void AddButtons(BaseInterface window, params string[] handlers)
+        {
+            foreach (var handler in handlers)
+            {
+                var button = new GameObject(handler);
+                button.transform.SetParent(window.transform, false);
+                button.AddComponent<UIButton>().onClick.Add(new EventDelegate(window, handler));
+            }
         }
 
         void Update()
