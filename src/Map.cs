@@ -610,7 +610,7 @@ public partial class Map : MonoBehaviour
                 var blockagePoint = SelectedSquad.GetPathBlockage(mapPoint);
                 if (blockagePoint != null)
                 {
-                    var message = MapCore.StationBlockManager.GetBlockMessage(mapPoint.SysName, StationBlockData.BlockType.MovementBlock);
+                    var message = MapCore.StationBlockManager.GetBlockMessage(blockagePoint.SysName, StationBlockData.BlockType.MovementBlock);
                     var interfaceGui = MapCore.InterfaceManager.ShowInterface<DialogWindowNGUI>(false);
                     interfaceGui.Initialize(string.Empty, message, GlobalSettings.Localization.LocalizeString("ui-yes"));
                 }

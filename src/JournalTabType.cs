@@ -1,0 +1,9 @@
+/// <summary>
+/// The sections of the empire journal, each picked with its sticker.
+/// </summary>
+public enum JournalTabType
+{
+    Empire,
+    Factions,
+    Quests
+}

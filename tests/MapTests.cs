@@ -1,0 +1,208 @@
+using System.Linq;
+using Host;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>The main menu, the map and its turns, driven through the console as a player does.</summary>
+    public class MapTests : GameTest
+    {
+        private GameConsole _console;
+
+        private void NewGame(int campaign)
+        {
+            _console = new GameConsole(1);
+            _console.Execute(campaign == 1 ? "click MenuLoader/_tutorialButton" : "click MenuLoader/_campaignButton");
+            _console.Execute("wait 1");
+            CloseWindows();
+        }
+
+        private string Click(string path)
+        {
+            return _console.Execute("click " + path);
+        }
+
+        private void CloseWindows()
+        {
+            while (MapCore.InterfaceManager.InterfaceOpened)
+                _console.Execute("key Escape");
+        }
+
+        private void EndTurn()
+        {
+            Assert.Equal("clicked MapCore/Map/MapGui/_endTurnButton", Click("MapCore/Map/MapGui/_endTurnButton"));
+            _console.Execute("wait 4");
+            CloseWindows();
+        }
+
+        private static Squad Squad(Faction faction, string point)
+        {
+            return MapCore.Map.Squads.First(x => x.Player.Faction == faction && x.CurrentPoint.SysName == point && x.Movable);
+        }
+
+        [Theory]
+        [InlineData(1, Faction.Station)]
+        [InlineData(2, Faction.Hanse)]
+        public void NewGame_ReachesTheMapOfItsCampaign(int campaign, Faction human)
+        {
+            NewGame(campaign);
+
+            Assert.Equal("map", Engine.LoadedScene);
+            Assert.Equal(campaign, MenuLoader.CampaignIndex);
+            Assert.Equal(human, MapCore.Map.HumanPlayer.Faction);
+            Assert.Equal(6, MapCore.Map.MapPoints.Count);
+            Assert.Equal(5, MapCore.Map.Stations.Count);
+            Assert.True(MapCore.Map.MapPoints.All(p => p.Connections.All(c => c.Start == p && c.End.GetConnection(p) != null)));
+            Assert.Equal(MapCore.Map.HumanPlayer, MapCore.Map.CurrentPlayer);
+            Assert.Contains("_turnLabel label \"Day 1\"", _console.Look());
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void Turns_TheSquadWalksItsPathWhileBotsMoveAndUpkeepIsPaid()
+        {
+            NewGame(2);
+            Squad guards = Squad(Faction.Hanse, "depot");
+            Squad patrol = Squad(Faction.Reich, "tunnel");
+            Player human = MapCore.Map.HumanPlayer;
+            float money = human.Resources.Money;
+            float income = human.GetIncome().Money;
+
+            Click("MapCore/Map/depot");
+            Assert.Equal(guards, MapCore.Map.SelectedSquad);
+            Click("MapCore/Map/square");
+            Assert.Contains("_actionLabel label \"Move\"", _console.Look());
+            Click("MapCore/Map/MapGui/IndicatorGui/_actionButton");
+            _console.Execute("wait 2");
+            Assert.Equal("market", guards.CurrentPoint.SysName);
+            Assert.False(guards.CanMove);
+
+            EndTurn();
+            Assert.Equal(2, MapCore.Map.TurnNumber);
+            Assert.Equal("bridge", patrol.CurrentPoint.SysName);
+            Assert.Equal(money + income, human.Resources.Money);
+            Assert.Equal("market", guards.CurrentPoint.SysName);
+
+            EndTurn();
+            Assert.Equal("square", guards.CurrentPoint.SysName);
+            Assert.Equal(guards.CurrentPoint.transform.position, guards.SquadView.transform.position);
+            Assert.Equal("tunnel", patrol.CurrentPoint.SysName);
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void Blockage_ShowsTheBlocksMessageAndKeepsTheSquadHome()
+        {
+            NewGame(1);
+            MapCore.StationBlockManager.BlockStation("market", "c1_block_bridge", StationBlockData.BlockType.MovementBlock);
+            Squad guards = Squad(Faction.Station, "depot");
+
+            Click("MapCore/Map/depot");
+            Click("MapCore/Map/square");
+            Assert.Contains("_actionLabel label \"Blocked\"", _console.Look());
+            Click("MapCore/Map/MapGui/IndicatorGui/_actionButton");
+
+            Assert.Contains("_text label \"The bridge is closed until the depot can feed an army.\"", _console.Look());
+            Assert.Equal("depot", guards.CurrentPoint.SysName);
+        }
+
+        [Fact]
+        public void LoadMenu_OpensFromTheMainMenuWithEmptySlotsDisabled()
+        {
+            _console = new GameConsole(1);
+            Click("MenuLoader/_loadButton");
+
+            string look = _console.Look();
+            Assert.Contains("LoadMenuNGUI/_loadButtons0 [disabled]", look);
+            Assert.Contains("_loadLabels2 label \"Slot 1: empty\"", look);
+        }
+
+        [Fact]
+        public void PathFinder_FollowsLinkTypesAndRelations()
+        {
+            NewGame(2);
+            Map map = MapCore.Map;
+            Squad guards = Squad(Faction.Hanse, "depot");
+            MapPoint depot = map.GetPoint("depot"), square = map.GetPoint("square"), tunnel = map.GetPoint("tunnel");
+
+            // The Reich's bridge, at war, is passed round through the ruins; its tunnel, the finish, is entered.
+            Assert.Equal(new[] { "market", "square", "ruins", "tunnel" }, map.PathFinder.FindWay(depot, tunnel, guards).Select(x => x.End.SysName));
+            // A relation above neutral but short of friendly closes the Reds' square on the way.
+            map.HumanPlayer.SetRelations(Faction.Red, 70);
+            Assert.Empty(map.PathFinder.FindWay(depot, tunnel, guards));
+            map.HumanPlayer.SetRelations(Faction.Red, FactionRelation.Friendly);
+            // An impassable link is never taken, relations or not.
+            foreach (var link in square.Connections.Concat(map.GetPoint("ruins").Connections).Where(x => x.End.SysName == "ruins" || x.End.SysName == "square"))
+                link.ConnectionType = ConnectionType.Impassable;
+            Assert.Empty(map.PathFinder.FindWay(depot, tunnel, guards));
+            Assert.Equal(new[] { "market", "square", "bridge", "tunnel" }, map.PathFinder.FindWay(depot, tunnel, guards, false).Select(x => x.End.SysName));
+        }
+
+        [Fact]
+        public void Upkeep_CapsFoodAtStorageAndStarvesWhenFoodRunsOut()
+        {
+            NewGame(2);
+            Player human = MapCore.Map.HumanPlayer;
+
+            human.Resources.Food = 1000;
+            human.UpKeep();
+            Assert.Equal(human.StorageCapacity, human.Resources.Food);
+
+            human.Resources.Food = -50;
+            EndTurn();
+            Assert.Equal(0, human.Resources.Food);
+            Assert.Contains(human.Stations, x => x.IsStarving);
+            Station starving = MapCore.Map.GetPoint(human.UpkeepLog.StarvationLog.Station).GetStation();
+            Assert.True(starving.IsStarving);
+        }
+
+        [Fact]
+        public void Hunger_ScreenOpensForTheStarvingStation()
+        {
+            NewGame(2);
+            MapCore.Map.HumanPlayer.Resources.Food = -50;
+            Click("MapCore/Map/MapGui/_endTurnButton");
+            _console.Execute("wait 4");
+
+            Assert.NotNull(MapCore.InterfaceManager.GetInterface<HungerScreenNGUI>());
+            Assert.Contains("_hungerStation label \"Hunger at", _console.Look());
+        }
+
+        [Fact]
+        public void Relations_FallIntoBandsAndWarSendsSquadsHome()
+        {
+            NewGame(2);
+            Player human = MapCore.Map.HumanPlayer, red = MapCore.Map.GetPlayer(Faction.Red);
+            Assert.Equal(FactionRelation.Neutral, human.GetRelation(Faction.Red));
+            human.SetRelations(Faction.Red, 75);
+            Assert.Equal(FactionRelation.Good, human.GetRelation(Faction.Red));
+            Assert.Equal(FactionRelation.Owner, human.GetRelation(Faction.Hanse));
+
+            Squad guards = Squad(Faction.Hanse, "depot");
+            guards.Relocate(MapCore.Map.GetPoint("square"));
+            human.IncreaseRelation(Faction.Red, -200);
+
+            Assert.Equal(FactionRelation.War, human.GetRelation(Faction.Red));
+            Assert.NotEqual("square", guards.CurrentPoint.SysName);
+            Assert.NotEqual(red, guards.CurrentStation == null ? null : guards.CurrentStation.Owner);
+        }
+
+        [Fact]
+        public void Spawn_WaitsItsDelayThenSpawnsEachPeriodUntilItsChargesAreSpent()
+        {
+            NewGame(1);
+            Spawn nest = MapCore.SpawnManager.Spawns.Single();
+            System.Func<int> rats = () => MapCore.Map.Squads.Count(x => x.Player.Faction == Faction.Squirrels);
+
+            // The human's first phase has run the spawns once already.
+            Assert.Equal(0, rats());
+            for (int phase = 2; phase <= 12; phase++)
+            {
+                MapCore.SpawnManager.Execute();
+                Assert.Equal(phase < 2 ? 0 : phase < 6 ? 1 : phase < 10 ? 2 : 3, rats());
+            }
+            Assert.False(nest.IsActive);
+        }
+    }
+}
