@@ -27,6 +27,10 @@ public static class GameCore
     {
         MenuLoader.CampaignIndex = campaignIndex;
         DataBase = new DataBase(campaignIndex);
+        // A new game starts the tutorial from its first step.
+        GlobalTutorial.tutorialcount = 0;
+        GlobalTutorial.step9softlock = false;
+        GlobalTutorial.repeatdialog = false;
 
         var text = Resources.Load<TextAsset>(string.Format(StartDataPath, campaignIndex));
         SaveData save;
