@@ -5,7 +5,7 @@ using UnityEngine;
 /// <summary>
 /// Grid of faction items, rebuilt from the map's players in a fixed display order.
 /// </summary>
-public class UIPageFactionList : UIPaperPage
+public class UIPageFactionList : MonoBehaviour
 {
     #region Inspector
 
@@ -147,7 +147,7 @@ public class UIPageFactionList : UIPaperPage
         Refresh();
     }
 
-    public override void Cleanup()
+    public void Cleanup()
     {
         FactionSelected = null;
     }

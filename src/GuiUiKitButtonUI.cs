@@ -1,6 +1,0 @@
-/// <summary>
-/// The button kit's namespace, which the journal's sheets and tab buttons name in their usings.
-/// </summary>
-namespace Gui.UiKit.ButtonUI
-{
-}

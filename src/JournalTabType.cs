@@ -1,9 +1,0 @@
-/// <summary>
-/// The sections of the empire journal, each picked with its sticker.
-/// </summary>
-public enum JournalTabType
-{
-    Empire,
-    Factions,
-    Quests
-}
