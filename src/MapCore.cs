@@ -77,10 +77,8 @@ public class MapCore : MonoBehaviour
             view.Initialize(station);
         }
 
-        if (save.QuestData != null)
-        {
-            QuestManager.AcceptSaveData(save.QuestData);
-        }
+        // A new game has no quest data: every quest of the tables waits for its start.
+        QuestManager.AcceptSaveData(save.QuestData);
         if (save.NewsDatas != null)
         {
             NewsManger.Load(save.NewsDatas);

@@ -11,7 +11,8 @@ public partial class Map
     /// moves left over; the human then plays until the end-turn button, a bot gives its orders;
     /// the queued moves run, and the phase ends when nothing moves any more. After the last player
     /// the turn number rises, every WEEK_LENGTH turns the stations have their week, and the new
-    /// day is saved. Players who ended their phase before a load wait for the next turn.
+    /// day is saved. After a load, players who ended their phase wait for the next turn, and the
+    /// phase that was under way goes on.
     /// </summary>
     private IEnumerator GameLoop()
     {
@@ -25,9 +26,13 @@ public partial class Map
                     continue;
                 }
                 _currentPlayer = player;
-                player.ContinueTurn();
-                yield return StartCoroutine(HandlePlayerPhaseStart(player));
-                yield return StartCoroutine(HandleContinueMovement(player));
+                // A phase that was under way when the game was saved goes on where it stood.
+                if (player.Phase != TurnPhase.InProgress)
+                {
+                    player.ContinueTurn();
+                    yield return StartCoroutine(HandlePlayerPhaseStart(player));
+                    yield return StartCoroutine(HandleContinueMovement(player));
+                }
                 if (player.IsHuman)
                 {
                     var starving = player.UpkeepLog.StarvationLog.Station;

@@ -62,14 +62,11 @@ public class Squad
         {
             Units.Add(new UnitData(unit, null, unit.Echelon));
         }
-        if (data.DestinationIndex >= 0)
+        if (data.PathPoints.Count > 1)
         {
-            var destination = MapCore.Map.GetPoint(data.DestinationIndex);
-            Path = MapCore.Map.PathFinder.FindWay(CurrentPoint, destination, this);
-            if (Path != null && Path.Count > 0)
-            {
-                Destination = destination;
-            }
+            var points = data.PathPoints.Select(x => MapCore.Map.GetPoint(x)).ToList();
+            Path = points.Zip(points.Skip(1), (from, to) => from.GetConnection(to)).ToList();
+            Destination = points.Last();
         }
     }
 
@@ -353,7 +350,7 @@ public class Squad
             AiName = AiName,
             Tag = Tag,
             PointIndex = CurrentPoint.Index,
-            DestinationIndex = Destination != null && OnMove ? Destination.Index : -1,
+            PathPoints = OnMove ? new[] { Path[0].Start }.Concat(Path.Select(x => x.End)).Select(x => x.Index).ToList() : new List<int>(),
             StepsLeft = _stepsLeft,
             Behaviour = SquadBehaviour,
             Logic = _logic.Save(),

@@ -32,9 +32,11 @@ public class SquadData
     [XmlAttribute("point")]
     public int PointIndex;
 
-    /// <summary>The point the squad walks to; -1 when it has no order.</summary>
-    [XmlAttribute("destination")]
-    public int DestinationIndex = -1;
+    /// <summary>The points of the squad's order, from where it was given to the destination;
+    /// empty when the squad has no order.</summary>
+    [XmlArray("Path")]
+    [XmlArrayItem("Point")]
+    public List<int> PathPoints = new List<int>();
 
     [XmlAttribute("steps")]
     public int StepsLeft;
