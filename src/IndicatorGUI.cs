@@ -3,8 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// The order the selected squad would get for the selected map point, shown as a button over the
-/// point: move, attack, talk (diplomacy, when the owner's relation bars the way) or, when a block
-/// closes the way, the block's message. A click gives the order.
+/// point: move, attack, talk (diplomacy with the point's owner, when relations bar the way) or,
+/// when a block closes the way, the block's message. A click gives the order.
 /// </summary>
 public class IndicatorGUI : MonoBehaviour
 {
@@ -57,16 +57,11 @@ public class IndicatorGUI : MonoBehaviour
         {
             return MapAction.Blockage;
         }
-        if (MapCore.Map.BattleManager.ConflictSituation(squad, point))
-        {
-            return MapAction.Attack;
-        }
-        var station = point.GetStation();
-        if (station != null && station.Owner != squad.Player && MapCore.Map.PathFinder.FindWay(squad.CurrentPoint, point, squad).Count == 0)
+        if (point != squad.CurrentPoint && MapCore.Map.PathFinder.FindWay(squad.CurrentPoint, point, squad).Count == 0)
         {
             return MapAction.Diplomacy;
         }
-        return MapAction.Move;
+        return MapCore.Map.BattleManager.ConflictSituation(squad, point) ? MapAction.Attack : MapAction.Move;
     }
 
     void OnActionClick()

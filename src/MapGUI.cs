@@ -149,7 +149,7 @@ public class MapGUI : MonoBehaviour
     /// <summary>Opens the diplomacy page of the faction.</summary>
     public void ShowFaction(Faction faction)
     {
-        Debug.LogWarning("The diplomacy page is not in the build yet: " + faction);
+        MapCore.InterfaceManager.ShowInterface<UIJournalOverview>(false).ShowFaction(faction);
     }
 
     /// <summary>A big window (journal, station) closed: the map's interface comes back.</summary>

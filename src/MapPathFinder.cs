@@ -109,9 +109,10 @@ public class MapPathFinder
                     if (station != null)
                     {
                         FactionRelation faction = squad.Player.GetRelation(station.Owner.Faction);
-                        // Neutral and Friendly-or-better owners can be passed. Any lower relation
-                        // blocks the point on the way; the finish itself can be entered.
-                        if (faction != FactionRelation.Neutral && faction < FactionRelation.Friendly && connection.End != finishPoint)
+                        // Neutral and Friendly-or-better owners can be entered. Any lower relation
+                        // blocks the point, except a finish at war, which the squad attacks.
+                        if (faction != FactionRelation.Neutral && faction < FactionRelation.Friendly
+                            && !(faction == FactionRelation.War && connection.End == finishPoint))
                         {
                             continue;
                         }
@@ -213,7 +214,8 @@ public class MapPathFinder
                     if (station != null)
                     {
                         FactionRelation faction = squad.Player.GetRelation(station.Owner.Faction);
-                        if (faction != FactionRelation.Neutral && faction < FactionRelation.Friendly && !finishPoints.Contains(connection.End))
+                        if (faction != FactionRelation.Neutral && faction < FactionRelation.Friendly
+                            && !(faction == FactionRelation.War && finishPoints.Contains(connection.End)))
                         {
                             continue;
                         }

@@ -7,7 +7,7 @@ using UnityEngine;
 /// Page for one faction's relation to the human player. From here the player can pay for one
 /// relation step or declare war.
 /// </summary>
-public class UIPageFactionInfo : MonoBehaviour
+public class UIPageFactionInfo : UIPaperPage
 {
     #region Inspector
 
@@ -281,7 +281,7 @@ public class UIPageFactionInfo : MonoBehaviour
             };
     }
 
-    public void Cleanup()
+    public override void Cleanup()
     {
         // Drops all subscribers so the page holds no references after closing.
         OnRelationChanged = null;

@@ -5,7 +5,7 @@ using UnityEngine;
 /// <summary>
 /// Grid of faction items, rebuilt from the map's players in a fixed display order.
 /// </summary>
-public class UIPageFactionList : MonoBehaviour
+public class UIPageFactionList : UIPaperPage
 {
     #region Inspector
 
@@ -147,7 +147,7 @@ public class UIPageFactionList : MonoBehaviour
         Refresh();
     }
 
-    public void Cleanup()
+    public override void Cleanup()
     {
         FactionSelected = null;
     }

@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// Shows one faction's title and story in a scroll view.
 /// </summary>
-public class UIPageFactionStory : MonoBehaviour {
+public class UIPageFactionStory : UIPaperPage {
 
     [SerializeField]
     private UIWidget _container;
@@ -26,7 +26,7 @@ public class UIPageFactionStory : MonoBehaviour {
 
     }
 
-    public void Cleanup() {
+    public override void Cleanup() {
         _storyLabel.text = string.Empty;
         _titleLabel.text = string.Empty;
     }

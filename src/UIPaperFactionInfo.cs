@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Paper control for one faction, with Info and Story pages. OnPageShow does nothing here.
+/// Paper control for one faction, with Info and Story pages, each shown for the faction.
 /// </summary>
 public class UIPaperFactionInfo : UIPaperControl<Faction>
 {
@@ -13,7 +13,17 @@ public class UIPaperFactionInfo : UIPaperControl<Faction>
 
     protected override void OnPageShow(UIPaperPage page, string pageTitle)
     {
-        
+        var info = page as UIPageFactionInfo;
+        if (info != null)
+        {
+            info.OnRelationChanged += OnFactionReputationChanged;
+            info.Initialize(ContextArg1);
+        }
+        var story = page as UIPageFactionStory;
+        if (story != null)
+        {
+            story.Initialize(ContextArg1);
+        }
     }
 
     private void OnFactionReputationChanged(Faction faction)

@@ -11,7 +11,12 @@ public class UIPaperFactionList : UIPaperControl<int>
 
     protected override void OnPageShow(UIPaperPage page, string pageTitle)
     {
-        
+        var list = page as UIPageFactionList;
+        if (list != null)
+        {
+            list.FactionSelected += OnFactionSelected;
+            list.Initialize();
+        }
     }
 
     private void OnFactionSelected(Player faction)
@@ -35,7 +40,11 @@ public class UIPaperFactionList : UIPaperControl<int>
 
     public void RefreshList(Faction faction)
     {
-        
+        var list = CurrentPage as UIPageFactionList;
+        if (list != null)
+        {
+            list.Refresh(faction);
+        }
     }
 
     protected override void CleanupEvents()

@@ -125,6 +125,24 @@ namespace Assets.Scripts.GUIHelpers
             {
                 AddButtons(window, "ButtonClickYes", "ButtonClickLater", "ButtonClickNo");
             }
+            else if (window is UIJournalOverview)
+            {
+                // The right and the left sheet, each with its content anchor and two page tabs,
+                // and the stickers as buttons that pick their sections.
+                foreach (var sheetName in new[] { "RightSheet", "LeftSheet" })
+                {
+                    var sheet = new GameObject(sheetName);
+                    sheet.transform.SetParent(window.transform, false);
+                    new GameObject("Content").transform.SetParent(sheet.transform, false);
+                    new GameObject("Tab0", typeof(UIButton), typeof(UIPaperTabButton)).transform.SetParent(sheet.transform, false);
+                    new GameObject("Tab1", typeof(UIButton), typeof(UIPaperTabButton)).transform.SetParent(sheet.transform, false);
+                    sheet.AddComponent<PaperController>();
+                }
+                foreach (var sticker in window.GetComponentsInChildren<JournalStickerUI>(true))
+                {
+                    sticker.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(sticker, "RaiseStickerClicked"));
+                }
+            }
             else if (window is QuestOverviewWindowNGUI)
             {
                 window.transform.Find("_questListItemPrefab").gameObject.AddComponent<QuestListItem>();

@@ -62,9 +62,8 @@ namespace Tests
         [Fact]
         public void Turns_TheSquadWalksItsPathWhileBotsMoveAndUpkeepIsPaid()
         {
-            NewGame(2);
-            Squad guards = Squad(Faction.Hanse, "depot");
-            Squad patrol = Squad(Faction.Reich, "tunnel");
+            NewGame(1);
+            Squad guards = Squad(Faction.Station, "depot");
             Player human = MapCore.Map.HumanPlayer;
             float money = human.Resources.Money;
             float income = human.GetIncome().Money;
@@ -80,15 +79,29 @@ namespace Tests
 
             EndTurn();
             Assert.Equal(2, MapCore.Map.TurnNumber);
-            Assert.Equal("bridge", patrol.CurrentPoint.SysName);
             Assert.Equal(money + income, human.Resources.Money);
             Assert.Equal("market", guards.CurrentPoint.SysName);
+            Assert.Single(MapCore.Map.Squads, x => x.Player.Faction == Faction.Squirrels && x.CurrentPoint.SysName == "ruins");
 
             EndTurn();
             Assert.Equal("square", guards.CurrentPoint.SysName);
             Assert.Equal(guards.CurrentPoint.transform.position, guards.SquadView.transform.position);
-            Assert.Equal("tunnel", patrol.CurrentPoint.SysName);
+            Assert.DoesNotContain(MapCore.Map.Squads, x => x.Player.Faction == Faction.Squirrels && x.CurrentPoint.SysName == "ruins");
             Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void Diplomacy_TalkOpensThePageOfTheFactionThatBarsTheWay()
+        {
+            NewGame(2);
+            Click("MapCore/Map/depot");
+            Click("MapCore/Map/square");
+            Assert.Contains("_actionLabel label \"Talk\"", _console.Look());
+            Click("MapCore/Map/MapGui/IndicatorGui/_actionButton");
+
+            var journal = MapCore.InterfaceManager.GetInterface<UIJournalOverview>();
+            Assert.NotNull(journal);
+            Assert.Contains("_factionName label \"Red Line\"", _console.Look());
         }
 
         [Fact]
@@ -126,6 +139,7 @@ namespace Tests
             Squad guards = Squad(Faction.Hanse, "depot");
             MapPoint depot = map.GetPoint("depot"), square = map.GetPoint("square"), tunnel = map.GetPoint("tunnel");
 
+            map.HumanPlayer.SetRelations(Faction.Red, FactionRelation.Neutral);
             // The Reich's bridge, at war, is passed round through the ruins; its tunnel, the finish, is entered.
             Assert.Equal(new[] { "market", "square", "ruins", "tunnel" }, map.PathFinder.FindWay(depot, tunnel, guards).Select(x => x.End.SysName));
             // A relation above neutral but short of friendly closes the Reds' square on the way.
@@ -174,9 +188,9 @@ namespace Tests
         {
             NewGame(2);
             Player human = MapCore.Map.HumanPlayer, red = MapCore.Map.GetPlayer(Faction.Red);
-            Assert.Equal(FactionRelation.Neutral, human.GetRelation(Faction.Red));
-            human.SetRelations(Faction.Red, 75);
             Assert.Equal(FactionRelation.Good, human.GetRelation(Faction.Red));
+            human.SetRelations(Faction.Red, 59);
+            Assert.Equal(FactionRelation.Neutral, human.GetRelation(Faction.Red));
             Assert.Equal(FactionRelation.Owner, human.GetRelation(Faction.Hanse));
 
             Squad guards = Squad(Faction.Hanse, "depot");

@@ -46,7 +46,7 @@ namespace Tests
         public void SaveAndLoad_BringBackTheGameAsItWasSaved()
         {
             _console = new GameConsole(1);
-            Click("MenuLoader/_campaignButton");
+            Click("MenuLoader/_tutorialButton");
             _console.Execute("wait 1");
             CloseWindows();
             Click("MapCore/Map/depot");
@@ -59,9 +59,9 @@ namespace Tests
             Squad guards = MapCore.Map.Squads.First(x => x.Player.IsHuman && x.Movable);
             guards.Units[0].TakeDamage(-10, AbilityData.Source.None);
             guards.Units[1].AddExp(30);
-            MapCore.Map.HumanPlayer.SetRelations(Faction.Red, 75);
+            MapCore.Map.HumanPlayer.SetRelations(Faction.Neutral, 75);
             MapCore.Map.Stations.First(x => x.Owner.IsHuman).ConstructBuilding(GameCore.DataBase.Buildings["barracks"], false, false);
-            MapCore.NewsManger.Show("c2_news_reich");
+            MapCore.NewsManger.Show("c1_news_bridge");
             _console.Execute("wait 1");
             CloseWindows();
             string saved = State();
@@ -85,7 +85,7 @@ namespace Tests
             _console.Execute("wait 2");
 
             Assert.Equal("map", Engine.LoadedScene);
-            Assert.Equal(2, MenuLoader.CampaignIndex);
+            Assert.Equal(1, MenuLoader.CampaignIndex);
             Assert.Equal(saved, State());
             Assert.Empty(Engine.Errors);
         }
