@@ -40,6 +40,10 @@ public partial class Map
                     {
                         MapCore.InterfaceManager.ShowInterface<HungerScreenNGUI>(false).Initialise(GetPoint(starving).GetStation());
                     }
+                    if (MapCore.NewsManger.GetActualNews().Count > 0)
+                    {
+                        MapCore.InterfaceManager.ShowInterface<NewsWindowNGUI>(false).Initialize();
+                    }
                     MapGui.RefreshSquads();
                     MapGui.IndicatorGui.Refresh();
                     while (!_startPLayerAutoMove)

@@ -97,6 +97,10 @@ namespace Assets.Scripts.GUIHelpers
             {
                 AddButtons(window, "CloseWindow", "SavePush", "LoadPush", "ToMainMenu", "RatePush", "OpenPrivacy", "OpenMail");
             }
+            else if (window is NewsWindowNGUI)
+            {
+                AddButtons(window, "Next");
+            }
             else if (window is HungerScreenNGUI)
             {
                 AddButtons(window, "OnClose", "OnCentrate");

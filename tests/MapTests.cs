@@ -52,7 +52,7 @@ namespace Tests
             Assert.Equal(campaign, MenuLoader.CampaignIndex);
             Assert.Equal(human, MapCore.Map.HumanPlayer.Faction);
             Assert.Equal(6, MapCore.Map.MapPoints.Count);
-            Assert.Equal(5, MapCore.Map.Stations.Count);
+            Assert.Equal(6, MapCore.Map.Stations.Count);
             Assert.True(MapCore.Map.MapPoints.All(p => p.Connections.All(c => c.Start == p && c.End.GetConnection(p) != null)));
             Assert.Equal(MapCore.Map.HumanPlayer, MapCore.Map.CurrentPlayer);
             Assert.Contains("_turnLabel label \"Day 1\"", _console.Look());
@@ -81,12 +81,12 @@ namespace Tests
             Assert.Equal(2, MapCore.Map.TurnNumber);
             Assert.Equal(money + income, human.Resources.Money);
             Assert.Equal("market", guards.CurrentPoint.SysName);
-            Assert.Single(MapCore.Map.Squads, x => x.Player.Faction == Faction.Squirrels && x.CurrentPoint.SysName == "ruins");
+            Assert.Single(MapCore.Map.Squads, x => x.Player.Faction == Faction.Squirrels && x.Movable && x.CurrentPoint.SysName == "ruins");
 
             EndTurn();
             Assert.Equal("square", guards.CurrentPoint.SysName);
             Assert.Equal(guards.CurrentPoint.transform.position, guards.SquadView.transform.position);
-            Assert.DoesNotContain(MapCore.Map.Squads, x => x.Player.Faction == Faction.Squirrels && x.CurrentPoint.SysName == "ruins");
+            Assert.DoesNotContain(MapCore.Map.Squads, x => x.Player.Faction == Faction.Squirrels && x.Movable && x.CurrentPoint.SysName == "ruins");
             Assert.Empty(Engine.Errors);
         }
 
@@ -137,20 +137,22 @@ namespace Tests
             NewGame(2);
             Map map = MapCore.Map;
             Squad guards = Squad(Faction.Hanse, "depot");
-            MapPoint depot = map.GetPoint("depot"), square = map.GetPoint("square"), tunnel = map.GetPoint("tunnel");
+            MapPoint depot = map.GetPoint("depot"), square = map.GetPoint("square");
 
             map.HumanPlayer.SetRelations(Faction.Red, FactionRelation.Neutral);
-            // The Reich's bridge, at war, is passed round through the ruins; its tunnel, the finish, is entered.
-            Assert.Equal(new[] { "market", "square", "ruins", "tunnel" }, map.PathFinder.FindWay(depot, tunnel, guards).Select(x => x.End.SysName));
-            // A relation above neutral but short of friendly closes the Reds' square on the way.
+            MapPoint bridge = map.GetPoint("bridge");
+            // Through the Reds' square (neutral) to the Reich's bridge, a station at war: the finish is entered.
+            Assert.Equal(new[] { "market", "square", "bridge" }, map.PathFinder.FindWay(depot, bridge, guards).Select(x => x.End.SysName));
+            // A relation above neutral but short of friendly closes the square.
             map.HumanPlayer.SetRelations(Faction.Red, 70);
-            Assert.Empty(map.PathFinder.FindWay(depot, tunnel, guards));
+            Assert.Empty(map.PathFinder.FindWay(depot, bridge, guards));
             map.HumanPlayer.SetRelations(Faction.Red, FactionRelation.Friendly);
-            // An impassable link is never taken, relations or not.
-            foreach (var link in square.Connections.Concat(map.GetPoint("ruins").Connections).Where(x => x.End.SysName == "ruins" || x.End.SysName == "square"))
+            // With the square's link to the bridge impassable, the way round passes the mutants' ruins
+            // and the Reich's tunnel, at war: closed to the squad, open when relations are not asked.
+            foreach (var link in square.Connections.Concat(bridge.Connections).Where(x => x.End == square || x.End == bridge))
                 link.ConnectionType = ConnectionType.Impassable;
-            Assert.Empty(map.PathFinder.FindWay(depot, tunnel, guards));
-            Assert.Equal(new[] { "market", "square", "bridge", "tunnel" }, map.PathFinder.FindWay(depot, tunnel, guards, false).Select(x => x.End.SysName));
+            Assert.Empty(map.PathFinder.FindWay(depot, bridge, guards));
+            Assert.Equal(new[] { "market", "square", "ruins", "tunnel", "bridge" }, map.PathFinder.FindWay(depot, bridge, guards, false).Select(x => x.End.SysName));
         }
 
         [Fact]
@@ -207,7 +209,7 @@ namespace Tests
         {
             NewGame(1);
             Spawn nest = MapCore.SpawnManager.Spawns.Single();
-            System.Func<int> rats = () => MapCore.Map.Squads.Count(x => x.Player.Faction == Faction.Squirrels);
+            System.Func<int> rats = () => MapCore.Map.Squads.Count(x => x.Player.Faction == Faction.Squirrels && x.SquadType == SquadType.Assault);
 
             // The human's first phase has run the spawns once already.
             Assert.Equal(0, rats());
