@@ -24,6 +24,8 @@ public class MapGUI : MonoBehaviour
     private UIButton _menuButton;
     [SerializeField]
     private GameObject _questBubble;
+    [SerializeField]
+    private UIQuestPanel _questPanel;
 
     public MapCameraControlls MapCameraControlls
     {
