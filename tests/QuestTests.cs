@@ -80,7 +80,10 @@ namespace Tests
             quests = MapCore.QuestManager;
             quests.TriggerSideQuest("c1_tunnel");
             quests.HadleEndTurn();
-            quests.AcceptSideQuest(quests.SideQuests.Single());
+            // The quest panel offers it; its window takes it.
+            Assert.Contains("_questButtons0/_name label \"The tunnel\"", _console.Look());
+            _console.Execute("click MapCore/Map/MapGui/_questPanel/_questButtons0");
+            _console.Execute("click MapCore/Interfaces/QuestOverviewWindowNGUI/_questPanel/_buttonConfurm");
             Assert.True(Active("c1_tunnel"));
             // It fails when the square falls to the bandits.
             StationAt("square").ChangeOwner(MapCore.Map.GetPlayer(Faction.BanditsCross));
