@@ -81,3 +81,16 @@ public class UIPurchaseItem : MonoBehaviour
 
 
 }
+
+/// <summary>
+/// The products of the store: batches of bullets and of food, small, big and huge.
+/// </summary>
+public enum Metro2033Product
+{
+	BulletsSmall,
+	BulletsBig,
+	BulletsHuge,
+	FoodSmall,
+	FoodBig,
+	FoodHuge
+}

@@ -97,6 +97,20 @@ namespace Assets.Scripts.GUIHelpers
             {
                 AddButtons(window, "CloseWindow", "SavePush", "LoadPush", "ToMainMenu", "RatePush", "OpenPrivacy", "OpenMail");
             }
+            else if (window is BookStoreWindows)
+            {
+                // A tile a product, its button buying it.
+                foreach (var product in BookStoreWindows.Products)
+                {
+                    var tile = new GameObject(product.ToString());
+                    tile.transform.SetParent(window.transform, false);
+                    var item = tile.AddComponent<UIPurchaseItem>();
+                    BookStoreWindows.SetProduct(item, product);
+                    var buy = new EventDelegate(window, "Purchase");
+                    buy.parameters[0].value = item;
+                    tile.AddComponent<UIButton>().onClick.Add(buy);
+                }
+            }
             else if (window is NewsWindowNGUI)
             {
                 AddButtons(window, "Next");
