@@ -28,7 +28,8 @@ public class UIButtonQuest : UIButton
     }
 
     /// <summary>
-    /// An offered quest opens in Start view, to be taken or turned down; an active one in Preview.
+    /// An offered quest opens in the quest window, its dialog first, to be taken or turned down; an
+    /// active one in the quest log's Preview.
     /// </summary>
     protected override void OnClick()
     {
@@ -38,7 +39,13 @@ public class UIButtonQuest : UIButton
         }
         base.OnClick();
 
-        var window = MapCore.InterfaceManager.ShowInterface<QuestOverviewWindowNGUI>(false);
-        window.Initialize(_context.Quest, _context.IsActive ? QuestInfoPanelNGUI.ViewType.Preview : QuestInfoPanelNGUI.ViewType.Start);
+        if (_context.IsActive)
+        {
+            MapCore.InterfaceManager.ShowInterface<QuestOverviewWindowNGUI>(false).Initialize(_context.Quest, QuestInfoPanelNGUI.ViewType.Preview);
+        }
+        else
+        {
+            MapCore.InterfaceManager.ShowInterface<QuestWindowNGUI>(false).Initialize(_context.Quest, true);
+        }
     }
 }

@@ -79,6 +79,25 @@ namespace Assets.Scripts.GUIHelpers
         /// </summary>
         private static void BuildPrefab(BaseInterface window)
         {
+            // A quest's info panel, in whatever window: its take, turn down and store buttons, and
+            // its reward prefabs' views.
+            foreach (var panel in window.GetComponentsInChildren<QuestInfoPanel>(true))
+            {
+                foreach (var reward in new[] { "_singleReward", "_bigReward", "_unitReward" })
+                {
+                    panel.transform.Find(reward).gameObject.AddComponent<RewardView>();
+                }
+                foreach (var button in panel.GetComponentsInChildren<UIButton>(true))
+                {
+                    string handler = button.name == "_buttonConfurm" ? "OnConfurmPush"
+                        : button.name == "_buttonReject" ? "OnDecline"
+                        : button.name == "_bookstoreButton" ? "OpenBookstore" : null;
+                    if (handler != null)
+                    {
+                        button.onClick.Add(new EventDelegate(panel, handler));
+                    }
+                }
+            }
             if (window is LoadMenuNGUI)
             {
                 // The slot buttons, in slot order: autosave, new day, then the player's slots.

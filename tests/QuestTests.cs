@@ -80,10 +80,13 @@ namespace Tests
             quests = MapCore.QuestManager;
             quests.TriggerSideQuest("c1_tunnel");
             quests.HadleEndTurn();
-            // The quest panel offers it; its window takes it.
+            // The quest panel offers it; its window tells its dialog, then takes it.
             Assert.Contains("_questButtons0/_name label \"The tunnel\"", _console.Look());
             _console.Execute("click MapCore/Map/MapGui/_questPanel/_questButtons0");
-            _console.Execute("click MapCore/Interfaces/QuestOverviewWindowNGUI/_questPanel/_buttonConfurm");
+            Assert.Contains("label \"Stalker: The tunnel stands empty.\"", _console.Look());
+            _console.Execute("click MapCore/Interfaces/QuestWindowNGUI/_dialogPannel/_buttonNext");
+            _console.Execute("click MapCore/Interfaces/QuestWindowNGUI/_dialogPannel/_buttonNext");
+            _console.Execute("click MapCore/Interfaces/QuestWindowNGUI/_infoPannel/_buttonConfurm");
             Assert.True(Active("c1_tunnel"));
             // It fails when the square falls to the bandits.
             StationAt("square").ChangeOwner(MapCore.Map.GetPlayer(Faction.BanditsCross));
