@@ -324,14 +324,14 @@ public class BasicBattleAI
                 // a free cover spot at the caster's echelon.
                 if (ability.Info.SpawnObjects.SpawnObject.ToLower().Contains("cover"))
                 {
-                    if (!BattleCore.BattleController.BattleFieldView.CanSpawnCover(_unit.Echelon))
+                    if (!BattleCore.BattleCore.BattleController.BattleFieldView.CanSpawnCover(_unit.Echelon))
                     {
                         continue;
                     }
                 }
                 else
                 {
-                    if (!BattleCore.BattleController.CanSpawn(_unit))
+                    if (!BattleCore.BattleCore.BattleController.CanSpawn(_unit))
                     {
                         continue;
                     }
@@ -374,10 +374,10 @@ public class BasicBattleAI
                     {
                         // A living ally plus a usable heal or buff always ends the search here,
                         // even when no move is possible.
-                        if (BattleCore.BattleController.Units.Any(x => x.Data.IsAlive && x.Side == unit.Side && x != unit)
+                        if (BattleCore.BattleCore.BattleController.Units.Any(x => x.Data.IsAlive && x.Side == unit.Side && x != unit)
                             && avalableAbilitiesByBehaviour.Count > 0)
                         {
-                            var neabyUnits = BattleCore.BattleController.Units.Where(x => x.Data.IsAlive && x != unit && x.Side == unit.Side).ToList();
+                            var neabyUnits = BattleCore.BattleCore.BattleController.Units.Where(x => x.Data.IsAlive && x != unit && x.Side == unit.Side).ToList();
                             if (neabyUnits.Count > 0)
                             {
                                 var closestUnit = neabyUnits[0];
@@ -395,21 +395,21 @@ public class BasicBattleAI
                                 // when allowed.
                                 if (closestUnit.Echelon == unit.Echelon)
                                 {
-                                    if (BattleCore.BattleController.CanCover(unit))
+                                    if (BattleCore.BattleCore.BattleController.CanCover(unit))
                                         return PlayerCommands.GetInCover;
                                     else
                                         return PlayerCommands.Whait;
                                 }
 
-                                var forwardDirection = BattleCore.BattleController.GetDirrectionForMove(unit, closestUnit.Echelon);
-                                if (BattleCore.BattleController.CanMoveAtDirection(forwardDirection, unit))
+                                var forwardDirection = BattleCore.BattleCore.BattleController.GetDirrectionForMove(unit, closestUnit.Echelon);
+                                if (BattleCore.BattleCore.BattleController.CanMoveAtDirection(forwardDirection, unit))
                                 {
                                     if (forwardDirection == MoveDirection.Forward)
                                         return PlayerCommands.MoveForward;
                                     else
                                         return PlayerCommands.MoveBackward;
                                 }
-                                else if (BattleCore.BattleController.CanCover(unit))
+                                else if (BattleCore.BattleCore.BattleController.CanCover(unit))
                                     return PlayerCommands.GetInCover;
                                 else
                                     return PlayerCommands.Whait;
@@ -423,7 +423,7 @@ public class BasicBattleAI
                 case AbilityBehavior.Debuff:
                     {
                         // An attacker that cannot advance falls through to its next behaviour.
-                        if (BattleCore.BattleController.CanMoveAtDirection(MoveDirection.Forward, _unit))
+                        if (BattleCore.BattleCore.BattleController.CanMoveAtDirection(MoveDirection.Forward, _unit))
                         {
                             return PlayerCommands.MoveForward;
                         }
@@ -436,22 +436,22 @@ public class BasicBattleAI
                         // advance.
                         if(summonAbility != null && summonAbility.Charged)
                         {
-                            if (BattleCore.BattleController.CanMoveAtDirection(MoveDirection.Backward, _unit))
+                            if (BattleCore.BattleCore.BattleController.CanMoveAtDirection(MoveDirection.Backward, _unit))
                             {
                                 return PlayerCommands.MoveBackward;
                             }
-                            else if(BattleCore.BattleController.CanMoveAtDirection(MoveDirection.Forward, _unit))
+                            else if(BattleCore.BattleCore.BattleController.CanMoveAtDirection(MoveDirection.Forward, _unit))
                             {
                                 return PlayerCommands.MoveForward;
                             }
                         }
                         else
                         {
-                            if (BattleCore.BattleController.CanMoveAtDirection(MoveDirection.Forward, _unit))
+                            if (BattleCore.BattleCore.BattleController.CanMoveAtDirection(MoveDirection.Forward, _unit))
                             {
                                 return PlayerCommands.MoveForward;
                             }
-                            else if (BattleCore.BattleController.CanMoveAtDirection(MoveDirection.Backward, _unit))
+                            else if (BattleCore.BattleCore.BattleController.CanMoveAtDirection(MoveDirection.Backward, _unit))
                             {
                                 return PlayerCommands.MoveBackward;
                             }

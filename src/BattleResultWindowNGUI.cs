@@ -103,7 +103,7 @@ public class BattleResultWindowNGUI : BaseInterface
             canshowad = false;
 			ButtonWin.SetActive(false);
 			ButtonDefeat.SetActive(true);
-            _enemyFormation.ShowExpIncrease(attackerSquad.Player.IsHuman ? attackerExp.OverAllXp : defenderExp.OverAllXp);
+            _enemyFormation.ShowExpIncrease(attackerSquad.Player.IsHuman ? defenderExp.OverAllXp : attackerExp.OverAllXp);
             _playerFormation.ShowDeadEffect();
         }
 

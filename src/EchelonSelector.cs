@@ -48,10 +48,10 @@ using UnityEngine;
 			/// AI units get no highlights. Units with Cover movement get an empty selection.
 			/// </summary>
 			public void SelectAvailableEchelons(UnitCombatController unit) {
-				if (!BattleCore.BattleController.IsHuman(unit.Side)) { return; }
+				if (!BattleController.IsHuman(unit.Side)) { return; }
 
 				if (_battleController == null) {
-					_battleController = BattleCore.BattleController;
+					_battleController = BattleCore.BattleCore.BattleController;
 				}
 				_selectedEchelons = new Dictionary<EchelonView, PlayerCommands>();
 
@@ -98,7 +98,7 @@ using UnityEngine;
 					if (
 						echelon.Value == PlayerCommands.GetInCover
 						||
-						BattleCore.BattleController.ActiveUnit.Data.MovementType == AbilityData.MovementType.Covered
+						BattleCore.BattleCore.BattleController.ActiveUnit.Data.MovementType == AbilityData.MovementType.Covered
 						) {
 						foreach (var cover in echelon.Key.GetUnusedCovers()) {
 							var tempObject = NGUITools.AddChild(_coverMarksPanel.gameObject,_coverSelectionPrefab);
@@ -106,8 +106,8 @@ using UnityEngine;
 							// Projects through the battle camera's viewport into the UI camera so
 							// the NGUI marker sits over the cover. z is zeroed onto the panel
 							// plane.
-							var pos = BattleCore.BattleCamera.WorldToViewportPoint(cover.CoverIndicatorPosition.position);
-							pos = BattleCore.UiCamera.GetComponent<Camera>().ViewportToWorldPoint(pos);
+							var pos = BattleCore.BattleCore.BattleCamera.WorldToViewportPoint(cover.CoverIndicatorPosition.position);
+							pos = BattleCore.BattleCore.UiCamera.GetComponent<Camera>().ViewportToWorldPoint(pos);
 							pos.z = 0;
 							
 							tempObject.transform.position = pos;

@@ -158,7 +158,7 @@ using UnityEngine;
 
 		public CoverView SpawnCover(int num, string name) {
 
-			var barricadePrefab = BattleCore.ResourceLoader.LoadOriginal(OriginalType.Barricades, name);
+			var barricadePrefab = ResourceLoader.LoadOriginal(OriginalType.Barricades, name);
 			var pos = Vector3.zero;
 			
 			// Only slots 0 to 2 take a cover. Other numbers return null.

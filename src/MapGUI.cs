@@ -142,10 +142,33 @@ public class MapGUI : MonoBehaviour
         _questBubble.SetActive(status);
     }
 
-    /// <summary>Opens the station's journal.</summary>
+    /// <summary>
+    /// Opens the point's station: with the human player's selected squad standing there, the
+    /// station window on its squads (where their formation is set); otherwise the station's paper
+    /// journal. The station frame hides its button meanwhile.
+    /// </summary>
     public void OpenJournal(MapPoint point)
     {
-        Debug.LogWarning("The station journal is not in the build yet: " + point.SysName);
+        StationFrameGui.SetMode(StationFrameGui.ViewMode.NoButtons);
+        var squad = MapCore.Map.SelectedSquad;
+        if (squad != null && squad.CurrentPoint == point)
+        {
+            MapCore.InterfaceManager.ShowInterface<StationWindowNGUI>(false).Initialize(point, Constants.JournalTabIcons[JournalTab.Units]);
+        }
+        else
+        {
+            MapCore.InterfaceManager.ShowInterface<UIStationJournal>(false).Show(point.GetStation());
+        }
+    }
+
+    /// <summary>
+    /// Opens the bunker, the human player's station at point 208, on its squads, where the cards'
+    /// units join the garrison or a squad.
+    /// </summary>
+    public void OpenBunker()
+    {
+        StationFrameGui.SetMode(StationFrameGui.ViewMode.NoButtons);
+        MapCore.InterfaceManager.ShowInterface<StationWindowNGUI>(false).Initialize(MapCore.Map.GetPoint(208), Constants.JournalTabIcons[JournalTab.Units]);
     }
 
     /// <summary>Opens the diplomacy page of the faction.</summary>

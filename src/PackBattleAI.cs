@@ -63,7 +63,7 @@ public class PackBattleAI : BasicBattleAI
     private void DelegadeNewPackMaster()
     {
         UnitBattleSide packSide = _unit.Side;
-        var all = BattleCore.BattleController.Units.Where(x => x.Data.IsAlive && x.Side == packSide).ToList();
+        var all = BattleCore.BattleCore.BattleController.Units.Where(x => x.Data.IsAlive && x.Side == packSide).ToList();
         if(all.Count < 1)
         {
             PackMaster = _unit;

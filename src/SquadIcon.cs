@@ -69,11 +69,11 @@ public class SquadIcon : ControlledUIObject
 		if (_squad != null)
 			_squadIcon.spriteName = GlobalSettings.CreateSquadFactionIconName(_squad.Player.Faction);
 
-		// Only the Normal squad type keeps a white backing. Every other type takes the serialized
-		// garrison color.
+		// A name without a squad yet and the Normal squad type keep a white backing. Every other
+		// type takes the serialized garrison color.
 		if (_squadBack != null)
 		{
-			if (_squad.SquadType == SquadType.Normal)
+			if (_squad == null || _squad.SquadType == SquadType.Normal)
 				_squadBack.color = Color.white;
 			else
 				_squadBack.color = _garissonColor;

@@ -46,8 +46,8 @@ public class StatusBarController : MonoBehaviour
             GameObject statusBarsParent = GameObject.FindGameObjectWithTag("StatusBarsUIParent");
             GameObject instance = NGUITools.AddChild(statusBarsParent, _unitStatusBarPrefab.gameObject);
             _unitStatusBar = instance.GetComponent<UnitStatusBar>();
-            _uiCamera = BattleCore.UiCamera.GetComponent<Camera>();
-            _gameCamera = BattleCore.BattleCamera;
+            _uiCamera = BattleCore.BattleCore.UiCamera.GetComponent<Camera>();
+            _gameCamera = BattleCore.BattleCore.BattleCamera;
 
             if (_unitStatusBar != null && _uiCamera != null && _gameCamera != null && _barPositionTransform != null)
             {

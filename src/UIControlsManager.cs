@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 
 /// <summary>
@@ -33,8 +34,84 @@ public static class UIControlsManager
                 buttons.First(x => x.name == "_giveMoneyButton").onClick.Add(new EventDelegate(factionInfo, "OnButtonMoneyPush"));
                 buttons.First(x => x.name == "_warButton").onClick.Add(new EventDelegate(factionInfo, "OnWarButtonPush"));
             }
+            BuildStationPage(prefab);
             Prefabs[type] = prefab;
         }
         return prefab;
+    }
+
+    /// <summary>
+    /// What the station journal's page prefabs hold beyond their serialized fields: their buttons
+    /// wired to their handlers, tappable ability slots, selectors on the squad icons, and as many
+    /// squad icons and unit avatars as the pages lay out.
+    /// </summary>
+    private static void BuildStationPage(MonoBehaviour prefab)
+    {
+        if (prefab is UIPageStationBuildings)
+        {
+            AddClick(prefab, "_nextButton", "ShowNextPage");
+            AddClick(prefab, "_prevButton", "ShowPrevPage");
+        }
+        else if (prefab is UIPageBuildingInfo)
+        {
+            AddClick(prefab, "_buildButton", "OnBuildClick");
+        }
+        else if (prefab is UIPageConstructedBuildingInfo)
+        {
+            AddClick(prefab, "_confirmButton", "ConfirmConstuctAction");
+            AddClick(prefab, "_stopButton", "ConfurmStopAction");
+        }
+        else if (prefab is UIPageStationUnits)
+        {
+            // An icon for the garrison and each squad name, and a full squad's avatars.
+            AddClick(prefab, "_nextButton", "NextPage");
+            AddClick(prefab, "_prevButton", "PrevPage");
+            foreach (var icon in FillList<SquadIcon>(prefab, "_squadIcons", Constants.MaxAssaultSquadPerPlayer + 1))
+            {
+                icon.gameObject.AddComponent<UISelector>();
+            }
+            FillList<UnitAvatar>(prefab, "_unitsInSelectedSquad", Constants.MaxSquadCapacity);
+        }
+        else if (prefab is UIPageStationSquads)
+        {
+            // A row for the garrison and each squad name, with a full squad's avatars.
+            int rows = Constants.MaxAssaultSquadPerPlayer + 1;
+            FillList<SquadIcon>(prefab, "_squadIcons", rows);
+            FillList<UILabel>(prefab, "_squadNames", rows);
+            FillList<UnitAvatar>(prefab, "_units", rows * Constants.MaxSquadCapacity);
+        }
+        else if (prefab is UIPageUnitInfo)
+        {
+            AddClick(prefab, "_actionButton", "ActionButtonClick");
+        }
+        else if (prefab is UIPageUnitAbilities)
+        {
+            // The debug slots are shown only while testing abilities.
+            foreach (var item in prefab.GetComponentsInChildren<UIAbilityItem>(true))
+            {
+                item.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(item.GetComponent<UISelector>(), "Select"));
+                item.gameObject.SetActive(!item.name.StartsWith("_debugAbilities"));
+            }
+        }
+    }
+
+    /// <summary>The page's button of that field name calls the handler.</summary>
+    private static void AddClick(MonoBehaviour page, string button, string handler)
+    {
+        page.GetComponentsInChildren<UIButton>(true).First(x => x.name == button).onClick.Add(new EventDelegate(page, handler));
+    }
+
+    /// <summary>The page's list of that field name gets copies of its first item up to count.</summary>
+    private static List<T> FillList<T>(MonoBehaviour page, string field, int count) where T : Component
+    {
+        var list = (List<T>)page.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(page);
+        while (list.Count < count)
+        {
+            var copy = (GameObject)UnityEngine.Object.Instantiate(list[0].gameObject);
+            copy.name = field + list.Count;
+            copy.transform.SetParent(list[0].transform.parent, false);
+            list.Add(copy.GetComponent<T>());
+        }
+        return list;
     }
 }

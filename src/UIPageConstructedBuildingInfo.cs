@@ -206,6 +206,7 @@ public class UIPageConstructedBuildingInfo :
         // disabled and the error texts cleared.
         if(ContextArg2.Owner == MapCore.Map.HumanPlayer)
         {
+            _stopButtonLabel.text = GlobalSettings.Localization.LocalizeString(building.StopedByPlayer ? "ui_button_resume" : "ui_button_stop");
 
             // Both branches write the same button, so if both actions are listed the later one
             // sets label and colours.
@@ -264,16 +265,43 @@ public class UIPageConstructedBuildingInfo :
         }
     }
 
+    /// <summary>
+    /// Stops the building's production, or resumes it.
+    /// </summary>
     public void ConfurmStopAction()
     {
+        ContextArg2.SetProductionStatus(_building, !_building.StopedByPlayer);
+        if (ActionConfirmed != null)
+            ActionConfirmed(null);
     }
 
+    /// <summary>
+    /// The confirm button asks before it acts (the last action listed is the one it shows).
+    /// </summary>
     public void ConfirmConstuctAction()
     {
+        WaitForConfurm(ContextArg3.Last());
     }
 
+    /// <summary>
+    /// Buttons are "no" then "yes"; "yes" demolishes the building (its cost is lost) and raises
+    /// ActionConfirmed.
+    /// </summary>
     public void WaitForConfurm(BuildingActionDefinition action)
     {
+        var window = MapCore.InterfaceManager.ShowInterface<DialogWindowNGUI>(false);
+        string confurmString = GlobalSettings.Localization.LocalizeString("ui-yes");
+        window.Initialize(string.Empty, GlobalSettings.Localization.LocalizeString("dilog_window_confurm"),
+            GlobalSettings.Localization.LocalizeString("ui-no"), confurmString);
+        window.OnButtonClick += confurmation =>
+        {
+            if (confurmation != confurmString)
+                return;
+            if (action.Action == BuildingAction.Demolish)
+                ContextArg2.DestroyBuilding(_building, true);
+            if (ActionConfirmed != null)
+                ActionConfirmed(action);
+        };
     }
 
     public override void Cleanup()

@@ -39,6 +39,7 @@ public class UIPageStationBuildings : UIPaperPage<Station>
             if (i < station.Buildings.Count)
             {
                 var building = station.Buildings[i];
+                _slots[i].PushContext(building, _buildingSelectionGroup);
 
                 // There is one progress widget, so with several unfinished buildings the last one
                 // pushed is the one shown.
@@ -93,6 +94,7 @@ public class UIPageStationBuildings : UIPaperPage<Station>
             if (i < itemsToShow.Count)
             {
                 _listItems[i].gameObject.SetActive(true);
+                _listItems[i].PushContext(itemsToShow[i], _buildingSelectionGroup);
             }
             else
             {
@@ -119,19 +121,37 @@ public class UIPageStationBuildings : UIPaperPage<Station>
 
     public void OnSelectionChanged(UISelector selector)
     {
+        var slot = selector.GetComponent<UIBuildingSlot>();
+        var item = selector.GetComponent<UIBuildingListItem>();
+        if (slot != null)
+            ShowConstructedBuilding(slot.Building);
+        else if (item != null)
+            ShowBuildingToConstruct(item.Context);
+        else
+            ShowProgressBuilding(_buildingProgress.Building);
     }
 
+    /// <summary>
+    /// A building on the station offers demolition; an outpost cannot be demolished.
+    /// </summary>
     public void ShowConstructedBuilding(Building building)
     {
+        var demolish = new BuildingActionDefinition { Action = BuildingAction.Demolish };
+        if (building.Original.IsForpost())
+            demolish.Constraints.Add("building-error-forpost");
+        if (ConstructedBuildingSelected != null)
+            ConstructedBuildingSelected(building, new List<BuildingActionDefinition> { demolish });
     }
 
     public void ShowBuildingToConstruct(BuildingOriginalData building)
     {
+        if (UnConstructedBuildingSelected != null)
+            UnConstructedBuildingSelected(building, new BuildingActionDefinition { Action = BuildingAction.Constuct });
     }
 
     public void ShowProgressBuilding(Building building)
     {
-
+        ShowConstructedBuilding(building);
     }
 
     public override void Cleanup()

@@ -23,6 +23,14 @@ public class UIPaperBuildingInfo : UIPaperControl<BuildingOriginalData, Building
 
     protected override void OnPageShow(UIPaperPage page, string pageTitle)
     {
+        var infoPage = page as UIPageBuildingInfo;
+        if (infoPage != null)
+        {
+            // The journal is open on the selected station.
+            infoPage.ActionConfirmed += OnActionConfurm;
+            infoPage.Initialize(MapCore.Map.SelectedMapPoint.GetStation(), ContextArg1, null);
+        }
+
         var storyPage = page as UIPageBuildingStory;
         if (storyPage != null)
         {

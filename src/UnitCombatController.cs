@@ -42,7 +42,7 @@ public class UnitCombatController
         GameObject instance = new GameObject(unitData.Name);
         View = instance.AddComponent<UnitView>();
         View.Spawn(this);
-        View.transform.parent = BattleCore.BattleController.transform;
+        View.transform.parent = BattleCore.BattleCore.BattleController.transform;
         View.GetComponentInChildren<UnitTouchReciever>().Initialize(this);
         
         // Defenders fill the lower half of the echelons in mirrored order, and attackers fill the
@@ -252,12 +252,12 @@ public class UnitCombatController
 
     public Transform GetRotationTransform()
     {
-        return Side == UnitBattleSide.Defender ? BattleCore.BattleController.AttackerSide : BattleCore.BattleController.DefenderSide;
+        return Side == UnitBattleSide.Defender ? BattleCore.BattleCore.BattleController.AttackerSide : BattleCore.BattleCore.BattleController.DefenderSide;
     }
 
     private Vector3 GetRotationTransformForUnit()
     {
-        return Side == UnitBattleSide.Defender ? BattleCore.BattleController.AttackerSide.position : BattleCore.BattleController.DefenderSide.position;
+        return Side == UnitBattleSide.Defender ? BattleCore.BattleCore.BattleController.AttackerSide.position : BattleCore.BattleCore.BattleController.DefenderSide.position;
     }
 
     public IEnumerator TakeDamage(float damage, Action<bool, bool, bool> onDeath, AbilityData.Source damageSource = AbilityData.Source.None)
@@ -288,7 +288,7 @@ public class UnitCombatController
                 auraAbility.ClearGeivenBuffes();
             }
 
-            yield return BattleCore.BattleController.StartCoroutine(BattleCore.BattleController.HandleUnitDeath(this, Side));
+            yield return BattleCore.BattleCore.BattleController.StartCoroutine(BattleCore.BattleCore.BattleController.HandleUnitDeath(this, Side));
         }
     }
 

@@ -116,7 +116,7 @@ public class UnitView : MonoBehaviour
     {
         UnitController = unit;
 
-        var prefab = BattleCore.ResourceLoader.LoadOriginal(OriginalType.Units, unit.Data.UnitOriginalData.ModelName);
+        var prefab = ResourceLoader.LoadOriginal(OriginalType.Units, unit.Data.UnitOriginalData.ModelName);
         var model = Pool.Pull(prefab, transform);
 
         var mAssigner = model.GetComponent<MaterialAssigner>();
@@ -134,7 +134,7 @@ public class UnitView : MonoBehaviour
             textureNumber = 1;
         }
 
-        var material = BattleCore.ResourceLoader.LoadMaterial(MaterialType.Units, unit.Data.UnitOriginalData.TextureName, textureNumber);
+        var material = ResourceLoader.LoadMaterial(MaterialType.Units, unit.Data.UnitOriginalData.TextureName, textureNumber);
         mAssigner.AssignMaterial(material);
 
         SpawnController = model.GetComponent<SpawnController>();
@@ -163,7 +163,7 @@ public class UnitView : MonoBehaviour
 
         // Lives under the UI camera on the "2D" layer. Update moves it every frame to follow
         // PopupTransform.
-        GUIPopupTransform = NGUITools.AddChild(BattleCore.UiCamera.gameObject).transform;
+        GUIPopupTransform = NGUITools.AddChild(BattleCore.BattleCore.UiCamera.gameObject).transform;
         GUIPopupTransform.gameObject.layer = LayerMask.NameToLayer("2D");
         GUIPopupTransform.name = name + "_guiTransform";
 
@@ -270,7 +270,7 @@ public class UnitView : MonoBehaviour
     {
         if (showStun && _temporaryStun == null)
         {
-            var stun = BattleCore.ResourceLoader.LoadOriginal(EffectType.Other, "StunEffect");
+            var stun = ResourceLoader.LoadOriginal(EffectType.Other, "StunEffect");
             _temporaryStun = Instantiate(stun);
 
             _temporaryStun.transform.parent = transform;
@@ -295,7 +295,7 @@ public class UnitView : MonoBehaviour
         foreach (var a in affectors)
         {
             Debug.LogWarning("stun effect?!");
-            var vEffect = BattleCore.ResourceLoader.LoadOriginal(EffectType.Attack, "StunOnce");
+            var vEffect = ResourceLoader.LoadOriginal(EffectType.Attack, "StunOnce");
             var vEffectInstance = Pool.Instantiate(vEffect, transform);
             vEffectInstance.transform.position = PopupTransform.position;
 
@@ -391,8 +391,8 @@ public class UnitView : MonoBehaviour
     {
         if (GUIPopupTransform != null && PopupTransform != null)
         {
-            var ptr = BattleCore.BattleCamera.WorldToViewportPoint(PopupTransform.position);
-            var ptvp = BattleCore.UiCamera.GetComponent<Camera>().ViewportToWorldPoint(ptr);
+            var ptr = BattleCore.BattleCore.BattleCamera.WorldToViewportPoint(PopupTransform.position);
+            var ptvp = BattleCore.BattleCore.UiCamera.GetComponent<Camera>().ViewportToWorldPoint(ptr);
             ptvp.z = 0;
             GUIPopupTransform.position = ptvp;
         }
@@ -407,14 +407,14 @@ public class UnitView : MonoBehaviour
     /// </summary>
     private void PreLoadEffects()
     {
-        BattleCore.ResourceLoader.LoadOriginal(EffectType.Other, "StunEffect");
+        ResourceLoader.LoadOriginal(EffectType.Other, "StunEffect");
 
         // An empty name falls back to the default effect. "none", in any case and with any spaces
         // around it, leaves _onDamageRecievedEffect null, so RecieveDamage spawns nothing.
         var effect = string.IsNullOrEmpty(UnitController.Data.UnitOriginalData.TakeDamageEffect) ? Constants.DefaultDamageRecievedEffect : UnitController.Data.UnitOriginalData.TakeDamageEffect;
         if (!effect.Trim().ToLower().Equals("none"))
         {
-            _onDamageRecievedEffect = BattleCore.ResourceLoader.LoadOriginal(EffectType.DamageRecieved, effect);
+            _onDamageRecievedEffect = ResourceLoader.LoadOriginal(EffectType.DamageRecieved, effect);
         }
     }
 

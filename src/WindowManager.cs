@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 
 namespace Assets.Scripts.GUIHelpers
@@ -162,10 +163,11 @@ namespace Assets.Scripts.GUIHelpers
             {
                 AddButtons(window, "ButtonClickYes", "ButtonClickLater", "ButtonClickNo");
             }
-            else if (window is UIJournalOverview)
+            else if (window is UIJournalOverview || window is UIStationJournal)
             {
                 // The right and the left sheet, each with its content anchor and two page tabs,
-                // and the stickers as buttons that pick their sections.
+                // and the stickers as buttons that pick their sections (the station journal has
+                // section buttons instead).
                 foreach (var sheetName in new[] { "RightSheet", "LeftSheet" })
                 {
                     var sheet = new GameObject(sheetName);
@@ -179,11 +181,114 @@ namespace Assets.Scripts.GUIHelpers
                 {
                     sticker.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(sticker, "RaiseStickerClicked"));
                 }
+                if (window is UIStationJournal)
+                {
+                    for (int i = 0; i < Enum.GetValues(typeof(JournalTab)).Length; i++)
+                    {
+                        new GameObject("Section" + i, typeof(UIButton), typeof(UIJournalTabButton)).transform.SetParent(window.transform, false);
+                    }
+                }
+            }
+            else if (window is StationWindowNGUI)
+            {
+                BuildStationWindow(window);
+            }
+            else if (window is SquadOverviewWindowNGUI)
+            {
+                AddButtons(window, "OnCloseButtonPush");
+            }
+            else if (window is CardsToSquads)
+            {
+                // A dimmed sprite for each squad name, which puts the card's unit into that squad.
+                var names = Enum.GetValues(typeof(SquadName)).Cast<SquadName>().Where(x => x != SquadName.None).Distinct().ToList();
+                var squads = ((CardsToSquads)window).Squads;
+                for (int i = 0; i < squads.Length && i < names.Count; i++)
+                {
+                    squads[i].spriteName = GlobalSettings.CreateSquadNameIconName(names[i]);
+                    squads[i].alpha = 0.3f;
+                    squads[i].gameObject.AddComponent<DefineSquads>();
+                }
+                AddButtons(window, "onBunkerGarrisonClick", "CloseNotSpace", "CloseWnd");
+            }
+            else if (window is CardsAfterAll)
+            {
+                AddButtons(window, "GoToKazarm", "OnBunkerButtonClick");
+            }
+            else if (window is HealUnitWindow)
+            {
+                var heal = ((HealUnitWindow)window).HealBtn;
+                heal.SetActive(true);
+                heal.AddComponent<UISprite>();
+                heal.AddComponent<UIButton>().onClick.Add(new EventDelegate(window, "HealThisUnit"));
+                AddButtons(window, "OnButtonBackPush");
+            }
+            else if (window.name == "NotEnoughBullets")
+            {
+                var text = new GameObject("_text").AddComponent<UILabel>();
+                text.transform.SetParent(window.transform, false);
+                text.text = GlobalSettings.Localization.LocalizeString("not_enough_bullets");
+                AddButtons(window, "OnButtonBackPush");
             }
             else if (window is QuestOverviewWindowNGUI)
             {
                 window.transform.Find("_questListItemPrefab").gameObject.AddComponent<QuestListItem>();
             }
+        }
+
+        /// <summary>
+        /// The station window's tab buttons are sprites, and its tabs in the editor's order: the
+        /// owner's buildings, the squads, and last the overview, which opens when no tab is asked
+        /// for. Each tab's panel is a prefab kept in the window; the building tab's slots, list rows
+        /// and building card buttons act on the tab.
+        /// </summary>
+        private static void BuildStationWindow(BaseInterface window)
+        {
+            foreach (var button in window.GetComponentsInChildren<UIButton>(true))
+            {
+                button.gameObject.AddComponent<UISprite>();
+            }
+
+            var buildingTab = StationPanel<BuildingTabNGUI>(window);
+            foreach (var slot in buildingTab.GetComponentsInChildren<UIBuildingSlot>(true))
+            {
+                var click = new EventDelegate(buildingTab, "OnConstructedBuildingClick");
+                click.parameters[0] = new EventDelegate.Parameter(slot);
+                slot.gameObject.AddComponent<UIButton>().onClick.Add(click);
+            }
+            // The list's row prefab is an asset of its own, not a part of the tab.
+            var rowPrefab = buildingTab.GetComponentInChildren<BuildListNGUI>(true).transform.Find("_itemPrefab");
+            rowPrefab.gameObject.AddComponent<UIBuildingListItem>();
+            rowPrefab.SetParent(window.transform, false);
+            var info = buildingTab.GetComponentInChildren<UIPageBuildingInfo>(true);
+            info.transform.Find("_buildButton").GetComponent<UIButton>().onClick.Add(new EventDelegate(buildingTab, "OnBuildClick"));
+            info.transform.Find("_demolishButton").GetComponent<UIButton>().onClick.Add(new EventDelegate(buildingTab, "OnDemolishClick"));
+            info.transform.Find("_stopButton").GetComponent<UIButton>().onClick.Add(new EventDelegate(buildingTab, "SwitchProduction"));
+
+            var tabs = (List<JournalWindowNGUI.TabSettings>)typeof(JournalWindowNGUI)
+                .GetField("_tabs", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(window);
+            tabs.Add(StationTab(JournalTab.Buildings, "station-window-buildings", buildingTab, true));
+            tabs.Add(StationTab(JournalTab.Units, "station-window-squads", StationPanel<StationSquadOverview>(window), false));
+            tabs.Add(StationTab(JournalTab.Overview, "station-window-overview", StationPanel<StationOverviewTabNGUI>(window), false));
+        }
+
+        private static T StationPanel<T>(BaseInterface window) where T : Component
+        {
+            var panel = (T)Resources.Load("UI/Station/" + typeof(T).Name, typeof(T));
+            panel.transform.SetParent(window.transform, false);
+            return panel;
+        }
+
+        private static JournalWindowNGUI.TabSettings StationTab(JournalTab tab, string localKey, Component panel, bool reqStation)
+        {
+            return new JournalWindowNGUI.TabSettings
+            {
+                Icon = Constants.JournalTabIcons[tab],
+                Prefix = Constants.JournalTabIcons[tab],
+                LocalKey = localKey,
+                Pannel = panel.gameObject,
+                ReqStation = reqStation,
+                SetTitle = true
+            };
         }
 
         /// <summary>A button a handler, named after it.</summary>

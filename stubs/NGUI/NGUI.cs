@@ -279,6 +279,15 @@ public class TweenAlpha : UITweener
 
 public static class NGUITools
 {
+    /// <summary>A new empty child of the parent, on the parent's layer.</summary>
+    public static GameObject AddChild(GameObject parent)
+    {
+        var go = new GameObject("GameObject");
+        go.transform.SetParent(parent.transform, false);
+        go.layer = parent.layer;
+        return go;
+    }
+
     /// <summary>A copy of the prefab under the parent, at its origin, named as the prefab.</summary>
     public static GameObject AddChild(GameObject parent, GameObject prefab)
     {

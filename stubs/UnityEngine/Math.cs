@@ -46,6 +46,7 @@ namespace UnityEngine
             set { if (i == 0) x = value; else if (i == 1) y = value; else z = value; }
         }
         public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
+        public static Vector3 Normalize(Vector3 v) { return v.normalized; }
         public static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
         public static Vector3 Cross(Vector3 a, Vector3 b)
         {

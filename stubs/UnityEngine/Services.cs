@@ -253,6 +253,8 @@ namespace UnityEngine
     public class ParticleEmitter : Component
     {
         public bool emit;
+        public int particleCount { get; private set; }
+        public void ClearParticles() { particleCount = 0; }
     }
 
     /// <summary>A clip that the art would hold: here a placeholder of a fixed length.</summary>

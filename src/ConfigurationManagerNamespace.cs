@@ -1,0 +1,6 @@
+/// <summary>
+/// The configuration namespace, which the battle's turn queue names in its usings.
+/// </summary>
+namespace ConfigurationManager
+{
+}
