@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 
 /// <summary>
-/// The map's interface: the turn and the human player's resources, the end-turn and menu buttons,
+/// The map's interface: the turn and the human player's resources, the end-turn, menu, journal and help buttons,
 /// the selected station's frame, the order indicator, the quest bubble, and the map's views
 /// brought up to date when squads, points or relations change.
 /// </summary>
@@ -23,6 +23,10 @@ public class MapGUI : MonoBehaviour
     [SerializeField]
     private UIButton _menuButton;
     [SerializeField]
+    private UIButton _journalButton;
+    [SerializeField]
+    private UIButton _helpButton;
+    [SerializeField]
     private GameObject _questBubble;
     [SerializeField]
     private UIQuestPanel _questPanel;
@@ -36,6 +40,8 @@ public class MapGUI : MonoBehaviour
     {
         _endTurnButton.onClick.Add(new EventDelegate(this, "EndTurn"));
         _menuButton.onClick.Add(new EventDelegate(this, "OpenMenu"));
+        _journalButton.onClick.Add(new EventDelegate(this, "OpenEmpireJournal"));
+        _helpButton.onClick.Add(new EventDelegate(this, "OpenHelp"));
     }
 
     void Update()
@@ -62,6 +68,26 @@ public class MapGUI : MonoBehaviour
         if (!MapCore.InterfaceManager.InterfaceOpened)
         {
             MapCore.InterfaceManager.ShowInterface<MapMenuNGUI>(false);
+        }
+    }
+
+    /// <summary>Opens the empire journal on its overview.</summary>
+    public void OpenEmpireJournal()
+    {
+        if (!MapCore.InterfaceManager.InterfaceOpened)
+        {
+            StationFrameGui.SetMode(StationFrameGui.ViewMode.NoButtons);
+            MapCore.InterfaceManager.ShowInterface<UIJournalOverview>(false).SelectTab(JournalTabType.EmpireOverview);
+        }
+    }
+
+    /// <summary>Opens the help window on its map page, the notebook of stations and squads.</summary>
+    public void OpenHelp()
+    {
+        if (!MapCore.InterfaceManager.InterfaceOpened)
+        {
+            StationFrameGui.SetMode(StationFrameGui.ViewMode.NoButtons);
+            MapCore.InterfaceManager.ShowInterface<GlobalHelpNGUI>(false).Initialize();
         }
     }
 

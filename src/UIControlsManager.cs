@@ -41,9 +41,9 @@ public static class UIControlsManager
     }
 
     /// <summary>
-    /// What the station journal's page prefabs hold beyond their serialized fields: their buttons
-    /// wired to their handlers, tappable ability slots, selectors on the squad icons, and as many
-    /// squad icons and unit avatars as the pages lay out.
+    /// What the journals' page prefabs hold beyond their serialized fields: their buttons wired to
+    /// their handlers, tappable ability slots and list rows, selectors on the squad icons, and as
+    /// many squad icons and unit avatars as the pages lay out.
     /// </summary>
     private static void BuildStationPage(MonoBehaviour prefab)
     {
@@ -79,6 +79,18 @@ public static class UIControlsManager
             FillList<SquadIcon>(prefab, "_squadIcons", rows);
             FillList<UILabel>(prefab, "_squadNames", rows);
             FillList<UnitAvatar>(prefab, "_units", rows * Constants.MaxSquadCapacity);
+        }
+        else if (prefab is UIPageStationList || prefab is UIEmpirePageSquads || prefab is UIPageQuestsList)
+        {
+            // The empire's lists page through, and a tap on a station's or squad's row selects it.
+            AddClick(prefab, "_nextButton", "ShowNextPage");
+            AddClick(prefab, "_prevButton", "ShowPrevPage");
+            var rows = prefab.GetComponentsInChildren<StationListItem>(true).Select(x => x.UiSelector)
+                .Concat(prefab.GetComponentsInChildren<UIEmpireSingleSquadItem>(true).Select(x => x.UiSelector));
+            foreach (var selector in rows)
+            {
+                selector.transform.parent.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(selector, "Select"));
+            }
         }
         else if (prefab is UIPageUnitInfo)
         {

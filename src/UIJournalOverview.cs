@@ -3,8 +3,8 @@ using System.Linq;
 using UnityEngine;
 
 /// <summary>
-/// The empire journal: two sheets with sections picked by stickers (the factions with their
-/// diplomacy, the quests). At most one section is open at a time.
+/// The empire journal: two sheets with sections picked by stickers (the empire's overview
+/// with its stations and squads, the factions with their diplomacy, the quests). At most one section is open at a time.
 /// </summary>
 public class UIJournalOverview : BaseInterface
 {
@@ -13,6 +13,7 @@ public class UIJournalOverview : BaseInterface
 
     private static readonly List<JournalTabType> Sections = new List<JournalTabType>
     {
+        JournalTabType.EmpireOverview,
         JournalTabType.Factions,
         JournalTabType.Quests
     };
@@ -84,6 +85,10 @@ public class UIJournalOverview : BaseInterface
     {
         switch (tab)
         {
+            case JournalTabType.EmpireOverview:
+                var overview = new UIJournalTabEmpireOverview(_left, _right);
+                overview.Initialize(SectionContext);
+                return overview;
             case JournalTabType.Factions:
                 var factions = new UIJournalTabFactions(_left, _right);
                 factions.Initialize(SectionContext);

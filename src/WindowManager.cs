@@ -193,6 +193,23 @@ namespace Assets.Scripts.GUIHelpers
             {
                 BuildStationWindow(window);
             }
+            else if (window is GlobalHelpNGUI)
+            {
+                // One tab, named by a label, the map page: the notebook, its station rows and its
+                // squad rows tapped.
+                foreach (var button in window.GetComponentsInChildren<UIButton>(true))
+                {
+                    button.gameObject.AddComponent<UILabel>();
+                }
+                var page = (GlobalHelpMapUI)Resources.Load("UI/Help/GlobalHelpMapUI", typeof(GlobalHelpMapUI));
+                page.transform.SetParent(window.transform, false);
+                page.GetComponentInChildren<NotebookFactionOverview>(true).transform.Find("_stationInfoOriginal").gameObject.AddComponent<NotebookStationItem>();
+                foreach (var row in page.GetComponentsInChildren<NotebookSquadItem>(true))
+                {
+                    row.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(row, "VisitStation"));
+                }
+                Tabs(window).Add(new JournalWindowNGUI.TabSettings { LocalKey = "help-map-ui", Prefix = "MapUI", Pannel = page.gameObject, SetTitle = true });
+            }
             else if (window is SquadOverviewWindowNGUI)
             {
                 AddButtons(window, "OnCloseButtonPush");
@@ -264,11 +281,17 @@ namespace Assets.Scripts.GUIHelpers
             info.transform.Find("_demolishButton").GetComponent<UIButton>().onClick.Add(new EventDelegate(buildingTab, "OnDemolishClick"));
             info.transform.Find("_stopButton").GetComponent<UIButton>().onClick.Add(new EventDelegate(buildingTab, "SwitchProduction"));
 
-            var tabs = (List<JournalWindowNGUI.TabSettings>)typeof(JournalWindowNGUI)
-                .GetField("_tabs", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(window);
+            var tabs = Tabs(window);
             tabs.Add(StationTab(JournalTab.Buildings, "station-window-buildings", buildingTab, true));
             tabs.Add(StationTab(JournalTab.Units, "station-window-squads", StationPanel<StationSquadOverview>(window), false));
             tabs.Add(StationTab(JournalTab.Overview, "station-window-overview", StationPanel<StationOverviewTabNGUI>(window), false));
+        }
+
+        /// <summary>A journal window's tab settings, which its prefab holds.</summary>
+        private static List<JournalWindowNGUI.TabSettings> Tabs(BaseInterface window)
+        {
+            return (List<JournalWindowNGUI.TabSettings>)typeof(JournalWindowNGUI)
+                .GetField("_tabs", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(window);
         }
 
         private static T StationPanel<T>(BaseInterface window) where T : Component
