@@ -120,6 +120,10 @@ public class BattleResultWindowNGUI : BaseInterface
         {
             MapCore.Map.SetWinBonus();
         }
+        if (canshowad)
+        {
+            StartCoroutine(ShowAd());
+        }
         if (MenuLoader.CampaignIndex==1)
         {
             GlobalTutorial.step9softlock = true;

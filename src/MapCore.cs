@@ -48,6 +48,7 @@ public class MapCore : MonoBehaviour
         MapCamera = camera.gameObject.AddComponent<MapCameraControlls>();
         Map = Part<Map>("Map");
         InterfaceManager = Part<WindowManager>("Interfaces");
+        Part<UniRateCustom>("UniRateCustom");
 
         MapPointTemplate = Template<MapPoint>();
         StationViewTemplate = Template<StationView>();

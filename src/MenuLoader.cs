@@ -33,6 +33,18 @@ public class MenuLoader : MonoBehaviour
         _tutorialButton.onClick.Add(new EventDelegate(this, "StartTutorial"));
         _campaignButton.onClick.Add(new EventDelegate(this, "StartCampaign"));
         _loadButton.onClick.Add(new EventDelegate(this, "OpenLoadMenu"));
+
+        // The hidden technical panel: its label, and a button for each of its resets.
+        var tech = new GameObject("tech_info");
+        tech.transform.SetParent(transform, false);
+        tech.AddComponent<UILabel>();
+        var info = tech.AddComponent<tech_info>();
+        foreach (var handler in new[] { "ChangeID", "ClearTutorialSaves", "ClearSaves", "ClearCards" })
+        {
+            var button = new GameObject(handler);
+            button.transform.SetParent(tech.transform, false);
+            button.AddComponent<UIButton>().onClick.Add(new EventDelegate(info, handler));
+        }
     }
 
     public void StartTutorial()

@@ -15,6 +15,8 @@ public class UniRateCustom : MonoBehaviour
             UniRate.Instance.applicationBundleID = "com.zalsatec.metro2033";
             UniRate.Instance.marketPackageName = "com.zalsatec.metro2033";
         }
+        // The plug-in's prompt is the game's own rating window.
+        UniRate.Instance.Prompt = () => MapCore.InterfaceManager.ShowInterface<RateWindowNGUI>(false);
     }
 
     private void Update()

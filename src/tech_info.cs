@@ -27,6 +27,7 @@ public class tech_info : MonoBehaviour {
 		PersistXMLSerializer.Erase<SaveData>(Constants.AutoSaveSlot);
 		PersistXMLSerializer.Erase<SaveData>(Constants.NextDaySlot);
 		PersistXMLSerializer.Erase<SaveData>(4);
+		PersistXMLSerializer.Erase<SaveData>(3);
 		PersistXMLSerializer.Erase<SaveData>(2);
 
 		// TutorialComplete is reset to 0 together with the save slots.

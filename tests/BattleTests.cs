@@ -135,8 +135,10 @@ namespace Tests
             Assert.All(guards.Units, x => Assert.True(x.IsAlive));
             Assert.All(guards.Units, x => Assert.True(x.XmlData.Exp > 0));
 
+            int ads = AdController.ShownCount;
             Click("MapCore/Interfaces/BattleResultWindowNGUI/ButtonWin");
             _console.Execute("wait 5");
+            Assert.Equal(ads + 1, AdController.ShownCount);
             Assert.DoesNotContain(MapCore.Map.Squads, x => x.Index == rats.Index);
             Assert.Equal(Faction.Hanse, guards.CurrentStation.Owner.Faction);
             Assert.True(MapCore.Map.HumanPlayer.Resources.Money >= money + BattleController.bulletaformatch);

@@ -1,6 +1,7 @@
 // Stand-in for the app-rating plug-in (UniRate): it records what the game asks of it; "open the
 // rate page" opens the store page through Application.OpenURL, which only records the address.
-// There is no network here, so the "if network available" prompts show nothing.
+// "Rate if network available" shows nothing (there is no network here); the prompt the plug-in
+// would show natively is handed to what the game sets in Prompt.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -13,6 +14,8 @@ public class UniRate
     public string marketPackageName = "";
     /// <summary>The calls the game made, by name.</summary>
     public readonly List<string> Calls = new List<string>();
+    /// <summary>The game's own rating prompt, shown instead of the native one.</summary>
+    public System.Action Prompt;
 
     public void OpenRatePage()
     {
@@ -22,5 +25,9 @@ public class UniRate
 
     public void RateIfNetworkAvailable() { Calls.Add("RateIfNetworkAvailable"); }
 
-    public void PromptIfNetworkAvailable() { Calls.Add("PromptIfNetworkAvailable"); }
+    public void PromptIfNetworkAvailable()
+    {
+        Calls.Add("PromptIfNetworkAvailable");
+        if (Prompt != null) Prompt();
+    }
 }
