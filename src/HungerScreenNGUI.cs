@@ -32,7 +32,7 @@ public class HungerScreenNGUI : BaseInterface
             MapCore.Map.DeselectSquad();
         }
 
-        MapCore.Map.SelectMapPoint(_station.Position);
+        MapCore.Map.StartCoroutine(MapCore.Map.OnlySelectMapPoint(_station.Position, true));
         OnClose();
     }
 }

@@ -52,6 +52,7 @@ public class SquadView : PoolComponent
             {
                 this._icon = squadIcon;
                 squadIcon.Initialize(Squad);
+                squadIcon.OnIconClick = x => MapCore.Map.SelectSquad(x);
                 // Vector3.back is negative z, so the icon sits 3 units in front of the squad
                 // sprite.
                 squadIcon.transform.localPosition = Vector3.back * 3.0f;

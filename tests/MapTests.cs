@@ -177,12 +177,44 @@ namespace Tests
         public void Hunger_ScreenOpensForTheStarvingStation()
         {
             NewGame(2);
+            Click("MapCore/Map/depot");
             MapCore.Map.HumanPlayer.Resources.Food = -50;
             Click("MapCore/Map/MapGui/_endTurnButton");
             _console.Execute("wait 4");
 
             Assert.NotNull(MapCore.InterfaceManager.GetInterface<HungerScreenNGUI>());
-            Assert.Contains("_hungerStation label \"Hunger at", _console.Look());
+            Assert.Contains("_hungerStation label \"Hunger at Market!\"", _console.Look());
+
+            Click("MapCore/Interfaces/HungerScreenNGUI/OnCentrate");
+            _console.Execute("wait 2");
+            Assert.False(MapCore.InterfaceManager.InterfaceOpened);
+            Assert.Equal("market", MapCore.Map.SelectedMapPoint.SysName);
+            Assert.Contains("StationFrameGui/_stationName label \"Market\"", _console.Look());
+        }
+
+        /// <summary>Each of two squads is chosen by a tap on its icon and sent on.</summary>
+        [Fact]
+        public void SquadIcons_ChooseBetweenTwoSquads()
+        {
+            NewGame(1);
+            const string journal = "MapCore/Interfaces/UIStationJournal";
+            foreach (var path in new[] { "MapCore/Map/market", "MapCore/Map/market", journal + "/Section1",
+                journal + "/LeftSheet/Content/UIPageStationUnits(Clone)/_unitsToHire0", journal + "/RightSheet/Content/UIPageUnitInfo(Clone)/_actionButton" })
+                Click(path);
+            CloseWindows();
+            Squad guards = Squad(Faction.Station, "depot"), hired = MapCore.Map.HumanPlayer.Squads.Single(x => x != guards && x.Movable);
+
+            foreach (var pair in new[] { new { Squad = hired, To = "depot" }, new { Squad = guards, To = "market" } })
+            {
+                var icon = pair.Squad.SquadView.GetComponentInChildren<SquadIconView>();
+                Click("MapCore/Map/" + pair.Squad.SquadView.name + "/" + icon.name);
+                Assert.Same(pair.Squad, MapCore.Map.SelectedSquad);
+                Click("MapCore/Map/" + pair.To);
+                Click("MapCore/Map/MapGui/IndicatorGui/_actionButton");
+                _console.Execute("wait 2");
+                Assert.Equal(pair.To, pair.Squad.CurrentPoint.SysName);
+            }
+            Assert.Empty(Engine.Errors);
         }
 
         [Fact]
