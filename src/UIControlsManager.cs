@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using Assets.Scripts.GUIHelpers;
 using UnityEngine;
 
 /// <summary>
@@ -96,8 +97,16 @@ public static class UIControlsManager
         {
             AddClick(prefab, "_actionButton", "ActionButtonClick");
         }
+        else if (prefab is UIPageFactionList)
+        {
+            // Its rows are copies of the item prefab, each added to allitems.
+            FillList<UIFactionItem>(prefab, "allitems", 0);
+            WindowManager.KeepAsPrefab(prefab.GetComponentInChildren<UIFactionItem>(true));
+        }
         else if (prefab is UIPageUnitAbilities)
         {
+            // Five rows for an ability's added effects; the view shows as many as the ability has.
+            FillList<UIAbilityAdditionalEffect>(prefab.GetComponentInChildren<UIAbilityView>(true), "_additionalEffects", 5);
             // The debug slots are shown only while testing abilities.
             foreach (var item in prefab.GetComponentsInChildren<UIAbilityItem>(true))
             {
@@ -113,15 +122,22 @@ public static class UIControlsManager
         page.GetComponentsInChildren<UIButton>(true).First(x => x.name == button).onClick.Add(new EventDelegate(page, handler));
     }
 
-    /// <summary>The page's list of that field name gets copies of its first item up to count.</summary>
-    private static List<T> FillList<T>(MonoBehaviour page, string field, int count) where T : Component
+    /// <summary>
+    /// The page's list of that field name holds count items: copies of its first item (a new child
+    /// carrying T while it is empty) are added, and the items beyond count are destroyed.
+    /// </summary>
+    public static List<T> FillList<T>(MonoBehaviour page, string field, int count) where T : Component
     {
-        var list = (List<T>)page.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(page);
+        var list = (List<T>)page.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(page);
+        for (; list.Count > count; list.RemoveAt(count))
+        {
+            UnityEngine.Object.DestroyImmediate(list[count].gameObject);
+        }
         while (list.Count < count)
         {
-            var copy = (GameObject)UnityEngine.Object.Instantiate(list[0].gameObject);
+            var copy = list.Count == 0 ? new GameObject(field, typeof(T)) : (GameObject)UnityEngine.Object.Instantiate(list[0].gameObject);
             copy.name = field + list.Count;
-            copy.transform.SetParent(list[0].transform.parent, false);
+            copy.transform.SetParent(list.Count == 0 ? page.transform : list[0].transform.parent, false);
             list.Add(copy.GetComponent<T>());
         }
         return list;

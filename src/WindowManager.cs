@@ -111,7 +111,12 @@ namespace Assets.Scripts.GUIHelpers
             }
             else if (window is SaveMenuNGUI)
             {
+                UIControlsManager.FillList<UILabel>(window, "_saveLabels", Constants.SaveSlotCount);
                 AddButtons(window, "SaveToSlot1", "SaveToSlot2", "SaveToSlot3");
+            }
+            else if (window is DialogWindowNGUI)
+            {
+                KeepAsPrefab(((DialogWindowNGUI)window).ButtonPrefab);
             }
             else if (window is MapMenuNGUI)
             {
@@ -312,6 +317,18 @@ namespace Assets.Scripts.GUIHelpers
                 ReqStation = reqStation,
                 SetTitle = true
             };
+        }
+
+        /// <summary>
+        /// A template that the code copies is a prefab, out of the scene: kept in an inactive holder
+        /// beside it, it shows nothing, and its copies come out active.
+        /// </summary>
+        public static void KeepAsPrefab(Component template)
+        {
+            var holder = new GameObject("_prefabs");
+            holder.SetActive(false);
+            holder.transform.SetParent(template.transform.parent, false);
+            template.transform.SetParent(holder.transform, false);
         }
 
         /// <summary>A button a handler, named after it.</summary>

@@ -59,8 +59,10 @@ namespace UnityEngine
         private static GameObject CopyTree(GameObject source, Transform parent, Dictionary<object, object> map, List<KeyValuePair<Component, Component>> pairs)
         {
             var copy = new GameObject(source.name) { tag = source.tag, layer = source.layer };
-            // A placeholder prefab is inactive only because it is an asset; its copies are active.
-            copy.SetActiveSilently(source.activeSelf || source.IsPrefab);
+            // A placeholder prefab is inactive only because it is an asset: a copy of it is active,
+            // but a prefab that the copied tree refers to stays a prefab in the copy.
+            copy.SetActiveSilently(source.activeSelf || (source.IsPrefab && parent == null));
+            copy.IsPrefab = source.IsPrefab && parent != null;
             map[source] = copy;
             map[source.transform] = copy.transform;
             pairs.Add(new KeyValuePair<Component, Component>(source.transform, copy.transform));
