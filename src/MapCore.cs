@@ -80,6 +80,8 @@ public class MapCore : MonoBehaviour
 
         // A new game has no quest data: every quest of the tables waits for its start.
         QuestManager.AcceptSaveData(save.QuestData);
+        // The quest panel hears of the quests the save brought back.
+        QuestManager.FireActiveQuestsChanged();
         if (save.NewsDatas != null)
         {
             NewsManger.Load(save.NewsDatas);

@@ -91,6 +91,25 @@ namespace Tests
         }
 
         [Fact]
+        public void Load_AfterARestartTheQuestPanelListsTheSavedQuest()
+        {
+            _console = new GameConsole(1);
+            Click("MenuLoader/_tutorialButton");
+            _console.Execute("wait 1");
+            CloseWindows();
+            Click("MapCore/Map/MapGui/_menuButton");
+            Click("MapCore/Interfaces/MapMenuNGUI/SavePush");
+            Click("MapCore/Interfaces/SaveMenuNGUI/SaveToSlot1");
+
+            _console = new GameConsole(1);
+            Click("MenuLoader/_loadButton");
+            Click("MenuLoader/Interfaces/LoadMenuNGUI/_loadButtons2");
+            _console.Execute("wait 2");
+
+            Assert.Contains("_questPanel/_questButtons0/_name label \"Scout the square\"", _console.Look());
+        }
+
+        [Fact]
         public void SaveSlot_AnOccupiedSlotAsksBeforeItIsOverwritten()
         {
             _console = new GameConsole(1);
