@@ -19,13 +19,15 @@ namespace Host
 
         public bool Quit { get; private set; }
 
-        /// <summary>Starts the game afresh: the engine, the scene table and the main menu.</summary>
+        /// <summary>Starts the game afresh: the engine, the scene table, the main menu and its analytics object.</summary>
         public GameConsole(int? seed = null)
         {
             Engine.Reset();
             if (seed.HasValue) UnityEngine.Random.InitState(seed.Value);
             Scenes.Register();
             Engine.LoadScene(Scenes.MainMenu);
+            // The first scene's analytics object, kept through the scenes after it.
+            UnityEngine.Object.DontDestroyOnLoad(new GameObject("GoogleAnalyticsV4").AddComponent<GoogleAnalyticsV4>());
             Engine.Step(FramesPerCommand);
         }
 

@@ -1,6 +1,7 @@
 // Stand-ins for the analytics plug-ins (AnalyticsLogger, GoogleAnalytics, GoogleAnalyticsV4): they
 // record each event they are given and send nothing. GoogleAnalyticsV4 is a component: its
-// instance is there only while such an object is in the scene.
+// instance is there only while such an object is in the scene; it takes the user's id that
+// PlayerPrefs keep ("playeruniqueidnumber") when it starts.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -28,6 +29,7 @@ public class GoogleAnalyticsV4 : MonoBehaviour
     void Awake()
     {
         instance = this;
+        GoogleAnalytics.id = PlayerPrefs.GetFloat("playeruniqueidnumber");
     }
 
     public void LogEvent(string category, string action, string label, long value)
