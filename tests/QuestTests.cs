@@ -69,20 +69,20 @@ namespace Tests
             quests.TriggerSideQuest("c2_ruins");
             Assert.Empty(quests.SideQuests);
             quests.HadleEndTurn();
-            Quest ruins = quests.SideQuests.Single();
+            Quest ruins = quests.SideQuests.Single(x => x.SystemName == "c2_ruins");
 
             quests.RejectSideQuest(ruins);
             Assert.True(quests.CheckQuestState("c2_ruins", QuestState.Failed));
-            Assert.Empty(quests.SideQuests);
+            Assert.DoesNotContain(ruins, quests.SideQuests);
 
             NewGame(1);
             Pass();
             quests = MapCore.QuestManager;
             quests.TriggerSideQuest("c1_tunnel");
             quests.HadleEndTurn();
-            // The quest panel offers it; its window tells its dialog, then takes it.
-            Assert.Contains("_questButtons0/_name label \"The tunnel\"", _console.Look());
-            _console.Execute("click MapCore/Map/MapGui/_questPanel/_questButtons0");
+            // The quest panel offers it after the bookstore; its window tells its dialog, then takes it.
+            Assert.Contains("_questButtons1/_name label \"The tunnel\"", _console.Look());
+            _console.Execute("click MapCore/Map/MapGui/_questPanel/_questButtons1");
             Assert.Contains("label \"Stalker: The tunnel stands empty.\"", _console.Look());
             _console.Execute("click MapCore/Interfaces/QuestWindowNGUI/_dialogPannel/_buttonNext");
             _console.Execute("click MapCore/Interfaces/QuestWindowNGUI/_dialogPannel/_buttonNext");
@@ -106,7 +106,7 @@ namespace Tests
             Assert.True(MapCore.QuestManager.CheckQuestState("c1_move", QuestState.Succeeded));
             Assert.True(MapCore.StationBlockManager.IsBlocked("bridge", StationBlockData.BlockType.MovementBlock));
             MapCore.QuestManager.HadleEndTurn();
-            Assert.Equal("c1_tunnel", MapCore.QuestManager.SideQuests.Single().SystemName);
+            Assert.Contains(MapCore.QuestManager.SideQuests, x => x.SystemName == "c1_tunnel");
 
             // The farm quest opens the bridge again and shows the news.
             guards.Relocate(MapCore.Map.GetPoint("ruins"));
