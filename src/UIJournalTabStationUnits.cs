@@ -59,12 +59,13 @@ public class UIJournalTabStationUnits : UIJournalTab<UIPaperStationUnits, Statio
     }
 
     /// <summary>
-    /// The unit leaves its squad; a squad left without units is gone.
+    /// The unit leaves its squad for its sell cost; a squad left without units is gone.
     /// </summary>
     private void UnitDismiss(UnitData unit)
     {
         var squad = ContextArg1.Position.Squads.First(x => x.Units.Contains(unit));
         squad.Units.Remove(unit);
+        MapCore.Map.HumanPlayer.Resources = MapCore.Map.HumanPlayer.Resources + new ResourcesContainer { Money = unit.UnitOriginalData.SellCost[unit.Level] };
         MapCore.Map.SquadManager.SquadCleanUp();
         MapCore.Map.MapGui.RefreshMapPoint(ContextArg1.Position);
         RefreshUnits();

@@ -135,7 +135,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Hire_PaysAndTheUnitJoinsANewSquadThenIsDismissed()
+        public void Hire_PaysAndTheUnitJoinsANewSquadThenIsDismissedForItsSellCost()
         {
             NewGame();
             float money = MapCore.Map.HumanPlayer.Resources.Money;
@@ -149,6 +149,7 @@ namespace Tests
 
             Do("click " + UnitsPage + "/_unitsInSelectedSquad0", "click " + UnitInfo + "/_actionButton", "click " + Yes);
             Assert.DoesNotContain(squad, MapCore.Map.Squads);
+            Assert.Equal(money - 60 + 30, MapCore.Map.HumanPlayer.Resources.Money);
             Assert.Empty(Engine.Errors);
         }
 
