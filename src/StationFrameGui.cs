@@ -46,7 +46,7 @@ public class StationFrameGui : MonoBehaviour
 
     public void Open()
     {
-        if (Point != null && Point.GetStation() != null)
+        if (Point != null && Point.GetStation() != null && Point.GetStation().GetActionCommand() == StationCommands.Enter)
         {
             MapCore.Map.MapGui.OpenJournal(Point);
         }

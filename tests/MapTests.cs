@@ -105,6 +105,20 @@ namespace Tests
         }
 
         [Fact]
+        public void StationFrame_OpenButtonOpensNothingAtAStationAtWar()
+        {
+            NewGame(2);
+            Click("MapCore/Map/bridge");
+            Click("MapCore/Map/MapGui/StationFrameGui/_openButton");
+            Assert.False(MapCore.InterfaceManager.InterfaceOpened);
+
+            Click("MapCore/Map/market");
+            Click("MapCore/Map/MapGui/StationFrameGui/_openButton");
+            Assert.NotNull(MapCore.InterfaceManager.GetInterface<UIStationJournal>());
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
         public void Blockage_ShowsTheBlocksMessageAndKeepsTheSquadHome()
         {
             NewGame(1);
