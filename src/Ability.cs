@@ -120,8 +120,9 @@ public class Ability
         }
         float value = Mathf.Round(effect.EffectParameter.Value);
         megarealdamage = value;
-        Popup(Owner, FormatValue(value), value >= 0);
+        float health = Owner.Data.Health;
         Owner.View.StartCoroutine(Owner.TakeDamage(value, null, Info.OriginalData.DamageSource));
+        Popup(Owner, FormatValue(Owner.Data.Health - health), value >= 0);
     }
 
     /// <summary>
@@ -352,12 +353,14 @@ public class Ability
         }
         float value = Mathf.Round(effect.EffectParameter.Value);
         megarealdamage = value;
-        Popup(unit, FormatValue(value), value >= 0);
         if (value < 0)
         {
             unit.View.StartCoroutine(unit.View.RecieveDamage(effect.Spreading != SpreadingType.Point, true));
         }
-        yield return unit.View.StartCoroutine(unit.TakeDamage(value, null, Info.OriginalData.DamageSource));
+        float health = unit.Data.Health;
+        var taking = unit.View.StartCoroutine(unit.TakeDamage(value, null, Info.OriginalData.DamageSource));
+        Popup(unit, FormatValue(unit.Data.Health - health), value >= 0);
+        yield return taking;
     }
 
     /// <summary>The ability's projectile flies from the owner to where the shot ends.</summary>
