@@ -57,6 +57,9 @@ public class BattleController : MonoBehaviour
     [SerializeField]
     private GameObject _targetMarkPrefab;
 
+    [SerializeField]
+    private UnitOrderUI _orderUI;
+
     private readonly List<UnitCombatController> _units = new List<UnitCombatController>();
     private readonly List<OrderPair> _order = new List<OrderPair>();
     private readonly HashSet<UnitCombatController> _buried = new HashSet<UnitCombatController>();
@@ -302,6 +305,7 @@ public class BattleController : MonoBehaviour
                 .Select(x => new OrderPair(x)));
             while (_order.Count > 0)
             {
+                StartCoroutine(_orderUI.UpdateQueue());
                 var unit = _order[0].Unit;
                 _order.RemoveAt(0);
                 if (!unit.Data.IsAlive)

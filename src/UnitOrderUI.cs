@@ -85,7 +85,7 @@ public class UnitOrderUI : MonoBehaviour
 
 	public void Start()
 	{
-		_oldOrder = new List<BattleController.OrderPair>();
+		_oldOrder = BattleCore.BattleCore.BattleController.Order;
 		// Keep the configured offset and speed so ResizeRoutine can restore them after a resize.
 		_normalHOffset = _hOffset;
 		_normalSpeed = _moveSpeedHorizontal;
@@ -123,7 +123,7 @@ public class UnitOrderUI : MonoBehaviour
 		foreach (var icon in _icons)
 		{
 			bool removed = _oldOrder.All(y => y != icon.Target);
-			if (removed && icon.Target == _oldOrder[0])
+			if (removed && icon.Target == _oldOrder.FirstOrDefault())
 			{
 				icon.HideItem();
 				continue;
@@ -136,9 +136,8 @@ public class UnitOrderUI : MonoBehaviour
 				break;
 			}
 		}
-		// This starts as every icon whose target is still in the order. Icons that moved later in
-		// the order are taken out below.
-		var toDelete = _icons.Where(x => _oldOrder.Any(y => x.Target == y)).ToList();
+		// Every icon whose target has left the order; these are destroyed at the end.
+		var toDelete = _icons.Where(x => !_oldOrder.Any(y => x.Target == y)).ToList();
 		foreach (var icon in _icons)
 		{
 			if (_oldOrder.IndexOf(icon.Target) > _icons.IndexOf(icon))
@@ -179,13 +178,13 @@ public class UnitOrderUI : MonoBehaviour
 			icon.SetDepth(_startDepth + _depthStep * (i - n));
 		}
 		var iconIndex = 0;
-		foreach (var toAdd in _icons.Where(x => System.Linq.Enumerable.Any(_oldOrder, y => x.Target == y)))
+		foreach (var toAdd in _icons.Where(x => System.Linq.Enumerable.Any(_oldOrder, y => x.Target == y)).ToList())
 		{
                         if (prohibitnexticons.Contains(toAdd))
                           break;
 			yield return StartCoroutine(MoveIcon(toAdd.transform, .2f, Vector3.right * _hOffset * (n + iconIndex) + Vector3.down * _vOffset * (n + iconIndex), GenerateRandomRotation(), _normalScale));
 		}
-		foreach (var toTarget in _icons.Where(x => _oldOrder.Any(y => x.Target == y)))
+		foreach (var toTarget in _icons.Where(x => _oldOrder.Any(y => x.Target == y)).ToList())
 		{
 			var normIndex = n + _icons.IndexOf(toTarget);
 			Vector3 pos;

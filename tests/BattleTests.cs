@@ -121,6 +121,7 @@ namespace Tests
             Assert.Equal(4, battle.Units.Count(x => x.Side == UnitBattleSide.Enemy));
             Assert.All(battle.Units.Where(x => x.Side == UnitBattleSide.Player), x => Assert.InRange(x.Echelon, 0, 2));
             Assert.All(battle.Units.Where(x => x.Side == UnitBattleSide.Enemy), x => Assert.InRange(x.Echelon, 3, 5));
+            Assert.Contains("_orderUI/_iconPrefab(Clone)#7/Sprite sprite avatar-ratking", _console.Look());
 
             FightToTheEnd();
             Assert.Equal("map", Engine.LoadedScene);
