@@ -447,8 +447,8 @@ public class Station
     }
 
     /// <summary>
-    /// The new owner gets the station's garrison, quests hear of the capture, and the marker and
-    /// the map's colours follow.
+    /// The old owner's garrison goes and the new owner gets the station's garrison, quests hear of
+    /// the capture, and the marker and the map's colours follow.
     /// </summary>
     private void SetOwner(Player newOwner)
     {
@@ -458,6 +458,7 @@ public class Station
         oldOwner.CheckMarket();
         newOwner.CheckMarket();
 
+        MapCore.Map.Squads.Remove(_garrison);
         InitializeGarison();
         MapCore.QuestManager.HandleStationCapture(oldOwner.Faction, newOwner.Faction);
 

@@ -251,6 +251,19 @@ namespace Tests
         }
 
         [Fact]
+        public void Capture_LeavesTheStationOneGarrisonItsNewOwners()
+        {
+            NewGame(2);
+            Squad guards = Squad(Faction.Hanse, "depot");
+            guards.Relocate(MapCore.Map.GetPoint("ruins"));
+            guards.MakeStationEnterAction();
+
+            Squad garrison = Assert.Single(MapCore.Map.Squads, x => x.CurrentPoint.SysName == "ruins" && x.SquadType == SquadType.Garissoned);
+            Assert.Equal(MapCore.Map.HumanPlayer, garrison.Player);
+            Assert.Equal(garrison, MapCore.Map.GetPoint("ruins").GetStation().GetGarrison());
+        }
+
+        [Fact]
         public void Spawn_WaitsItsDelayThenSpawnsEachPeriodUntilItsChargesAreSpent()
         {
             NewGame(1);
