@@ -111,7 +111,6 @@ namespace Tests
             // The farm quest opens the bridge again and shows the news.
             guards.Relocate(MapCore.Map.GetPoint("ruins"));
             Pass();
-            StationAt("depot").DestroyBuilding(StationAt("depot").Buildings.First(x => x.Original.SysName == "farm"), false);
             StationAt("depot").ConstructBuilding(GameCore.DataBase.Buildings["farm"], false, true);
             Pass();
             Assert.False(MapCore.StationBlockManager.IsBlocked("bridge", StationBlockData.BlockType.MovementBlock));
