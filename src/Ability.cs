@@ -331,7 +331,7 @@ public class Ability
         {
             foreach (var binding in Info.SecondaryEffects)
             {
-                if (RuntimeVariables.RandomDecimal(0f, 1f) < binding.EffectsChance.Value)
+                if (RuntimeVariables.RandomDecimal(0f, 100f) < binding.EffectsChance.Value)
                 {
                     int level = binding.Parameters.Count > 0 ? Math.Max(0, (int)binding.Parameters[0].Value - 1) : 0;
                     var info = new AbilityInfo(GameCore.DataBase.Abilities[binding.EffectSystemName], unit.Data, level);

@@ -270,6 +270,43 @@ namespace Tests
         }
 
         [Fact]
+        public void Rules_AShotAddsItsEffectByItsChanceInPercent()
+        {
+            var battle = Field();
+            var guard = battle.Units.First(x => x.Data.Name == "guard");
+            var bandit = battle.Units.First(x => x.Side == UnitBattleSide.Enemy);
+            var shot = guard.Abilities.First(x => x.Info.OriginalData.SystemName == "shot");
+            var binding = shot.Info.SecondaryEffects.Single();
+            Assert.Equal(30f, binding.EffectsChance.Value);
+            // Every shot hits: no cover, no evasion, a sure aim.
+            bandit.Cover = null;
+            bandit.Data.UnitOriginalData.Evasion = 0;
+            shot.Info.OriginalData.Accuracy = new List<ValuePicker> { ValuePicker.Parse("1000") };
+
+            int Bleeds(string chance)
+            {
+                binding.EffectsChance = ValuePicker.Parse(chance);
+                int count = 0;
+                for (int i = 0; i < 60; i++)
+                {
+                    battle.StartCoroutine(shot.Execute(bandit));
+                    Engine.Run(2);
+                    bandit.Data.XmlData.Damage = 0;
+                    foreach (var bleed in bandit.Affectors.Where(x => x.Info.OriginalData.SystemName == "bleed"))
+                    {
+                        count++;
+                        bandit.RemoveAbility(bleed);
+                    }
+                }
+                return count;
+            }
+            Assert.Equal(60, Bleeds("100"));
+            Assert.Equal(0, Bleeds("0"));
+            Assert.InRange(Bleeds("30"), 6, 30);
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
         public void Rules_TheLastDeathEndsTheBattleWithExperienceForTheWinners()
         {
             var battle = Field();

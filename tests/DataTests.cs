@@ -93,7 +93,7 @@ namespace Tests
             Assert.Equal(new[] { 10f, 10f }, shot.AccuracyFading.Select(x => x.Value));
             AbilityBinding bleed = shot.SecondaryEffects[1].Single();
             Assert.Equal("bleed", bleed.EffectSystemName);
-            Assert.Equal(0.4f, bleed.EffectsChance.Value);
+            Assert.Equal(40f, bleed.EffectsChance.Value);
             Assert.Equal(3f, bleed.Parameters.Single().Value);
             Assert.False(shot.IsMeele);
             Assert.Null(shot.Projectiles);
