@@ -14,19 +14,6 @@ namespace Tests
     /// </summary>
     public class BattleTests : GameTest
     {
-        private GameConsole _console;
-
-        private string Click(string path)
-        {
-            return _console.Execute("click " + path);
-        }
-
-        private void CloseWindows()
-        {
-            while (MapCore.IsActive && MapCore.InterfaceManager.InterfaceOpened)
-                _console.Execute("key Escape");
-        }
-
         /// <summary>Campaign 2 up to the human's guards at the market, the mutants' pack at the square.</summary>
         private Squad GuardsBesideTheRats()
         {

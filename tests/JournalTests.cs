@@ -12,23 +12,11 @@ namespace Tests
         private const string Notebook = "MapCore/Interfaces/GlobalHelpNGUI/_spawnAnchor/GlobalHelpMapUI";
         private const string FactionPage = Journal + "/RightSheet/Content/UIPageFactionInfo(Clone)";
 
-        private GameConsole _console;
-
         private void NewGame()
         {
             _console = new GameConsole(1);
             Do("click MenuLoader/_campaignButton");
-            while (MapCore.InterfaceManager.InterfaceOpened)
-                _console.Execute("key Escape");
-        }
-
-        private void Do(params string[] commands)
-        {
-            foreach (var command in commands)
-            {
-                _console.Execute(command);
-                _console.Execute("wait 1");
-            }
+            CloseWindows();
         }
 
         [Fact]

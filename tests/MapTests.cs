@@ -8,25 +8,12 @@ namespace Tests
     /// <summary>The main menu, the map and its turns, driven through the console as a player does.</summary>
     public class MapTests : GameTest
     {
-        private GameConsole _console;
-
         private void NewGame(int campaign)
         {
             _console = new GameConsole(1);
             _console.Execute(campaign == 1 ? "click MenuLoader/_tutorialButton" : "click MenuLoader/_campaignButton");
             _console.Execute("wait 1");
             CloseWindows();
-        }
-
-        private string Click(string path)
-        {
-            return _console.Execute("click " + path);
-        }
-
-        private void CloseWindows()
-        {
-            while (MapCore.InterfaceManager.InterfaceOpened)
-                _console.Execute("key Escape");
         }
 
         private void EndTurn()

@@ -8,8 +8,6 @@ namespace Tests
     /// <summary>Quests, their scripts and triggers from the campaigns' data, news, winning and losing.</summary>
     public class QuestTests : GameTest
     {
-        private GameConsole _console;
-
         private void NewGame(int campaign)
         {
             _console = new GameConsole(1);

@@ -8,15 +8,8 @@ namespace Tests
     /// <summary>Saving and loading through the map menu and the main menu, as a player does.</summary>
     public class SaveTests : GameTest
     {
-        private GameConsole _console;
-
-        private string Click(string path)
-        {
-            return _console.Execute("click " + path);
-        }
-
         /// <summary>Takes the quests offered and closes the other windows.</summary>
-        private void CloseWindows()
+        private new void CloseWindows()
         {
             for (int i = 0; i < 10 && MapCore.InterfaceManager.InterfaceOpened; i++)
             {

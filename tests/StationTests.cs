@@ -17,29 +17,12 @@ namespace Tests
         private const string BuildingTab = Window + "/_spawnAnchor/BuildingTabNGUI";
         private const string Yes = "MapCore/Interfaces/DialogWindowNGUI/_table/ButtonPrefab#2";
 
-        private GameConsole _console;
-
         private void NewGame()
         {
             _console = new GameConsole(1);
             _console.Execute("click MenuLoader/_tutorialButton");
             _console.Execute("wait 1");
             CloseWindows();
-        }
-
-        private void Do(params string[] commands)
-        {
-            foreach (var command in commands)
-            {
-                _console.Execute(command);
-                _console.Execute("wait 1");
-            }
-        }
-
-        private void CloseWindows()
-        {
-            while (MapCore.InterfaceManager.InterfaceOpened)
-                _console.Execute("key Escape");
         }
 
         private void EndTurn()

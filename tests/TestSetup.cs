@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using Host;
 using UnityEngine;
 using Xunit;
 
@@ -18,6 +19,29 @@ namespace Tests
             Engine.Reset();
             UnityEngine.Random.InitState(1);
             MenuLoader.CampaignIndex = 1;
+        }
+
+        protected GameConsole _console;
+
+        protected string Click(string path)
+        {
+            return _console.Execute("click " + path);
+        }
+
+        /// <summary>Each command, then a second's wait.</summary>
+        protected void Do(params string[] commands)
+        {
+            foreach (var command in commands)
+            {
+                _console.Execute(command);
+                _console.Execute("wait 1");
+            }
+        }
+
+        protected void CloseWindows()
+        {
+            while (MapCore.IsActive && MapCore.InterfaceManager.InterfaceOpened)
+                _console.Execute("key Escape");
         }
     }
 }
