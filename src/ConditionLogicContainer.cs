@@ -12,7 +12,8 @@ public class ConditionLogicContainer
 
     public bool IsPlayer(Faction faction)
     {
-        return MapCore.Map.GetPlayer(faction).IsHuman;
+        Player player = MapCore.Map.GetPlayer(faction);
+        return player != null && player.IsHuman;
     }
 
     public bool Persistance(string stationName, Faction faction)

@@ -11,7 +11,7 @@ public abstract class EntityDataBase<T>
     {
         get
         {
-            return String.Format(FormatPath, MenuLoader.CampaignIndex);
+            return String.Format(FormatPath, _campaignIndex);
         }
     }
 
@@ -19,9 +19,11 @@ public abstract class EntityDataBase<T>
 
     protected abstract void Initialize(int campaignIndex);
 
+    private readonly int _campaignIndex;
+
     protected EntityDataBase(int campaignIndex)
     {
-        campaignIndex = MenuLoader.CampaignIndex;
+        _campaignIndex = campaignIndex;
         // Runs from the base constructor before any derived constructor body. Derived field
         // initializers have already run, which is why their dictionaries exist here.
         Initialize(campaignIndex);

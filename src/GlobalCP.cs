@@ -122,6 +122,7 @@ public static class GlobalCP
 
         if (factionSuggestion.Any) return true;
         if (factionSuggestion.Playable) return squad.Player.Faction != Faction.Wild;
+        if (factionSuggestion.Human) return squad.Player.IsHuman;
         return false;
     }
 

@@ -90,7 +90,7 @@ public class SquadPersistanceCondition : GlobalCondition
 			return false;
 		}
 
-		if (_squad.Names != null && _squad.Names.Count > 1)
+		if (_squad.Names != null && _squad.Names.Count > 0)
 		{
 			var squads = GlobalCP.PickSquadByTag(_squad.Names);
 
@@ -112,9 +112,8 @@ public class SquadPersistanceCondition : GlobalCondition
 			}
 		}
 
-		// With Any and named stations, one match is enough. With Any and no names, persistance is
-		// already non-empty here, so the result is true. Without Any, every picked station must
-		// match.
+		// With Any, one match is enough, among the stations the squad filter left. Without Any,
+		// every picked station must match.
 		if (_station.Any)
 		{
 			if (_station.Names.Count > 0)
@@ -123,7 +122,7 @@ public class SquadPersistanceCondition : GlobalCondition
 			}
 			else
 			{
-				return true;
+				return stations.Any(station => persistance.Any(x => x == station));
 			}
 		}
 		else
@@ -341,7 +340,7 @@ public class SpawnCondition : GlobalCondition
 	protected override bool InternalCheck(LocalDataContext context)
 	{
 		var spawns = GlobalCP.PickSpawn(_spawn);
-		if(spawns.Count < 1)
+		if(_mapPoints.Count > 0)
 		{
 			spawns = spawns.Where(x => _mapPoints.Any(y => y == x.Place)).ToList();
 		}
@@ -388,7 +387,7 @@ public class SpawnCondition : GlobalCondition
 		}
 		else
 		{
-			if (!_behaviour.Behaviours.Any(x => spawns.Any(y => y.Behaviour.Behaviour == x.Behaviour)))
+			if (!_behaviour.Behaviours.All(x => spawns.Any(y => y.Behaviour.Behaviour == x.Behaviour)))
 			{
 				return false;
 			}

@@ -392,7 +392,8 @@ public partial class Map : MonoBehaviour
     /// <summary>
     /// Runs a squad through Movement, Battle, Encounter and Completed, then either back to Movement
     /// or out of the loop. Wait breaks out while keeping the stage, so HandleContinueMovement can
-    /// resume the squad later. Ended stops it for good.
+    /// resume the squad later: a waiting squad with an order and steps left walks on, else it keeps
+    /// waiting. Ended stops it for good.
     /// </summary>
     public IEnumerator MoveSquad(Squad squad)
     {
@@ -421,6 +422,14 @@ public partial class Map : MonoBehaviour
         }
         while (squad.Alive && squad.SquadStage != Squad.Stage.Ended)
         {            
+            if (squad.SquadStage == Squad.Stage.Wait)
+            {
+                if (!squad.OnMove || !squad.CanMove)
+                {
+                    break;
+                }
+                squad.SquadStage = Squad.Stage.Movement;
+            }
             if (squad.SquadStage == Squad.Stage.Movement)
             {
                 // Cleared only in the Completed step, once the squad reaches its destination, can

@@ -318,7 +318,7 @@ public class Player
 
         float resfood = (this.Resources.Food - ExtraFood);
 
-        if (Resources.Food <= StorageCapacity && _extrafood == 0)
+        if (Resources.Food <= StorageCapacity && _extrafood == 0 && MapCore.Map.GetHumanPlayer() == this)
         {
             ExtraFood = 0;
         }

@@ -26,7 +26,7 @@ public class Purchasable
 
     public List<string> LeadToTechs
     {
-        get { return GameCore.DataBase.Technologies.Where(x => x.TechReq.Any(y => y == SysName)).Select(z => z.SysName).ToList(); }
+        get { return GameCore.DataBase.Technologies.Where(x => x.TechReq != null && x.TechReq.Any(y => y == SysName)).Select(z => z.SysName).ToList(); }
     }
 
     /// <summary>
@@ -46,7 +46,7 @@ public class Purchasable
     /// </summary>
     public virtual bool IsVisible(Station station)
     {
-        return ConstructionReq.All(x => station.Buildings.Any(y => y.Original.SysName == x || (y.Original.ConstructionType == ConstructionType.upgrade && y.Original.GetUpgradeDependences().Any(z => z == x)))) 
+        return (ConstructionReq == null || ConstructionReq.All(x => station.Buildings.Any(y => y.Original.SysName == x || (y.Original.ConstructionType == ConstructionType.upgrade && y.Original.GetUpgradeDependences().Any(z => z == x))))) 
             && CheckFactionReq(station.Owner);
     }
 

@@ -66,9 +66,10 @@ public class QuestManager {
             _triggeredSideQuests = save.TriggeredSideQuests.Select(x => GameCore.DataBase.Quests[x]).ToList();
             _sideQuestsToTrigger = save.SideQuestToTrigger.Select(x => GameCore.DataBase.Quests[x]).ToList();
 
-            // Quests already active or passed are left out so they cannot start again.
+            // Quests already active or passed are left out so they cannot start again, and side
+            // quests already offered or queued so they cannot be offered twice.
             _ergentQuests = GameCore.DataBase.Quests.Where(x => x.PlaceType == QuestPlace.Ergent).Where(x => !_activeQuests.Any(y => y.SystemName.Equals(x.SystemName)) && !_passedQuests.Any(y => y.SystemName.Equals(x.SystemName))).ToList();
-            _sideQuests = GameCore.DataBase.Quests.Where(x => x.PlaceType != QuestPlace.Ergent && x.IsRejectable).Where(x => !_activeQuests.Any(y => y.SystemName.Equals(x.SystemName)) && !_passedQuests.Any(y => y.SystemName.Equals(x.SystemName))).ToList();
+            _sideQuests = GameCore.DataBase.Quests.Where(x => x.PlaceType != QuestPlace.Ergent && x.IsRejectable).Where(x => !_activeQuests.Any(y => y.SystemName.Equals(x.SystemName)) && !_passedQuests.Any(y => y.SystemName.Equals(x.SystemName))).Except(_triggeredSideQuests).Except(_sideQuestsToTrigger).ToList();
 
             // Replaces the whole global context, including "turn", with the saved one.
             DataContext = save.DataContext;

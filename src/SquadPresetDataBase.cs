@@ -157,7 +157,7 @@ public class SquadPresetDataBase : EnumerableEntityDataBase<SquadPreset>
     SquadPreset Parse(string source)
     {
         SquadPreset sp = new SquadPreset();
-        var origSplit = source.Split(GlobalParser.SeparatorColumns, StringSplitOptions.RemoveEmptyEntries).Select(x => x.Trim()).ToArray();
+        var origSplit = source.Split(GlobalParser.SeparatorColumns, StringSplitOptions.None).Select(x => x.Trim()).ToArray();
         sp.SysName = origSplit[(int)DataColumns.SystemName];
 
         sp.AvailableUnits = new List<List<UnitPair>>();

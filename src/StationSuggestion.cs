@@ -44,7 +44,7 @@ public class StationSuggestion : IListSuggestion, IAnySuggestion, ITagSuggestion
 						// RandomInteger's result is used as an index, so its upper bound must be
 						// exclusive.
 						nextName = Names [RuntimeVariables.RandomInteger (0, Names.Count)];
-					} while (random.Any (x => x == nextName) && Names.Any (x => random.Any (y => y != x)));
+					} while (random.Any (x => x == nextName) && Names.Any (x => random.All (y => y != x)));
 					random.Add (nextName);
 				}
 				RandomizedNames = random;

@@ -140,7 +140,7 @@ public class TechnologyDataBase : EnumerableEntityDataBase<TechnologyData>
                 tech.Abilities.Add(parameter);
         }
 
-        tech.SpriteName = "none";
+        tech.SpriteName = origSplit[(int)DataColumns.SpriteName];
 
         return tech;
     }

@@ -27,7 +27,7 @@ public class UnitSuggestion : IListSuggestion, IAnySuggestion, ITagSuggestion, I
 				for (int i = 0; i < RandomCount; i++) {
 					do {
 						nextName = Names [RuntimeVariables.RandomInteger (0, Names.Count)];
-					} while (random.Any (x => x == nextName) && Names.Any (x => random.Any (y => y != x)));
+					} while (random.Any (x => x == nextName) && Names.Any (x => random.All (y => y != x)));
 					random.Add (nextName);
 				}
 				RandomizedNames = random;

@@ -139,6 +139,7 @@ namespace Tests
             Assert.Equal(120f, market.ResourceReq.Money);
             Assert.Equal(1, market.MaxPerPlayer);
             Assert.Equal(3, market.BuildTime);
+            Assert.Equal("armor", new TechnologyDataBase(1)["armor"].SpriteName);
         }
 
         [Fact]
@@ -178,6 +179,22 @@ namespace Tests
             Assert.Equal(SquadAiName.Basic, bandits.SquadAiName);
             Assert.All(bandits.AvailableUnits, slot => Assert.DoesNotContain(slot, pair => pair.UnitName == "empty"));
             Assert.Equal(120, bandits.AvailableUnits[2].Single().Exp);
+
+            // A blank AI cell keeps the default AI and the unit columns in place.
+            string root = UnityEngine.Resources.Root, dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(dir, "CSV", "campaign-1"));
+            File.WriteAllText(Path.Combine(dir, "CSV", "campaign-1", "squadPresets.csv"), "traders;;bandit@0;bandit@1\n");
+            UnityEngine.Resources.Root = dir;
+            try
+            {
+                SquadPreset traders = new SquadPresetDataBase(1).Single();
+                Assert.Equal(SquadAiName.Basic, traders.SquadAiName);
+                Assert.Equal(new[] { "bandit", "bandit" }, traders.AvailableUnits.Select(x => x.Single().UnitName));
+            }
+            finally
+            {
+                UnityEngine.Resources.Root = root;
+            }
         }
 
         [Fact]
@@ -206,6 +223,16 @@ namespace Tests
             Assert.Equal("reich", behaviours[0].Target);
             Assert.Equal(string.Empty, behaviours[1].Target);
             Assert.Throws<System.ArgumentException>(() => GlobalParser.ParseEnumFaction("nobody"));
+
+            // Repeated names: once each name is picked, the rest may repeat.
+            var picks = System.Threading.Tasks.Task.Run(() => new[]
+            {
+                GlobalParser.ParseSuggestionStation("random@3@depot|depot|depot|market").RandomizedNames,
+                GlobalParser.ParseSuggestionUnit("random@3@rat|rat|rat|guard").RandomizedNames
+            });
+            Assert.True(picks.Wait(10000), "a random pick never ends");
+            Assert.Equal(new[] { "depot", "market" }, picks.Result[0].Distinct().OrderBy(x => x));
+            Assert.Equal(new[] { "guard", "rat" }, picks.Result[1].Distinct().OrderBy(x => x));
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Threading.Tasks;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -75,6 +76,28 @@ namespace Tests
             Assert.Equal(guards.CurrentPoint.transform.position, guards.SquadView.transform.position);
             Assert.DoesNotContain(MapCore.Map.Squads, x => x.Player.Faction == Faction.Squirrels && x.Movable && x.CurrentPoint.SysName == "ruins");
             Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void ContinueMovement_AWaitingSquadKeepsWaitingOrWalksOnItsOrder()
+        {
+            NewGame(1);
+            Map map = MapCore.Map;
+            Squad guards = Squad(Faction.Station, "depot");
+            System.Action resume = () =>
+            {
+                guards.SquadStage = global::Squad.Stage.Wait;
+                var run = Task.Run(() => map.StartCoroutine(map.HandleContinueMovement(map.HumanPlayer)));
+                Assert.True(run.Wait(10000), "the resumed move never yields");
+                _console.Execute("wait 2");
+            };
+
+            resume();
+            Assert.Equal("depot", guards.CurrentPoint.SysName);
+            Assert.Equal(global::Squad.Stage.Wait, guards.SquadStage);
+            guards.SetNewCommand(map.GetPoint("market"));
+            resume();
+            Assert.Equal("market", guards.CurrentPoint.SysName);
         }
 
         [Fact]
@@ -165,6 +188,12 @@ namespace Tests
             human.Resources.Food = 1000;
             human.UpKeep();
             Assert.Equal(human.StorageCapacity, human.Resources.Food);
+            // A bot's gain under its own cap leaves the human's extra food alone.
+            Player red = MapCore.Map.GetPlayer(Faction.Red);
+            red.Resources.Food = 0;
+            human.AddResourses(new ResourcesContainer(), 20);
+            red.AddResourses(new ResourcesContainer());
+            Assert.Equal(20, Player.ExtraFood);
 
             human.Resources.Food = -50;
             EndTurn();

@@ -93,6 +93,41 @@ namespace Tests
         }
 
         [Fact]
+        public void ActiveQuest_WhoseSuccessAndFailureBothHoldOnlySucceeds()
+        {
+            NewGame(2);
+            Pass();
+            QuestManager quests = MapCore.QuestManager;
+            quests.TriggerSideQuest("c2_ruins");
+            quests.HadleEndTurn();
+            quests.AcceptSideQuest(quests.SideQuests.Single(x => x.SystemName == "c2_ruins"));
+            // The Reds hold the square (its failure); a Hanse squad stands at the ruins (its success).
+            MapCore.Map.Squads.First(x => x.Player.IsHuman && x.Movable).Relocate(MapCore.Map.GetPoint("ruins"));
+            Pass();
+
+            Assert.True(quests.CheckQuestState("c2_ruins", QuestState.Succeeded));
+            Assert.False(quests.CheckQuestState("c2_ruins", QuestState.Failed));
+        }
+
+        [Fact]
+        public void Conditions_FilterByEveryArgumentTheyAreGiven()
+        {
+            NewGame(1);
+            Pass();
+            System.Func<string, bool> check = source => GlobalParser.ParseCondition(source).Check(new LocalDataContext());
+
+            // The rats' nest is at the ruins and its squads are mad.
+            Assert.True(check("spawn:any,ruins,any,any"));
+            Assert.False(check("spawn:any,depot,any,any"));
+            Assert.False(check("spawn:any,any,any,mad|raid"));
+            // The human's guards at the depot; no squad there is named "nobody".
+            Assert.True(check("squadpersistance:depot,human,any"));
+            Assert.False(check("squadpersistance:depot,human,nobody"));
+            Assert.True(new ConditionLogicContainer().IsPlayer(Faction.Station));
+            Assert.False(new ConditionLogicContainer().IsPlayer(Faction.Arbat));
+        }
+
+        [Fact]
         public void Scripts_BlockAndUnblockStationsAndStartSideQuests()
         {
             NewGame(1);

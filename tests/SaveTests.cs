@@ -90,6 +90,7 @@ namespace Tests
             Click("MenuLoader/_tutorialButton");
             _console.Execute("wait 1");
             CloseWindows();
+            MapCore.QuestManager.TriggerSideQuest("c1_tunnel");
             Click("MapCore/Map/MapGui/_menuButton");
             Click("MapCore/Interfaces/MapMenuNGUI/SavePush");
             Click("MapCore/Interfaces/SaveMenuNGUI/SaveToSlot1");
@@ -100,6 +101,10 @@ namespace Tests
             _console.Execute("wait 2");
 
             Assert.Contains("_questPanel/_questButtons0/_name label \"Scout the square\"", _console.Look());
+            // The side quest the save had queued is offered once, though it is triggered again.
+            MapCore.QuestManager.TriggerSideQuest("c1_tunnel");
+            MapCore.QuestManager.HadleEndTurn();
+            Assert.Single(MapCore.QuestManager.SideQuests, x => x.SystemName == "c1_tunnel");
         }
 
         [Fact]
