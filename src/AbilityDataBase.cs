@@ -336,7 +336,7 @@ public class AbilityDataBase : EntityDataBase<AbilityData>
             }
         }
 
-        if (!string.Equals(abilityParts[(int)DataColumns.Source], "none"))
+        if (!string.Equals(abilityParts[(int)DataColumns.HitIcon], "none"))
         {
             var hitIconArray = abilityParts[(int)DataColumns.HitIcon].Split(GlobalParser.SeparatorList, StringSplitOptions.RemoveEmptyEntries);
 

@@ -17,13 +17,13 @@ public class BasicBattleAI
         /// <summary>
         /// Copies the ability's behaviour and scores it by its rank in the unit's AiBehavior list,
         /// with earlier entries scoring higher. With [Attack, Heal, Buff], Attack scores (3 - 0) *
-        /// 10 = 30 and Buff scores (3 - 2) * 10 = 10.
+        /// 10 = 30 and Buff scores (3 - 2) * 10 = 10; a behaviour not in the list scores 0.
         /// </summary>
         public void SetPriority(UnitOriginalData unitOriginalData)
         {
             Behaviour = Ability.Info.OriginalData.Behaviour;
             var tmp = unitOriginalData.AiBehavior.Count - unitOriginalData.AiBehavior.IndexOf(Behaviour);
-            if (tmp < 0)
+            if (!unitOriginalData.AiBehavior.Contains(Behaviour))
             {
                 tmp = 0;
             }
@@ -252,6 +252,8 @@ public class BasicBattleAI
             controlePoints.Add(weightBorder);
             current = weightBorder;
         }
+        // The last border is 1 whatever the float sums gave, so every roll finds one.
+        controlePoints[controlePoints.Count - 1] = 1f;
 
         float rundomValue = RuntimeVariables.RandomDecimal(0f, 1f);
 

@@ -522,15 +522,8 @@ public class BattleController : MonoBehaviour
                 }
                 else
                 {
-                    var left = unit.Cover;
                     var path = BattleFieldView.MoveUnit(echelon, unit);
                     yield return unit.View.StartCoroutine(unit.Move(path, echelon));
-                    if (left != null)
-                    {
-                        unit.Cover = null;
-                        unit.View.StatusBarController.SetCoverStatus(false);
-                        unit.View.AnimationController.PlayAnimation(UnitAnimationType.Idle, 1f);
-                    }
                 }
                 break;
         }

@@ -77,6 +77,10 @@ using UnityEngine;
 			if (unit.EchelonPosition != null) {
 				unit.EchelonPosition.UnregisterUnit();
 			}
+			var heldCover = FindCoverWithUnit(unit);
+			if (heldCover != null) {
+				heldCover.Unit = null;
+			}
 			resCover.Unit = unit;
 			var resPosition = resCover.GetInCoverPosition(unit.Side);
 			resPosition.ReisgsterUnit(unit);

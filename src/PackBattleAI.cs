@@ -45,7 +45,7 @@ public class PackBattleAI : BasicBattleAI
 
         // Only the master's Attack or Debuff choice sets MasterTarget; followers that act before
         // it use the previous one.
-        if (_unit == PackMaster)
+        if (_unit == PackMaster && sugestion != null)
         {
             if (sugestion.Behaviour == AbilityBehavior.Debuff || sugestion.Behaviour == AbilityBehavior.Attack)
             {

@@ -210,6 +210,8 @@ public class UnitCombatController
         }
 
         View.StatusBarController.SetCoverStatus(false);
+        // The unit leaves its cover as it walks; the given cover, if any, is taken at the end.
+        Cover = null;
 
 	    yield return View.StartCoroutine(Move(destinations));
 
@@ -316,7 +318,9 @@ public class UnitCombatController
         // Melee attacks and uncovered targets never produce a cover hit.
         if (Cover == null || isMeele)
             return false;
-        float maxRandom = 1 - accuracy - Cover.DefenceFactor;
+        // A miss rolled above accuracy - DefenceFactor; the cover takes the part of that band its
+        // defence took off. Example: 80 accuracy behind 30 defence misses on 50, 30 of them cover hits.
+        float maxRandom = 100 - accuracy + Cover.DefenceFactor;
         float random = RuntimeVariables.RandomDecimal(0, maxRandom);
         return random < Cover.DefenceFactor;
     }

@@ -131,7 +131,7 @@ public class AbilityRequirementsInfo
                 }
                 else
                 {
-                    RequireAbilityNames.Add(abilitySplit[i].Substring(0, separatorIndex - 1));
+                    RequireAbilityNames.Add(abilitySplit[i].Substring(0, separatorIndex));
                     RequireAbilityLevels.Add(int.Parse(abilitySplit[i].Substring(separatorIndex + 1)));
                 }
             }

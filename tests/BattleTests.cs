@@ -206,6 +206,22 @@ namespace Tests
             Engine.Run(3);
             Assert.Equal(2, medic.Echelon);
             Assert.Equal("guard", battle.ActiveUnit.Data.Name);
+
+            // A guard in cover that steps back leaves the cover behind.
+            var guard = battle.ActiveUnit;
+            battle.SetCommand(PlayerCommands.GetInCover);
+            Engine.Run(3);
+            Assert.True(guard.Covered);
+            for (int i = 0; i < 100 && battle.ActiveUnit != guard; i++)
+            {
+                if (BattleController.IsHuman(battle.ActiveUnit.Side))
+                    battle.SetCommand(PlayerCommands.Whait);
+                Engine.Run(1);
+            }
+            battle.SetCommand(PlayerCommands.MoveBackward);
+            Engine.Run(3);
+            Assert.Equal(1, guard.Echelon);
+            Assert.False(guard.Covered);
             Assert.Empty(Engine.Errors);
         }
 
@@ -223,13 +239,16 @@ namespace Tests
             Assert.InRange(evaded, 50, 160);
             Assert.Equal(200f * (1 - 5f / 100), bandit.CalculateHitChance(200f, false, true), 3);
 
-            // Behind a barricade ranged shots lose its defence; a shot that misses strikes it.
+            // Behind a barricade ranged shots lose its defence, and that share of the shots strikes it:
+            // of 80 accuracy behind 30, half hit, 30 in a hundred strike it, the rest miss.
             var view = battle.BattleFieldView.GetEchelon(bandit.Echelon).GetUnusedCovers().First();
             bandit.Cover = view.Cover;
             Assert.Equal(Cover.BarricadeDefenceFactor, bandit.Cover.DefenceFactor);
             Assert.Equal(70f - Cover.BarricadeDefenceFactor, bandit.CalculateHitChance(70f, false, false));
             Assert.Equal(70f, bandit.CalculateHitChance(70f, true, false));
-            Assert.Equal(HitType.CoverHit, bandit.CheckHit(Cover.BarricadeDefenceFactor, false, false));
+            var shots = Enumerable.Range(0, 2000).Select(x => bandit.CheckHit(80f, false, false)).ToList();
+            Assert.InRange(shots.Count(x => x == HitType.CoverHit), 480, 720);
+            Assert.InRange(shots.Count(x => x == HitType.Miss), 300, 500);
             Assert.Equal(HitType.Hit, bandit.CheckHit(Cover.BarricadeDefenceFactor + 101f, false, false));
             Assert.Empty(Engine.Errors);
         }
@@ -340,6 +359,11 @@ namespace Tests
             Assert.True(battle.IsOver);
             Assert.All(guards, x => Assert.False(x.Data.IsAlive));
             Assert.False(BattleManager.Combat.VictotyInfo.AttackerIsWinner);
+
+            // A behaviour the unit's list does not name ranks below the ones it names.
+            var heal = new BasicBattleAI.AbilitySuggestion { Ability = guards[2].Abilities.First(x => x.Info.OriginalData.SystemName == "firstaid") };
+            heal.SetPriority(guards[0].Data.UnitOriginalData);
+            Assert.Equal(0, heal.Priority);
             Assert.Empty(Engine.Errors);
         }
 

@@ -68,6 +68,7 @@ namespace Tests
             Assert.False(rage.Check(medic, 1));
             Assert.True(rage.Check(medic, 2));
             Assert.Equal(UnitSounds.Hit, units["stalker"].Abilities[0].VoiceSound);
+            Assert.Equal(new[] { "firstaid" }, new AbilityRequirementsInfo("rage:1(lvl@2,firstaid@1)").RequireAbilityNames);
 
             Assert.Equal(1, medic.GetLevel(99));
             Assert.Equal(2, medic.GetLevel(100));
@@ -97,11 +98,13 @@ namespace Tests
             Assert.Equal(3f, bleed.Parameters.Single().Value);
             Assert.False(shot.IsMeele);
             Assert.Null(shot.Projectiles);
+            Assert.Equal(new[] { "hit-shot" }, shot.HitIcon);
             Assert.Empty(shot.Condition);
 
             AbilityData firstAid = abilities["firstaid"];
             Assert.Equal(1f, firstAid.PreCharge[0].Value);
             Assert.Equal(3f, firstAid.Recharge[0].Value);
+            Assert.Null(firstAid.HitIcon);
             Assert.Equal(0f, abilities["punch"].PreCharge[0].Value);
             Assert.Single(abilities["punch"].SecondaryEffects);
             Assert.Empty(abilities["punch"].SecondaryEffects[0]);
