@@ -45,6 +45,8 @@ namespace BattleCore
 
             BattleController = Part<global::BattleController>("BattleController", transform);
             BuildMarks(BattleController.transform);
+            // The turn order's portraits keep the size they are made at as they move.
+            ResourceLoader.SetPrefabValue(BattleController.GetComponentInChildren<UnitOrderUI>(), "_normalScale", Vector3.one);
             _battleField = BuildField();
             BattleController.AttackerSide.position = new Vector3(EchelonSpacing * (Constants.EchelonCount + 2), 0f, 0f);
             BattleController.DefenderSide.position = new Vector3(-EchelonSpacing * 2, 0f, 0f);

@@ -123,14 +123,13 @@ public class UnitOrderUI : MonoBehaviour
 		foreach (var icon in _icons)
 		{
 			bool removed = _oldOrder.All(y => y != icon.Target);
-			if (removed && icon.Target == _oldOrder.FirstOrDefault())
+			if (removed || icon.Target == _oldOrder.FirstOrDefault())
 			{
 				icon.HideItem();
 				continue;
 			}
 			
-			// IndexOf gives -1 for a target no longer in the order, so such an icon also stops the
-			// scan.
+			// An icon whose target moved up in the order stops the scan.
 			if (_oldOrder.IndexOf(icon.Target) < _icons.IndexOf(icon))
 			{
 				break;
@@ -182,7 +181,8 @@ public class UnitOrderUI : MonoBehaviour
 		{
                         if (prohibitnexticons.Contains(toAdd))
                           break;
-			yield return StartCoroutine(MoveIcon(toAdd.transform, .2f, Vector3.right * _hOffset * (n + iconIndex) + Vector3.down * _vOffset * (n + iconIndex), GenerateRandomRotation(), _normalScale));
+			yield return StartCoroutine(MoveIcon(toAdd.transform, .2f, _firstItemPosition.localPosition + Vector3.right * _hOffset * (n + iconIndex) + Vector3.down * _vOffset * (n + iconIndex), GenerateRandomRotation(), _normalScale));
+			iconIndex++;
 		}
 		foreach (var toTarget in _icons.Where(x => _oldOrder.Any(y => x.Target == y)).ToList())
 		{
@@ -273,8 +273,8 @@ public class UnitOrderUI : MonoBehaviour
 		var start = obj.transform.localPosition;
 		var end = toPosition;
 		var startRotation = obj.rotation;
-		var startScale = transform.localScale;
-		var needScale = (startScale - toScale).magnitude < .01f;
+		var startScale = obj.transform.localScale;
+		var needScale = (startScale - toScale).magnitude >= .01f;
 		var t = 0f;
 		while (t < time)
 		{
