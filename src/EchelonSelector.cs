@@ -148,7 +148,7 @@ using UnityEngine;
 
 			public void OnDestroy() {
 				_animate = false;
-				Instance = null;
+				if (Instance == this) { Instance = null; }
 			}
 
 			private void Update() {

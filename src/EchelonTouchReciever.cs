@@ -40,11 +40,11 @@ using UnityEngine;
 		}
 
 		public override void OnPoolActivation() {
-			
+			_echelon = GetComponent<EchelonView>();
 		}
 
 		public override void OnPoolDeactivation() {
-			// Awake fills this again.
+			// OnPoolActivation fills this again.
 			_echelon = null;
 		}
 	}

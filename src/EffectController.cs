@@ -13,15 +13,18 @@ public class EffectController : PoolComponent
 
     private Transform _bloodTransform;
 
+    private Transform _initialAttackTransform;
+
     public Action<GameObject> OnProjectilesReady;
     
     public override void OnPoolInitialization()
     {
-        
+        _initialAttackTransform = _attackTransform;
     }
 
     public override void OnPoolActivation()
     {
+        _attackTransform = _initialAttackTransform;
         if (_attackEffect != null && _attackTransform == null)
         {
             Debug.LogWarning("Attack transform was not found within unit: " + gameObject.name);

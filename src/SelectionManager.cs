@@ -35,7 +35,10 @@ public class SelectionManager : MonoBehaviour
 
     public void OnDestroy()
     {
-        Instance = null;
+        if (Instance == this)
+        {
+            Instance = null;
+        }
     }
 
     public IEnumerator Select(UnitCombatController unit, SelectionType type)
