@@ -84,6 +84,8 @@ public class AnimationController : PoolComponent
     public override void OnPoolActivation()
     {
         _dead = false;
+        _hideCorpse = false;
+        _deathEffectSpawned = false;
         _animation = GetComponentInChildren<Animation>();
         _animationSpawner = GetComponentInChildren<AnimationSpawner>();
 
@@ -161,7 +163,7 @@ public class AnimationController : PoolComponent
             if (s.name == UnitAnimationType.Death.ToString() && s.enabled)
             {
                 _dead = true;
-                _startPosition = transform.position;
+                _startPosition = MainTransform.position;
                 _targetPosition = _startPosition - 1f * Vector3.up;
                 _timeRequired = 7.5f;
                 _waitForCorpseHide = Time.time + s.length;
@@ -249,14 +251,18 @@ public class AnimationController : PoolComponent
     }
 
     /// <summary>
-    /// A clip with a fix binding is always played directly, never cross-faded. Without a binding,
-    /// _shitNode's local rotation is reset to zero.
+    /// A clip with a fix binding is always played directly, never cross-faded, with _shitNode's
+    /// local rotation set to the binding's fix. Without a binding, it is reset to zero.
     /// </summary>
     private bool AnimationFixed(UnitAnimationType anim)
     {
         var binding = _animationFixes.FirstOrDefault(x => x.Animation == anim);
         if (binding != null)
         {
+            if (_shitNode != null)
+            {
+                _shitNode.transform.localEulerAngles = binding.Fix;
+            }
             _animation.Play(anim.ToString());
             return true;
         }
@@ -494,7 +500,7 @@ public class AnimationController : PoolComponent
     }
 
     /// <summary>
-    /// _dead is cleared on the next activation.
+    /// _dead and the corpse's flags are cleared on the next activation.
     /// </summary>
     public override void OnPoolDeactivation()
     {

@@ -247,7 +247,7 @@ public class UnitView : MonoBehaviour
         }
 
         UnitSelection selectionInstance = Pool.Pull(selectionPrefab, transform).GetComponent<UnitSelection>();
-        selectionPrefab.transform.localScale = Vector3.zero;
+        selectionInstance.transform.localScale = Vector3.zero;
 
         if (type == SelectionType.Current)
         {

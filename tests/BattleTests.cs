@@ -134,6 +134,17 @@ namespace Tests
         }
 
         [Fact]
+        public void Views_TheTurnsMarksLeaveTheirPrefabsAtFullSize()
+        {
+            var battle = Field();
+            // The medic's turn: its mark, and the marks of the allies its aid may pick.
+            Assert.Equal("medic", battle.ActiveUnit.Data.Name);
+            Assert.Equal(Vector3.one, battle.transform.Find("_currentMarkPrefab").localScale);
+            Assert.Equal(Vector3.one, battle.transform.Find("_targetMarkPrefab").localScale);
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
         public void Battle_RetreatSendsTheSquadBackWithoutAFight()
         {
             var guards = GuardsBesideTheRats();
