@@ -55,8 +55,8 @@ public class AuraController : MonoBehaviour
         }
 
         // Targets within 0.05 of the current alpha are ignored, so small changes do not restart
-        // the fade.
-        if (alpha > _auraSprite.color.a + 0.05f || alpha < _auraSprite.color.a - 0.05f)
+        // the fade, unless a running fade was just stopped.
+        if (_isChanging || alpha > _auraSprite.color.a + 0.05f || alpha < _auraSprite.color.a - 0.05f)
         {
             StartCoroutine("ChangeAura", alpha);
         }

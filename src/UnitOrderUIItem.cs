@@ -78,7 +78,7 @@ public class UnitOrderUIItem : MonoBehaviour
 		{
 			Silver.SetActive(true);
 		}
-		ChooseIconType();
+		ChooseIconType(target);
 		Border.color = (BattleController.IsHuman(target.Unit.Side) ? _allyColor : _enemyColor);
 	}
 	public void SetDepth(int startDepth)
@@ -200,9 +200,9 @@ public class UnitOrderUIItem : MonoBehaviour
 			}
 		}
 	}
-	void ChooseIconType()
+	void ChooseIconType(BattleController.OrderPair target)
 	{
-		switch(_target.Unit.Data.UnitOriginalData.AvatarName)
+		switch(target.Unit.Data.UnitOriginalData.AvatarName)
 		{
 			case "unit-cockroach":
 			case "unit-wolf":

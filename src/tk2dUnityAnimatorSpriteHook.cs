@@ -24,7 +24,7 @@ public class tk2dUnityAnimatorSpriteHook : MonoBehaviour
         //if scales are not equal - set tk2d sprite size to animated
         if (baseSprite.scale.x != scaleX || baseSprite.scale.y != scaleY)
         {
-            baseSprite.scale = new Vector2(scaleX, scaleY);
+            baseSprite.scale = new Vector3(scaleX, scaleY, baseSprite.scale.z);
         }
     }
 }
