@@ -60,7 +60,7 @@ public class SquadView : PoolComponent
         }
 
         // Icons of non-human squads stay hidden until the squad is selected or shown.
-        if(!Squad.Player.IsHuman)
+        if(!Squad.Player.IsHuman && _icon != null)
             _icon.gameObject.SetActive(false);
     }
 
@@ -241,13 +241,14 @@ public class SquadView : PoolComponent
     }
 
     /// <summary>
-    /// Re-enables the icon so the pooled prefab comes back visible. It also drops references to the
-    /// old squad.
+    /// Re-enables the icon, if the view had one, so the pooled prefab comes back visible. It also
+    /// drops references to the old squad.
     /// </summary>
     public override void OnPoolDeactivation()
     {
         this.Squad = null;
-        _icon.gameObject.SetActive(true);
+        if (_icon != null)
+            _icon.gameObject.SetActive(true);
         _icon = null;
     }
 }
