@@ -294,7 +294,7 @@ public class StationView : PoolComponent
             color = MapCore.MapColorPalette.GetSquadMapIndicatorColor(relation);
         }
 
-        DiplomaticIndicator.color = color;
+        if (DiplomaticIndicator != null) DiplomaticIndicator.color = color;
     }
 
     public void CheckSquadMapIndicator(List<Squad> squadsOnStation)
