@@ -132,6 +132,7 @@ public class UIPageStationUnits : UIPaperPage<Station> {
             .Where( x => x.Player.IsHuman && ( x.IsVisible || x.SquadType == SquadType.Garissoned ) ).OrderBy( x=>x.SquadName ).ToList();
 
         for( int i = 0 ; i < squads.Count ; i++ ) {
+            _squadIcons[i].gameObject.SetActive( true );
             _squadIcons[i].Initialize( squads[i] );
             _squadIcons[i].Sprite.alpha = 1.0f;
             _squadIcons[i].Click += OnSquadClick;
@@ -140,6 +141,7 @@ public class UIPageStationUnits : UIPaperPage<Station> {
         List<SquadName> unused = MapCore.Map.SquadManager.GetUnusedNames();
         int indexUnused = 0;
         for( int i = squads.Count ; i < squads.Count + unused.Count; i++ ) {
+            _squadIcons[i].gameObject.SetActive( true );
             _squadIcons[i].Sprite.alpha = 0.3f;
             _squadIcons[i].Initialize( unused[indexUnused] );
             _squadIcons[i].Click += OnSquadClick;
