@@ -306,7 +306,7 @@ public class MapPoint : PoolComponent
 
     /// <summary>
     /// Pooled objects are reused, so Start is reassigned on every activation. OnClick is also
-    /// subscribed again each time.
+    /// subscribed again each time, and unsubscribed on each deactivation.
     /// </summary>
     public override void OnPoolActivation()
     {
@@ -319,7 +319,7 @@ public class MapPoint : PoolComponent
 
     public override void OnPoolDeactivation()
     {
-
+        UiItem.OnClick -= OnClick;
     }
     #endregion
 

@@ -100,6 +100,20 @@ namespace Tests
             Assert.Equal("market", guards.CurrentPoint.SysName);
         }
 
+        /// <summary>A map point taken back from the pool answers a tap once: it selects, and opens nothing.</summary>
+        [Fact]
+        public void MapPoint_BackFromThePoolAnswersATapOnce()
+        {
+            NewGame(1);
+            GameObject market = MapCore.Map.GetPoint("market").gameObject;
+            Pool.ReturnToPool(market);
+            Assert.Same(market, Pool.Pull(MapCore.MapPointTemplate, MapCore.Map.transform));
+
+            Click("MapCore/Map/market/UiItem");
+            Assert.Equal("market", MapCore.Map.SelectedMapPoint.SysName);
+            Assert.False(MapCore.InterfaceManager.InterfaceOpened);
+        }
+
         [Fact]
         public void Diplomacy_TalkOpensThePageOfTheFactionThatBarsTheWay()
         {
