@@ -55,6 +55,8 @@ public class MapCore : MonoBehaviour
         SquadViewTemplate = Template<SquadView>();
         // The path markers of a squad are sprites.
         SquadViewTemplate.GetComponent<SquadView>().mapMarker.AddComponent<tk2dSprite>();
+        // A station's settle animation plays on an animator.
+        StationViewTemplate.GetComponent<StationView>().SettleSpriteAnim.AddComponent<Animator>();
     }
 
     IEnumerator Start()
