@@ -208,13 +208,14 @@ public class StationView : PoolComponent
                     FactionSprite.gameObject.SetActive(false);
                 }
             }
-            // A settlable station hides the settle icon and returns. Other statuses only change
-            // the sprite id and leave its visibility as it is.
+            // A settlable station hides the settle icon and returns. Other statuses show it and
+            // change its sprite id.
             if (Station.SettleStatus == SettleStatus.Settlable)
             {
                 SettleSprite.gameObject.SetActive(false);
                 return;
             }
+            SettleSprite.gameObject.SetActive(true);
             var settleData = SettleIcons.FirstOrDefault(x => x.SettleStatus == Station.SettleStatus);
             if (settleData != null)
             {

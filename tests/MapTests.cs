@@ -293,6 +293,22 @@ namespace Tests
             Assert.Equal(garrison, MapCore.Map.GetPoint("ruins").GetStation().GetGarrison());
         }
 
+        /// <summary>A station that starts settlable hides its settle icon and shows it once settled.</summary>
+        [Fact]
+        public void Settle_ShowsTheSettleIconOfTheSettledStation()
+        {
+            _console = new GameConsole(1);
+            GameCore.NewGame(1);
+            GameCore.TempSaveData.StationDatas[2].settleStatus = SettleStatus.Settlable;
+            Persistant.LoadLevel("map");
+            _console.Execute("wait 1");
+            Station square = MapCore.Map.GetPoint("square").GetStation();
+            Assert.False(square.View.SettleSprite.gameObject.activeSelf);
+
+            square.SettleStation(MapCore.Map.HumanPlayer, false);
+            Assert.True(square.View.SettleSprite.gameObject.activeSelf);
+        }
+
         [Fact]
         public void Spawn_WaitsItsDelayThenSpawnsEachPeriodUntilItsChargesAreSpent()
         {
