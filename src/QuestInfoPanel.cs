@@ -51,6 +51,7 @@ public class QuestInfoPanel : MonoBehaviour
         Failed
     }
     private ViewType _viewType;
+    private List<GameObject> _rewardObjects = new List<GameObject>();
 
     public event System.Action<bool> OnQuestDesided;
 
@@ -168,6 +169,13 @@ public class QuestInfoPanel : MonoBehaviour
 
     private void SetRewards(Quest quest)
     {
+        // The previous quest's reward views go before this quest's are added.
+        foreach (var oldReward in _rewardObjects)
+        {
+            Destroy(oldReward);
+        }
+        _rewardObjects.Clear();
+
         // This copy lets the unit reward be removed and the list re-sorted without touching
         // quest.QuestRewards.
         var rewards = new List<QuestReward>();
@@ -184,6 +192,7 @@ public class QuestInfoPanel : MonoBehaviour
         if (unitReward != null)
         {
             var rewardObject = NGUITools.AddChild(gameObject, _unitReward.gameObject);
+            _rewardObjects.Add(rewardObject);
             var rewardView = rewardObject.GetComponent<RewardView>();
             rewardView.Initalize(unitReward);
             rewardObject.transform.position = _unitAnchor.position;
@@ -203,6 +212,7 @@ public class QuestInfoPanel : MonoBehaviour
             }
 
             var rewardObject = NGUITools.AddChild(gameObject, _singleReward.gameObject);
+            _rewardObjects.Add(rewardObject);
             var rewardView = rewardObject.GetComponent<RewardView>();
             rewardView.Initalize(questReward);
             rewardObject.transform.position = _rewardAnchors[anchorIterator].position;
