@@ -181,10 +181,7 @@ public class QuestInfoPanel : MonoBehaviour
         var rewards = new List<QuestReward>();
         rewards.AddRange(quest.QuestRewards);
 
-        if(rewards.Count > 0)
-        {
-            _noRewardLabel.gameObject.SetActive(false);
-        }
+        _noRewardLabel.gameObject.SetActive(rewards.Count == 0);
 
         // Only the first unit reward goes to the unit anchor. Any further unit rewards use the
         // single-reward slots below.
