@@ -18,8 +18,8 @@ public virtual void Initialize(UnitCardsCollection _unit)
 	{
 	unit = _unit;
 	int estbull = CardsManager.SetBulletsForHeal(CardsManager.CheckDeathTime(unit));
-	// The check is strictly greater: 50 money against a cost of 50 cannot heal.
-	if(MapCore.Map.GetHumanPlayer().Resources.Money > estbull)
+	// Money equal to the cost is enough: 50 money against a cost of 50 can heal.
+	if(MapCore.Map.GetHumanPlayer().Resources.Money >= estbull)
 	{
 	canheal = true;
 	}
