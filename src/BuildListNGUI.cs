@@ -37,10 +37,10 @@ public class BuildListNGUI : MonoBehaviour {
 		// _station must be set, so Initialize has to run before Refresh.
 		var items = _station.GetBuildingsForConstruction();
 
+		_updatelabel.gameObject.SetActive(false);
 		foreach( var bItem in items )
 		{
-			// Upgrades go to their own table. The upgrade label is shown once one appears and is
-			// never hidden here.
+			// Upgrades go to their own table. The upgrade label is shown only while one appears.
 			if (bItem.ConstructionType != ConstructionType.upgrade) {
 					var itemObj = NGUITools.AddChild (_grid.gameObject, _itemPrefab.gameObject);
 					var uiBuildingItem = itemObj.GetComponent<UIBuildingListItem> ();
