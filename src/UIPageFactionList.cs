@@ -119,6 +119,7 @@ public class UIPageFactionList : UIPaperPage
             
         }
         
+        allitems.Clear();
         foreach (var item in data)
         {
             var instance = NGUITools.AddChild(_list.gameObject, _factionItemPrefab.gameObject);
