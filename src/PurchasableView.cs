@@ -49,7 +49,7 @@ public class PurchasableView : PoolComponent, ItemInformationView
             }
             if (_purchasableItem.ResourceReq.Food > 0)
             {
-                priceString += "food: " + _purchasableItem.ResourceReq.Food;
+                priceString += (priceString.Length > 0 ? ", " : "") + "food: " + _purchasableItem.ResourceReq.Food;
             }
 
             SetText(_price, priceString);
