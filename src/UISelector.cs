@@ -22,7 +22,7 @@ public class UISelector : MonoBehaviour {
 				return;
 			}
 			_enabled = value;
-			if( _enabled ){
+			if( !_enabled ){
 				// Setting Selected alone returns early when it is already false, so the reverse
 				// tween is played here as well.
 				Selected = false;
