@@ -179,19 +179,19 @@ public class AbilityDataBase : EntityDataBase<AbilityData>
         {
             abilityData.SecondaryEffects = new List<List<AbilityBinding>>();
             var secondaryEffects = abilityParts[(int)DataColumns.AddAbility].Split(GlobalParser.SeparatorList, StringSplitOptions.RemoveEmptyEntries);
-            foreach (var array in secondaryEffects)
+            foreach (var levelEffects in secondaryEffects)
             {
                 var effectsList = new List<AbilityBinding>();
-                var eachEffect = array.Split(GlobalParser.SeparatorTrigger, StringSplitOptions.RemoveEmptyEntries);
+                var eachEffect = levelEffects.Split(GlobalParser.SeparatorTrigger, StringSplitOptions.RemoveEmptyEntries);
                 foreach (var secondEffect in eachEffect)
                 {
                     var effect = secondEffect.Trim();
                     if (!effect.Equals("none"))
                     {
-                        var ability = ParseAbilityBinding(effect);
-                        if (ability != null)
+                        var binding = ParseAbilityBinding(effect);
+                        if (binding != null)
                         {
-                            effectsList.Add(ability);
+                            effectsList.Add(binding);
                         }
                     }
                 }
@@ -223,9 +223,9 @@ public class AbilityDataBase : EntityDataBase<AbilityData>
 
         if (!string.Equals(abilityParts[(int)DataColumns.VisualTrace], "none"))
         {
-            var visualShotArray = abilityParts[(int)DataColumns.VisualTrace].Split(GlobalParser.SeparatorList, StringSplitOptions.RemoveEmptyEntries);
-            abilityData.VisualTrace = new List<string>(visualShotArray.Length);
-            foreach (var visual in visualShotArray)
+            var visualTraceArray = abilityParts[(int)DataColumns.VisualTrace].Split(GlobalParser.SeparatorList, StringSplitOptions.RemoveEmptyEntries);
+            abilityData.VisualTrace = new List<string>(visualTraceArray.Length);
+            foreach (var visual in visualTraceArray)
             {
                 abilityData.VisualTrace.Add(visual);
             }
@@ -233,9 +233,9 @@ public class AbilityDataBase : EntityDataBase<AbilityData>
 
         if (!string.Equals(abilityParts[(int)DataColumns.VisualHit], "none"))
         {
-            var visualShotArray = abilityParts[(int)DataColumns.VisualHit].Split(GlobalParser.SeparatorList, StringSplitOptions.RemoveEmptyEntries);
-            abilityData.VisualHit = new List<string>(visualShotArray.Length);
-            foreach (var visual in visualShotArray)
+            var visualHitArray = abilityParts[(int)DataColumns.VisualHit].Split(GlobalParser.SeparatorList, StringSplitOptions.RemoveEmptyEntries);
+            abilityData.VisualHit = new List<string>(visualHitArray.Length);
+            foreach (var visual in visualHitArray)
             {
                 abilityData.VisualHit.Add(visual);
             }
@@ -248,8 +248,7 @@ public class AbilityDataBase : EntityDataBase<AbilityData>
             abilityData.ActionAnimation = new List<UnitAnimationType>(animations.Length);
             foreach (var anim in animations)
             {
-                UnitAnimationType charge = (UnitAnimationType)Enum.Parse(typeof(UnitAnimationType), anim, true);
-                abilityData.ActionAnimation.Add(charge);
+                abilityData.ActionAnimation.Add((UnitAnimationType)Enum.Parse(typeof(UnitAnimationType), anim, true));
             }
         }
 
@@ -274,8 +273,7 @@ public class AbilityDataBase : EntityDataBase<AbilityData>
                 var prechargeValues = new NumericValuePicker();
                 prechargeValues.NumericValue = 0f;
                 abilityData.PreCharge.Add(prechargeValues);
-                var rechargeValues = ValuePicker.Parse(item);
-                abilityData.Recharge.Add(rechargeValues);
+                abilityData.Recharge.Add(ValuePicker.Parse(item));
             }
         }
 
@@ -349,29 +347,25 @@ public class AbilityDataBase : EntityDataBase<AbilityData>
 
         // These enum parses ignore case but throw ArgumentException on a name the enum lacks, so a
         // typo fails the whole lookup.
-        var type = abilityParts[(int)DataColumns.IsMeele];
-        AbilityData.AbilityRangeType val = (AbilityData.AbilityRangeType)Enum.Parse(typeof(AbilityData.AbilityRangeType), type, true);
-        abilityData.IsMeele = val == AbilityData.AbilityRangeType.Meele;
+        var range = abilityParts[(int)DataColumns.IsMeele];
+        AbilityData.AbilityRangeType rangeType = (AbilityData.AbilityRangeType)Enum.Parse(typeof(AbilityData.AbilityRangeType), range, true);
+        abilityData.IsMeele = rangeType == AbilityData.AbilityRangeType.Meele;
 
-        var type2 = abilityParts[(int)DataColumns.ShowToUser];
-        AbilityData.AbilityVisibility val2 = (AbilityData.AbilityVisibility)Enum.Parse(typeof(AbilityData.AbilityVisibility), type2, true);
-        abilityData.IsVisible = val2 == AbilityData.AbilityVisibility.Visible;
+        var showToUser = abilityParts[(int)DataColumns.ShowToUser];
+        AbilityData.AbilityVisibility visibility = (AbilityData.AbilityVisibility)Enum.Parse(typeof(AbilityData.AbilityVisibility), showToUser, true);
+        abilityData.IsVisible = visibility == AbilityData.AbilityVisibility.Visible;
 
         var soundParams = abilityParts[(int)DataColumns.Sound];
-        var val3 = soundParams.Trim();
-        abilityData.Sound = val3;
+        abilityData.Sound = soundParams.Trim();
 
         var soundType = abilityParts[(int)DataColumns.SoundPlayType];
-        AbilityData.SoundPlayType val4 = (AbilityData.SoundPlayType)Enum.Parse(typeof(AbilityData.SoundPlayType), soundType, true);
-        abilityData.SoundPlay = val4;
+        abilityData.SoundPlay = (AbilityData.SoundPlayType)Enum.Parse(typeof(AbilityData.SoundPlayType), soundType, true);
 
         var soundTime = abilityParts[(int)DataColumns.SoundTime];
-        AbilityData.SoundTime val5 = (AbilityData.SoundTime)Enum.Parse(typeof(AbilityData.SoundTime), soundTime, true);
-        abilityData.SoundTimeType = val5;
+        abilityData.SoundTimeType = (AbilityData.SoundTime)Enum.Parse(typeof(AbilityData.SoundTime), soundTime, true);
 
         var behaviour = abilityParts[(int)DataColumns.Behaviour];
-        AbilityBehavior val6 = (AbilityBehavior)Enum.Parse(typeof(AbilityBehavior), behaviour, true);
-        abilityData.Behaviour = val6;
+        abilityData.Behaviour = (AbilityBehavior)Enum.Parse(typeof(AbilityBehavior), behaviour, true);
         return abilityData;
     }
 
