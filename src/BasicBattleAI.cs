@@ -22,12 +22,12 @@ public class BasicBattleAI
         public void SetPriority(UnitOriginalData unitOriginalData)
         {
             Behaviour = Ability.Info.OriginalData.Behaviour;
-            var tmp = unitOriginalData.AiBehavior.Count - unitOriginalData.AiBehavior.IndexOf(Behaviour);
+            var rank = unitOriginalData.AiBehavior.Count - unitOriginalData.AiBehavior.IndexOf(Behaviour);
             if (!unitOriginalData.AiBehavior.Contains(Behaviour))
             {
-                tmp = 0;
+                rank = 0;
             }
-            Priority = tmp * PRIORITY_STEP;
+            Priority = rank * PRIORITY_STEP;
         }
     }
 
@@ -50,9 +50,9 @@ public class BasicBattleAI
         _unit = unit;
         _avaiableManualAbilities = unit.GetAbilitiesByUsageType(AbilityData.UsageType.Manual, false).Where(x => x.Charged).ToList();
         _targetSuggestions = new List<AbilitySuggestion>();
-        foreach(var a in _avaiableManualAbilities)
+        foreach(var ability in _avaiableManualAbilities)
         {
-            var sugestions = GetTargetsForAbility(a);
+            var sugestions = GetTargetsForAbility(ability);
 
             foreach (var s in sugestions)
             {
@@ -80,9 +80,7 @@ public class BasicBattleAI
 
     protected virtual AbilitySuggestion MakeFinalSuggestion()
     {
-        var sugestion = _targetSuggestions.Count > 0 ? _targetSuggestions[0] : null;
-
-        return sugestion;
+        return _targetSuggestions.Count > 0 ? _targetSuggestions[0] : null;
     }
 
     /// <summary>
@@ -237,9 +235,9 @@ public class BasicBattleAI
             }
         }
 
-        foreach (var a in variants)
+        foreach (var ability in variants)
         {
-            complextWeight += a.Level + 1;
+            complextWeight += ability.Level + 1;
         }
 
         float step = 1f / complextWeight;
@@ -290,9 +288,8 @@ public class BasicBattleAI
     /// </summary>
     private List<AbilitySuggestion> GetTargetsForAbility(Ability ability)
     {
-        var tmp = ability.SelectUnitsForExecute();
         var sugestions = new List<AbilitySuggestion>();
-        foreach (var target in tmp)
+        foreach (var target in ability.SelectUnitsForExecute())
         {
             if (!target.Data.IsAlive)
             {
@@ -341,11 +338,11 @@ public class BasicBattleAI
 
             }
 
-            var a = new AbilitySuggestion();
+            var suggestion = new AbilitySuggestion();
 
-            a.Ability = ability;
-            a.Target = target;
-            sugestions.Add(a);
+            suggestion.Ability = ability;
+            suggestion.Target = target;
+            sugestions.Add(suggestion);
         }
         return sugestions;
     }

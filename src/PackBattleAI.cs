@@ -81,15 +81,15 @@ public class PackBattleAI : BasicBattleAI
             all = nonSupport;
         }
 
-        UnitCombatController maxLvl = all.Count > 0 ? all[0] : null;
+        UnitCombatController highestLevelUnit = all.Count > 0 ? all[0] : null;
         foreach (var u in all)
         {
-            if(maxLvl.Data.Level < u.Data.Level)
+            if(highestLevelUnit.Data.Level < u.Data.Level)
             {
-                maxLvl = u;
+                highestLevelUnit = u;
             }
         }
 
-        PackMaster = all.FirstOrDefault(x => x == maxLvl);
+        PackMaster = all.FirstOrDefault(x => x == highestLevelUnit);
     }
 }
