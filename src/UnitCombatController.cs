@@ -169,8 +169,7 @@ public class UnitCombatController
     {
         // IsAura must be set before AddAbility, so the add triggers View.ResetAuras.
         info.IsAura = true;
-        Ability result = this.AddAbility(info, initiator);
-        return result;
+        return this.AddAbility(info, initiator);
     }
 
     public IEnumerator Move(List<Vector3> destinations, bool needForceRotation = true)
@@ -350,8 +349,7 @@ public class UnitCombatController
 
         if (needEvade)
         {
-            float evadeChance = hitChance * (1 - Data.Evasion / 100);
-            return evadeChance;
+            return hitChance * (1 - Data.Evasion / 100);
         }
         return hitChance;
     }

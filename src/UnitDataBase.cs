@@ -50,10 +50,10 @@ public class UnitOriginalData
     /// </summary>
     public int GetLevel(int exp)
     {
-        foreach (var xpB in XpLvls)
+        foreach (var threshold in XpLvls)
         {
-            if (xpB > exp)
-                return XpLvls.IndexOf(xpB) + 1;
+            if (threshold > exp)
+                return XpLvls.IndexOf(threshold) + 1;
         }
         return XpLvls.Count + 1;
     }
@@ -278,16 +278,16 @@ public class UnitDataBase : EnumerableEntityDataBase<UnitOriginalData>
         var subsplit = origSplit[(int)DataColumns.HireCost].Split(GlobalParser.SeparatorList, StringSplitOptions.RemoveEmptyEntries);
         unit.HireCost = new List<int>(subsplit.Length);
         unit.HireCost.Add(-1);// lvl 0 is fictional u cant hire unit of lvl 0
-        foreach (var i in subsplit)
-            unit.HireCost.Add(int.Parse(i));
+        foreach (var cost in subsplit)
+            unit.HireCost.Add(int.Parse(cost));
 
         unit.Salary = int.Parse(origSplit[(int)DataColumns.Salary]);
 
         subsplit = origSplit[(int)DataColumns.SellCost].Split(GlobalParser.SeparatorList, StringSplitOptions.RemoveEmptyEntries);
         unit.SellCost = new List<int>(subsplit.Length);
         unit.SellCost.Add(-1);// lvl 0 is fictional u cant sell unit of lvl 0
-        foreach (var i in subsplit)
-            unit.SellCost.Add(int.Parse(i));
+        foreach (var cost in subsplit)
+            unit.SellCost.Add(int.Parse(cost));
 
         unit.Accuracy = int.Parse(origSplit[(int)DataColumns.Accuracy]);
         unit.Evasion = int.Parse(origSplit[(int)DataColumns.Evesaion]);
@@ -301,14 +301,14 @@ public class UnitDataBase : EnumerableEntityDataBase<UnitOriginalData>
 
         subsplit = origSplit[(int)DataColumns.KillXp].Split(GlobalParser.SeparatorList, StringSplitOptions.RemoveEmptyEntries);
         unit.KillXp = new List<int>(subsplit.Length);
-        foreach (var i in subsplit)
-            unit.KillXp.Add(int.Parse(i));
+        foreach (var xp in subsplit)
+            unit.KillXp.Add(int.Parse(xp));
 
         subsplit = origSplit[(int)DataColumns.XpLvls].Split(GlobalParser.SeparatorList, StringSplitOptions.RemoveEmptyEntries);
         unit.XpLvls = new List<int>(subsplit.Length);
         unit.XpLvls = new List<int>();
-        foreach (var i in subsplit)
-            unit.XpLvls.Add(int.Parse(i));
+        foreach (var xp in subsplit)
+            unit.XpLvls.Add(int.Parse(xp));
 
         unit.ModelName = origSplit[(int)DataColumns.ModelName];
         unit.TextureName = origSplit[(int)DataColumns.TextureName];
