@@ -205,10 +205,10 @@ public class BasicBattleAI
 
             foreach (var s in _targetSuggestions)
             {
-                var maxLvlTmp = s.Target.Data.Level;
-                if(maxLvl < maxLvlTmp)
+                var level = s.Target.Data.Level;
+                if(maxLvl < level)
                 {
-                    maxLvl = maxLvlTmp;
+                    maxLvl = level;
                 }
             }
 
@@ -380,13 +380,13 @@ public class BasicBattleAI
                             if (neabyUnits.Count > 0)
                             {
                                 var closestUnit = neabyUnits[0];
-                                foreach (var nu in neabyUnits)
+                                foreach (var ally in neabyUnits)
                                 {
                                     // Finds the nearest ally by echelon distance; ties keep the
                                     // earliest in Units.
-                                    if (Math.Abs(nu.Echelon - unit.Echelon) < Math.Abs(closestUnit.Echelon - unit.Echelon))
+                                    if (Math.Abs(ally.Echelon - unit.Echelon) < Math.Abs(closestUnit.Echelon - unit.Echelon))
                                     {
-                                        closestUnit = nu;
+                                        closestUnit = ally;
                                     }
                                 }
 
