@@ -150,7 +150,7 @@ public class BuildingTabNGUI : MonoBehaviour {
 		}
 		// Removing a building whose SysName contains bigmart turns the market off and stores that
 		// in PlayerPrefs.
-		if (_buildingInfo.Building.Original.SysName.Contains ("bigmart") == true) {
+		if (_buildingInfo.Building.Original.SysName.Contains (Constants.MarketBuildingName) == true) {
 			Station.isMarketEnabled = false;
 			PlayerPrefs.SetInt ("isMarketEnabled", 0);
 		}
@@ -171,7 +171,7 @@ public class BuildingTabNGUI : MonoBehaviour {
 		// it follows the new state.
 		_station.SetProductionStatus( _buildingInfo.Building, !_buildingInfo.Building.StopedByPlayer ) ;
 
-		if (toswitch.Original.SysName.Contains ("bigmart") == true) {
+		if (toswitch.Original.SysName.Contains (Constants.MarketBuildingName) == true) {
 			if (_buildingInfo.Building.StopedByPlayer == true) {
 				Station.isMarketEnabled = false;
 				PlayerPrefs.SetInt ("isMarketEnabled", 0);

@@ -57,13 +57,13 @@ public UITable table;
 	/// </summary>
 	public void onBunkerGarrisonClick()
 	{
-		if (MapCore.Map.GetPoint(208).Squads[0].Units.Count==6)
+		if (MapCore.Map.GetPoint(208).Squads[0].Units.Count==Constants.MaxSquadCapacity)
 		{
 		NotSpace.SetActive(true);
 		}
 		if (!isClicked)
 		{
-			if (MapCore.Map.GetPoint(208).Squads[0].Units.Count<6)
+			if (MapCore.Map.GetPoint(208).Squads[0].Units.Count<Constants.MaxSquadCapacity)
 			{
 			BackButtonWork=false;
 			PleaseWait.SetActive(true);
@@ -94,11 +94,11 @@ public UITable table;
 			IEnumerable<Squad> SelectedSquad = MapCore.Map.GetHumanPlayer().Squads.Where(x => "icon-player-squad-"+x.SquadName.ToString().ToLower()==DefineSquads.spritename);
 				if (SelectedSquad.Count()!=0)
 				{
-						if (SelectedSquad.ToArray()[0].Units.Count==6)
+						if (SelectedSquad.ToArray()[0].Units.Count==Constants.MaxSquadCapacity)
 						{
 						NotSpace.SetActive(true);
 						}
-						if (SelectedSquad.ToArray()[0].Units.Count<6)
+						if (SelectedSquad.ToArray()[0].Units.Count<Constants.MaxSquadCapacity)
 						{
 						BackButtonWork=false;
 						PleaseWait.SetActive(true);
