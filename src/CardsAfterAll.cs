@@ -75,8 +75,7 @@ string[] cards_iconNames= {"wolf",
 	Debug.Log("InitcardsAfterAll");
 	MoneyLabel.text=card3.ToString();
 	Player player = MapCore.Map.CurrentPlayer;
-	Player CurrentPlayer = player;
-	CurrentPlayer.Resources.Money=CurrentPlayer.Resources.Money+card3;
+	player.Resources.Money=player.Resources.Money+card3;
 	GoldSprite.spriteName="unit-"+card1;
 	SilverSprite1.spriteName="unit-"+card2;
 

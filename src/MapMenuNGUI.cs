@@ -37,7 +37,7 @@ public class MapMenuNGUI : BaseInterface
     
     public void OpenMail()
     {
-        string defemail = "";
+        string email = "";
         string deftext = "";
         // Each platform gets its own body text with the analytics id. Other platforms get an empty
         // body.
@@ -57,17 +57,16 @@ public class MapMenuNGUI : BaseInterface
         // The Polish build comes before premium when choosing the address.
         if (Constants.IsPolishVersion)
         {
-        defemail = "support-pl@studio.example";
+        email = "support-pl@studio.example";
         }
         else if (Constants.IsPremium)
         {
-            defemail = "support@publisher.example";
+            email = "support@publisher.example";
         }
         else
         {
-        defemail = "support@studio.example";
+        email = "support@studio.example";
         }
-        string email = defemail;
         string subject = MyEscapeURL("Metro2033 Wars");
         string body = MyEscapeURL(deftext);
         Application.OpenURL("mailto:"+email+"?subject="+subject+"&body="+body);

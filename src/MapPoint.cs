@@ -170,8 +170,7 @@ public class MapPoint : PoolComponent
     /// </summary>
     public List<Squad> GetSquards()
     {
-        List<Squad> result = MapCore.Map.Squads.Where(x => x.CurrentPoint == this && x.Alive).ToList();
-        return result;
+        return MapCore.Map.Squads.Where(x => x.CurrentPoint == this && x.Alive).ToList();
     }
 
     public void SetStation(Station station)
@@ -192,8 +191,7 @@ public class MapPoint : PoolComponent
     /// </summary>
     private void OnRelease()
     {
-        float time = Time.time;
-        if ((time - timeclick) > 0.3f)
+        if ((Time.time - timeclick) > 0.3f)
         {
             if (MapCore.Map.SelectedMapPoint.Squads == null)
             {

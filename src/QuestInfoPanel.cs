@@ -109,9 +109,7 @@ public class QuestInfoPanel : MonoBehaviour
             _title.color = ColorPalet.Instance.JournalColors.NegativeIncome;
         }
 
-        var titleString = GlobalSettings.Localization.LocalizeString(GlobalSettings.CreateQuestNameKey(quest));
-
-        _title.text = titleString;
+        _title.text = GlobalSettings.Localization.LocalizeString(GlobalSettings.CreateQuestNameKey(quest));
 
         if (_viewType == ViewType.Preview || _viewType == ViewType.Start)
         {

@@ -18,10 +18,9 @@ public class SimpleWindow : BaseWindow
 		}
 	}
 	
-	IEnumerator MoveContent(Vector3 newPosition)
+	IEnumerator MoveContent(Vector3 endPos)
 	{
 		Vector3 startPos = Content.transform.localPosition; 
-		Vector3 endPos = newPosition;
 		float t = 0;
 		
 		while (t < MoveTime)

@@ -33,8 +33,7 @@ public class StationListItem : MonoBehaviour
 
 	    // The first tag of the station, minus its first character, names the line colour. A tag of
 	    // n characters gives a name of n-1 characters, and a station with no tags fails here.
-	    var colorName = stationTags[0];
-	    colorName = colorName.Remove(0, 1);
+	    var colorName = stationTags[0].Remove(0, 1);
         _colorIcon.color = MapCore.MapColorPalette.GetMetroLineColor(colorName);
 
         _stationName.text = GlobalSettings.Localization.LocalizeStationName(station.Position.SysName);

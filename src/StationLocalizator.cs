@@ -28,7 +28,7 @@ public class StationLocalizator : MonoBehaviour
 
         if (_needTextBackground)
         {
-            GameObject backGroundGO = Instantiate(BackGroundPrefab) as GameObject;
+            GameObject backGroundGO = Instantiate(BackGroundPrefab);
             backGroundGO.transform.parent = transform;
 
             _textBackground = backGroundGO.GetComponentInChildren<tk2dTextBackground>();

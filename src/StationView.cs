@@ -442,8 +442,7 @@ public class StationView : PoolComponent
         if (!newOwner.IsHuman)
         {
             var dialog = MapCore.InterfaceManager.ShowInterface<DialogWindowNGUI>(false);
-            var text = string.Empty;
-            text = GlobalSettings.Localization.LocalizeString("station-lost-dialog") + " " + GlobalSettings.Localization.LocalizeStationName(Station.Position.SysName);
+            var text = GlobalSettings.Localization.LocalizeString("station-lost-dialog") + " " + GlobalSettings.Localization.LocalizeStationName(Station.Position.SysName);
             dialog.Initialize(string.Empty, text, new string[] { GlobalSettings.Localization.LocalizeString("ui-close") });
         } 
     }
