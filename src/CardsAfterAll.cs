@@ -7,11 +7,11 @@ public UISprite SilverSprite1;
 public UISprite SilverSprite2;
 public UILabel MoneyLabel;
 
-     private string card1sys;
-	 private string card2sys;
+     private string goldSys;
+	 private string silverSys;
 	 private string card3sys;
-	private string goldpref="_GOLD";
-	private string silverpref="_SILVER";
+	private string goldSuffix="_GOLD";
+	private string silverSuffix="_SILVER";
 
 	/// <summary>
 	/// This array pairs by index with cards_iconNames, so both must keep the same length and order.
@@ -67,37 +67,37 @@ string[] cards_iconNames= {"wolf",
 
 
 	/// <summary>
-	/// card1 is the gold card's icon name and card2 the silver one's. card3 is money added to the
-	/// current player.
+	/// goldIcon and silverIcon name the icons of the gold and the silver card. money is added to
+	/// the current player.
 	/// </summary>
-	public virtual void Initialize(string card1, string card2, float card3)
+	public virtual void Initialize(string goldIcon, string silverIcon, float money)
 	{ 
 	Debug.Log("InitcardsAfterAll");
-	MoneyLabel.text=card3.ToString();
+	MoneyLabel.text=money.ToString();
 	Player player = MapCore.Map.CurrentPlayer;
-	player.Resources.Money=player.Resources.Money+card3;
-	GoldSprite.spriteName="unit-"+card1;
-	SilverSprite1.spriteName="unit-"+card2;
+	player.Resources.Money=player.Resources.Money+money;
+	GoldSprite.spriteName="unit-"+goldIcon;
+	SilverSprite1.spriteName="unit-"+silverIcon;
 
 
 
 	// If an icon name matches no entry, its sys field keeps its previous value, which is null the
 	// first time.
-	for(int iix = 0; iix < cards_iconNames.Length; iix++) 
+	for(int i = 0; i < cards_iconNames.Length; i++) 
 	{
-	if (card1==cards_iconNames[iix])
+	if (goldIcon==cards_iconNames[i])
 	{
-	card1sys=cards_sysname[iix];
+	goldSys=cards_sysname[i];
 	}
-	if (card2==cards_iconNames[iix])
+	if (silverIcon==cards_iconNames[i])
 	{
-	card2sys=cards_sysname[iix];
+	silverSys=cards_sysname[i];
 	}
 	
 	}
 // Unit names are sys name plus suffix, for example "cave_wolf" + "_GOLD".
-CardsManager.GenerateNewUnit(card1sys+goldpref,card1);
-CardsManager.GenerateNewUnit(card2sys+silverpref,card2);
+CardsManager.GenerateNewUnit(goldSys+goldSuffix,goldIcon);
+CardsManager.GenerateNewUnit(silverSys+silverSuffix,silverIcon);
 	}
 
 	public override void OnButtonBackPush()

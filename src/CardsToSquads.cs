@@ -24,15 +24,15 @@ public UITable table;
 	currentunit=unit;
 	Debug.Log("CardsToSquads init");
 		List<Squad> playersquads = MapCore.Map.GetHumanPlayer().Squads;
-			for(int sqim = 0; sqim < playersquads.ToArray().Length; sqim++) 
+			for(int squadIndex = 0; squadIndex < playersquads.ToArray().Length; squadIndex++) 
 			{
-						if (playersquads.ToArray()[sqim].SquadName!=SquadName.NONE)
+						if (playersquads.ToArray()[squadIndex].SquadName!=SquadName.NONE)
 						{
-							for(int spm = 0; spm < Squads.Length; spm++) 
+							for(int spriteIndex = 0; spriteIndex < Squads.Length; spriteIndex++) 
 							{
-								if (Squads[spm].spriteName=="icon-player-squad-"+playersquads.ToArray()[sqim].SquadName.ToString().ToLower())
+								if (Squads[spriteIndex].spriteName=="icon-player-squad-"+playersquads.ToArray()[squadIndex].SquadName.ToString().ToLower())
 								{
-								Squads[spm].alpha=1;
+								Squads[spriteIndex].alpha=1;
 								}
 							}
 						}
@@ -69,9 +69,9 @@ public UITable table;
 			PleaseWait.SetActive(true);
 			isClicked=true;
 			// The unit is built from the database entry for the card's sys name and level.
-			UnitXMLData globalcardData_1 = new UnitXMLData(GameCore.DataBase.Units[currentunit.cardsys], currentunit.cardlvl, true, currentunit);
-			UnitData unit_1 = new UnitData(globalcardData_1, null, 0);
-			MapCore.Map.GetPoint(208).Squads[0].AddNewUnit(unit_1, -1);
+			UnitXMLData unitXmlData = new UnitXMLData(GameCore.DataBase.Units[currentunit.cardsys], currentunit.cardlvl, true, currentunit);
+			UnitData unit = new UnitData(unitXmlData, null, 0);
+			MapCore.Map.GetPoint(208).Squads[0].AddNewUnit(unit, -1);
 			// The card's condition is set to 1 and saved only after the unit has been added.
 			currentunit.cardcondition=1;
 			CardsManager.GlobalCardSave(currentunit);
@@ -87,22 +87,22 @@ public UITable table;
 			// isClicked is set before the capacity check. A full squad leaves it true until
 			// CloseNotSpace runs.
 			isClicked=true;
-			UnitXMLData globalcardData_1 = new UnitXMLData(GameCore.DataBase.Units[currentunit.cardsys], currentunit.cardlvl, true, currentunit);
-			UnitData unit_1 = new UnitData(globalcardData_1, null, 0);
+			UnitXMLData unitXmlData = new UnitXMLData(GameCore.DataBase.Units[currentunit.cardsys], currentunit.cardlvl, true, currentunit);
+			UnitData unit = new UnitData(unitXmlData, null, 0);
 			// The squad is matched by comparing "icon-player-squad-" plus its lowercased name with
 			// DefineSquads.spritename.
-			IEnumerable<Squad> SelectedSquad = MapCore.Map.GetHumanPlayer().Squads.Where(x => "icon-player-squad-"+x.SquadName.ToString().ToLower()==DefineSquads.spritename);
-				if (SelectedSquad.Count()!=0)
+			IEnumerable<Squad> matchingSquads = MapCore.Map.GetHumanPlayer().Squads.Where(x => "icon-player-squad-"+x.SquadName.ToString().ToLower()==DefineSquads.spritename);
+				if (matchingSquads.Count()!=0)
 				{
-						if (SelectedSquad.ToArray()[0].Units.Count==Constants.MaxSquadCapacity)
+						if (matchingSquads.ToArray()[0].Units.Count==Constants.MaxSquadCapacity)
 						{
 						NotSpace.SetActive(true);
 						}
-						if (SelectedSquad.ToArray()[0].Units.Count<Constants.MaxSquadCapacity)
+						if (matchingSquads.ToArray()[0].Units.Count<Constants.MaxSquadCapacity)
 						{
 						BackButtonWork=false;
 						PleaseWait.SetActive(true);
-						SelectedSquad.ToArray()[0].AddNewUnit(unit_1, -1);
+						matchingSquads.ToArray()[0].AddNewUnit(unit, -1);
 						currentunit.cardcondition=1;
 						CardsManager.GlobalCardSave(currentunit);
 						CloseWnd();
@@ -114,11 +114,11 @@ public UITable table;
 					// a garrisoned squad at that point, or the index throws.
 					BackButtonWork=false;
 					PleaseWait.SetActive(true);
-					MapPoint _currentPoint = MapCore.Map.GetPoint(208);
-					IEnumerable<Squad> squd = MapCore.Map.GetPoint(208).Squads.Where(x => x.SquadType==SquadType.Garissoned);
-			SquadData data = SquadData.CopyData(squd.ToArray()[0].GenerateData());
+					MapPoint bunkerPoint = MapCore.Map.GetPoint(208);
+					IEnumerable<Squad> garrisons = MapCore.Map.GetPoint(208).Squads.Where(x => x.SquadType==SquadType.Garissoned);
+			SquadData data = SquadData.CopyData(garrisons.ToArray()[0].GenerateData());
 			
-			Squad newSquad = MapCore.Map.SquadManager.GenerateNewSquad(MapCore.Map.HumanPlayer, _currentPoint, SquadType.Assault);
+			Squad newSquad = MapCore.Map.SquadManager.GenerateNewSquad(MapCore.Map.HumanPlayer, bunkerPoint, SquadType.Assault);
 			
 				// A sprite name outside these four leaves the new squad's default name.
 				if (DefineSquads.spritename=="icon-player-squad-wayfinders")
@@ -138,9 +138,9 @@ public UITable table;
 					newSquad.SquadName=SquadName.TunnelCrazy;
 				}
 			
-			newSquad.AddNewUnit(unit_1, -1);
+			newSquad.AddNewUnit(unit, -1);
 			newSquad.Refresh();
-			MapCore.Map.MapGui.RefreshMapPoint(_currentPoint);
+			MapCore.Map.MapGui.RefreshMapPoint(bunkerPoint);
 			currentunit.cardcondition=1;
 			CardsManager.GlobalCardSave(currentunit);
 					CloseWnd();

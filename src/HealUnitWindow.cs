@@ -14,16 +14,16 @@ private bool canheal = false;
 
 UnitCardsCollection unit;
 
-public virtual void Initialize(UnitCardsCollection _unit)
+public virtual void Initialize(UnitCardsCollection card)
 	{
-	unit = _unit;
-	int estbull = CardsManager.SetBulletsForHeal(CardsManager.CheckDeathTime(unit));
+	unit = card;
+	int healCost = CardsManager.SetBulletsForHeal(CardsManager.CheckDeathTime(unit));
 	// Money equal to the cost is enough: 50 money against a cost of 50 can heal.
-	if(MapCore.Map.GetHumanPlayer().Resources.Money >= estbull)
+	if(MapCore.Map.GetHumanPlayer().Resources.Money >= healCost)
 	{
 	canheal = true;
 	}
-	BulletCount.text=estbull.ToString();
+	BulletCount.text=healCost.ToString();
 	
 	if (canheal == false)
 	{
@@ -32,18 +32,18 @@ public virtual void Initialize(UnitCardsCollection _unit)
 	}
 	
 		Debug.Log("InitHealUnit");
-		uniticon.spriteName="unit-"+_unit.cardicon;
+		uniticon.spriteName="unit-"+card.cardicon;
 		// The Contains checks are case-sensitive, and both badges show if the name holds both
 		// words.
-		if (_unit.cardsys.Contains("gold"))
+		if (card.cardsys.Contains("gold"))
 		{
 		Gold.SetActive(true);
 		}
-		if (_unit.cardsys.Contains("silver"))
+		if (card.cardsys.Contains("silver"))
 		{
 		Silver.SetActive(true);
 		}
-        TimeLeftInt.text = CardsManager.CheckDeathTime(_unit).ToString();
+        TimeLeftInt.text = CardsManager.CheckDeathTime(card).ToString();
 	}
 
 
