@@ -32,7 +32,7 @@ public class BattleResultWindowNGUI : BaseInterface
     /// per step; above 12 it gives 0, so there is no delay. The &gt; 0 check avoids dividing by
     /// zero.
     /// </summary>
-    IEnumerator SuperAnimation1()
+    IEnumerator CountUpBullets()
     {
 	if(BattleController.bulletaformatch>0){
     PlusBulletsLabel.color = Color.green;
@@ -48,9 +48,9 @@ public class BattleResultWindowNGUI : BaseInterface
 }
     }
         /// <summary>
-        /// Same count-up as SuperAnimation1, for mushrooms.
+        /// Same count-up as CountUpBullets, for mushrooms.
         /// </summary>
-        IEnumerator SuperAnimation2()
+        IEnumerator CountUpMushrooms()
     {
 	if(BattleController.mushroomsformatch>0){
     var koef = 12/BattleController.mushroomsformatch;
@@ -80,14 +80,14 @@ public class BattleResultWindowNGUI : BaseInterface
         _playerFormation.ForcePushAdditionalData(attackerSquad.Player.IsHuman ? attackerCasaulties : defenderCasulties, attackerSquad.Player.IsHuman ? attackerExp.LeveledUnits : defenderExp.LeveledUnits);
         _enemyFormation.ForcePushAdditionalData(attackerSquad.Player.IsHuman ? defenderCasulties : attackerCasaulties, attackerSquad.Player.IsHuman ? defenderExp.LeveledUnits : attackerExp.LeveledUnits);
 
-        Squad _winnerSquad = combatInformation.VictotyInfo.AttackerIsWinner ? attackerSquad : defenderSquad;
+        Squad winnerSquad = combatInformation.VictotyInfo.AttackerIsWinner ? attackerSquad : defenderSquad;
 
 
-        if (_winnerSquad.Player.IsHuman)
+        if (winnerSquad.Player.IsHuman)
         {
             playerwin = true;
-            StartCoroutine(SuperAnimation1());
-            StartCoroutine(SuperAnimation2());
+            StartCoroutine(CountUpBullets());
+            StartCoroutine(CountUpMushrooms());
             // The win is marked on the map here, but the bonus is granted only when the window is
             // closed.
             MapCore.Map.playerwinbattle = true;
@@ -107,9 +107,9 @@ public class BattleResultWindowNGUI : BaseInterface
             _playerFormation.ShowDeadEffect();
         }
 
-        _victoryLabel.text = _winnerSquad.Player.IsHuman ? GlobalSettings.Localization.LocalizeString("battle-result-victory")
+        _victoryLabel.text = winnerSquad.Player.IsHuman ? GlobalSettings.Localization.LocalizeString("battle-result-victory")
             : GlobalSettings.Localization.LocalizeString("battle-result-defeat");
-        _victoryLabel.color = _winnerSquad.Player.IsHuman ? MapCore.MapColorPalette.InterfaceColors.ResourcePositive
+        _victoryLabel.color = winnerSquad.Player.IsHuman ? MapCore.MapColorPalette.InterfaceColors.ResourcePositive
             : MapCore.MapColorPalette.InterfaceColors.ResourceNegative;
     }
 

@@ -33,17 +33,17 @@ public class DialogWindowNGUI : BaseInterface
             _buttonNames = buttonNames;
             foreach(var name in buttonNames)
             {
-                var temp = NGUITools.AddChild(_table.gameObject, ButtonPrefab.gameObject);
-                var obj = temp.GetComponent<ControlledUIObject>();
-                var label = obj.GetComponentInChildren<UILabel>();
+                var buttonObject = NGUITools.AddChild(_table.gameObject, ButtonPrefab.gameObject);
+                var button = buttonObject.GetComponent<ControlledUIObject>();
+                var label = button.GetComponentInChildren<UILabel>();
 
                 if(label != null)
                 {
                     label.text = name;
                 }
 
-                obj.Click += ButtonClick;
-                _buttons.Add(obj);
+                button.Click += ButtonClick;
+                _buttons.Add(button);
             }
         }
         _table.Reposition();

@@ -21,10 +21,10 @@ public class GlobalHelpNGUI : JournalWindowNGUI
         // Only panels carrying GlobalHelpMapUI are initialized.
         if(CurrentPannel != null)
         {
-            var global = CurrentPannel.GetComponent<GlobalHelpMapUI>();
-            if(global != null)
+            var mapPage = CurrentPannel.GetComponent<GlobalHelpMapUI>();
+            if(mapPage != null)
             {
-                global.Initialize();
+                mapPage.Initialize();
             }
             else return;
         }

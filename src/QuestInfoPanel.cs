@@ -144,14 +144,14 @@ public class QuestInfoPanel : MonoBehaviour
                 // The number prefix is added before Format, so placeholders still refer to the
                 // target's args. For example, "2. " plus "Kill {0}" with an arg of 5 gives "2.
                 // Kill 5".
-                var postFix = (i + 1).ToString() + ". ";
+                var prefix = (i + 1).ToString() + ". ";
 
-                var taskString = postFix + GlobalSettings.Localization.LocalizeString(tasksData.LocalKey);
+                var taskString = prefix + GlobalSettings.Localization.LocalizeString(tasksData.LocalKey);
 
                 if (tasksData.Args.Count > 0)
                 {
-                    var monAmounts = tasksData.Args.Select(x => x.Value(quest.DataContext));
-                    taskString = string.Format(taskString, monAmounts.Cast<object>().ToArray());
+                    var argValues = tasksData.Args.Select(x => x.Value(quest.DataContext));
+                    taskString = string.Format(taskString, argValues.Cast<object>().ToArray());
                 }
 
                 _tasksLabels[i].text = taskString;

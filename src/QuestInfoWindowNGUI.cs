@@ -40,7 +40,7 @@ public class QuestInfoWindowNGUI : BaseInterface
     /// <summary>
     /// Any decision closes the window, and the accepted flag is not used.
     /// </summary>
-    private void InfoPanelOnOnQuestDesided(bool b)
+    private void InfoPanelOnOnQuestDesided(bool accepted)
     {
         StartCoroutine(Close());
     }

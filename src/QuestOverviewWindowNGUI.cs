@@ -123,22 +123,22 @@ public class QuestOverviewWindowNGUI : BaseInterface
 		
 		// Selection priority is the forced quest, then the remembered name, then the first item
 		// with a quest. With an empty list this stays null and the panel is hidden.
-		var quest = _forceQuest != null ? _questSpawnList.FirstOrDefault(x => x.Quest == _forceQuest) : null;
+		var questItem = _forceQuest != null ? _questSpawnList.FirstOrDefault(x => x.Quest == _forceQuest) : null;
 		
-		if (quest == null)
+		if (questItem == null)
 		{
-            quest = string.IsNullOrEmpty(_selectedQuestName) ? _questSpawnList.FirstOrDefault(x => x.Quest != null) : _questSpawnList.FirstOrDefault(x => x.Quest.SystemName == _selectedQuestName);
+            questItem = string.IsNullOrEmpty(_selectedQuestName) ? _questSpawnList.FirstOrDefault(x => x.Quest != null) : _questSpawnList.FirstOrDefault(x => x.Quest.SystemName == _selectedQuestName);
 		}
 		
-		if (quest == null)
+		if (questItem == null)
 		{
-			quest = _questSpawnList.FirstOrDefault(x => x.Quest != null);
+			questItem = _questSpawnList.FirstOrDefault(x => x.Quest != null);
 		}
 		
         // A forced quest applies to one refresh only. Later refreshes fall back to the remembered
         // name.
         _forceQuest = null;
-		ShowQuest(quest);
+		ShowQuest(questItem);
 
         // Reposition runs after spawning so the table lays out the new items, and the scroll view
         // is reset to match.
@@ -163,8 +163,8 @@ public class QuestOverviewWindowNGUI : BaseInterface
         // The panel draws one depth above this window's StartDepth.
         _questPanel.Initialize(questItem.Quest, questItem.View, StartDepth + 1);
 
-		var ui = questItem.GetComponent<UISprite>();
-		ui.color = _selectColor;
+		var sprite = questItem.GetComponent<UISprite>();
+		sprite.color = _selectColor;
     }
 
     public void OnQuestClick(QuestListItem questItem)
@@ -182,9 +182,9 @@ public class QuestOverviewWindowNGUI : BaseInterface
 
     private QuestListItem SpawnQuest(Quest quest, QuestInfoPanelNGUI.ViewType viewType, int counter)
     {
-        GameObject gui_item = NGUITools.AddChild(this._questList.gameObject, this._questListItemPrefab.gameObject);
+        GameObject itemObject = NGUITools.AddChild(this._questList.gameObject, this._questListItemPrefab.gameObject);
 
-        var questItem = gui_item.GetComponent<QuestListItem>();
+        var questItem = itemObject.GetComponent<QuestListItem>();
 
         questItem.Initialize(quest, viewType, counter);
 

@@ -10,8 +10,8 @@ public class ViewData
 }
 
 /// <summary>
-/// Clickable squad icon. The static sq is shared by all instances and holds the squad most recently
-/// passed to any Initialize.
+/// Clickable squad icon. The static LastSquad is shared by all instances and holds the squad
+/// most recently passed to any Initialize.
 /// </summary>
 public class SquadIconView : MonoBehaviour
 {
@@ -22,7 +22,7 @@ public class SquadIconView : MonoBehaviour
 
     public System.Action<Squad> OnIconClick;
 
-    public static Squad sq;
+    public static Squad LastSquad;
 
     public Squad Squad { get; private set; }
 
@@ -34,7 +34,7 @@ public class SquadIconView : MonoBehaviour
     {
         _localPos = transform.localPosition;
         this.Squad = squad;
-        sq = squad;
+        LastSquad = squad;
         _tk2dUiItem = GetComponentInChildren<tk2dUIItem>();
         if (_tk2dUiItem != null)
         {
@@ -70,9 +70,9 @@ public class SquadIconView : MonoBehaviour
         return _tk2dUiItem;
     }
 
-    public void Refresh(Squad _squad)
+    public void Refresh(Squad squad)
     {
-        if (_squad == Squad)
+        if (squad == Squad)
         {
         }
     }

@@ -124,7 +124,7 @@ public class SquadView : PoolComponent
             // The first marker is one step past Start and the last is exactly on End. A
             // zero-length connection spawns none.
             int count = Mathf.CeilToInt(vectorToSpawn.magnitude/0.025f);
-            Vector3 nextPosition = vectorToSpawn/count;
+            Vector3 step = vectorToSpawn/count;
 
             // Red-style attack colour when moving into End would start a conflict.
             Color color = MapCore.Map.BattleManager.ConflictSituation(Squad, connection.End) ? _attackColor : _moveColor;
@@ -132,7 +132,7 @@ public class SquadView : PoolComponent
             for (int i = 0; i < count; i++)
             {
                 GameObject go = Pool.Pull(mapMarker, this.transform.parent);
-                go.transform.position = connection.Start.transform.position + nextPosition*(i + 1) + Vector3.back*1.0f;
+                go.transform.position = connection.Start.transform.position + step*(i + 1) + Vector3.back*1.0f;
                 tk2dSprite sprite = go.GetComponent<tk2dSprite>();
                 sprite.color = color;
                 _spawnedMarkers.Add(go);

@@ -79,10 +79,10 @@ public class StationLocalizator : MonoBehaviour
         {
             _oldOrthoSize = _mapCamera.orthographicSize;
 
-            float val = Mathf.Clamp(_oldOrthoSize, _smallBorder.w, _bigBorder.w);
+            float clampedSize = Mathf.Clamp(_oldOrthoSize, _smallBorder.w, _bigBorder.w);
 
-            val = Mathf.Clamp(_oldOrthoSize, _alphaBottomBorder.x, _alphaTopBorder.x);
-            float alphaVal = Mathf.Lerp(_alphaBottomBorder.y, _alphaTopBorder.y, (val - _alphaBottomBorder.x) / (_alphaTopBorder.x - _alphaBottomBorder.x)) * _startAlpha;
+            clampedSize = Mathf.Clamp(_oldOrthoSize, _alphaBottomBorder.x, _alphaTopBorder.x);
+            float alphaVal = Mathf.Lerp(_alphaBottomBorder.y, _alphaTopBorder.y, (clampedSize - _alphaBottomBorder.x) / (_alphaTopBorder.x - _alphaBottomBorder.x)) * _startAlpha;
 
             if (alphaVal != StationName.color.a)
             {

@@ -169,15 +169,15 @@ public class UnitAvatar : ControlledUIObject
 	}
 
 	/// <summary>
-	/// Activates only the icon at index iconcount. An index outside the array leaves every icon
+	/// Activates only the icon at index iconIndex. An index outside the array leaves every icon
 	/// hidden.
 	/// </summary>
-	void SwitchIcon(int iconcount)
+	void SwitchIcon(int iconIndex)
 	{
 		for (int i = 0; i < icontypes.Length; i++) // Пробегаем по всем иконкам типов
 		{
 			icontypes[i].gameObject.SetActive(false); // Выключаем их, чтобы включть только одно
-			if (i == iconcount) // если передалось значение номера типа
+			if (i == iconIndex) // если передалось значение номера типа
 			{ 
 				icontypes[i].gameObject.SetActive(true); // Включаем тот самый тип
 			}

@@ -37,10 +37,10 @@ public static class WindowsPhoneSplash
 	public static void AssignLockScreen(LockImage image)
 	{
 		// The enum name becomes a lower-case key, e.g. a member named Day yields "lock_day".
-		var str = ("Lock_" + image.ToString()).ToLower();
+		var imageName = ("Lock_" + image.ToString()).ToLower();
 		if (_assignLockScreen != null)
 		{
-			_assignLockScreen(str);
+			_assignLockScreen(imageName);
 		}
 	}
 
