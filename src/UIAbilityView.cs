@@ -168,19 +168,19 @@ public class UIAbilityView : MonoBehaviour
 
         // Enemy and Initiator targets show the TriggerTargetEnemy string. Every other target shows
         // TriggerTargetSelf.
-        bool isEnemy = false;
+        bool targetsSelf = false;
         switch (abilityInfo.OriginalData.Target)
         {
             case AbilityData.TargetType.Enemy:
             case AbilityData.TargetType.Initiator:
-                isEnemy = false;
+                targetsSelf = false;
                 break;
             default:
-                isEnemy = true;
+                targetsSelf = true;
                 break;
         }
 
-        var key = isEnemy ? Constants.Strings.UIAbilityTriggerTargetSelf : Constants.Strings.UIAbilityTriggerTargetEnemy;
+        var key = targetsSelf ? Constants.Strings.UIAbilityTriggerTargetSelf : Constants.Strings.UIAbilityTriggerTargetEnemy;
 
         _triggerTarget.PushValue(GlobalSettings.Localization[key]);
     }

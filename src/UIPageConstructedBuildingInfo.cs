@@ -122,23 +122,22 @@ public class UIPageConstructedBuildingInfo :
         // Every worker living here costs one food, so net food is production minus residents. Food
         // 3 with 5 residents shows -2. Unlike money, this ignores IsActive.
         var workersTotal = station.Workers.Count(x => x.LivingPlace == building);
-        var foodProductions = -1 * workersTotal;
-        var foodUpkeeps = building.Original.ProductionAdditions != null
+        var netFood = -1 * workersTotal;
+        var foodProduced = building.Original.ProductionAdditions != null
             ? (int)building.Original.ProductionAdditions.Food
             : 0;
 
-        foodProductions += foodUpkeeps;
+        netFood += foodProduced;
 
-        if (foodProductions == 0)
+        if (netFood == 0)
         {
             _foodIncome.text = "-";
             _foodIncome.color = Color.black;
         }
         else
         {
-            var income = foodProductions; 
-            _foodIncome.text = income.ToString(CultureInfo.InvariantCulture);
-            _foodIncome.color = income > 0
+            _foodIncome.text = netFood.ToString(CultureInfo.InvariantCulture);
+            _foodIncome.color = netFood > 0
                 ? ColorPalet.Instance.JournalColors.PositiveIncome
                 : ColorPalet.Instance.JournalColors.NegativeIncome;
         }

@@ -125,10 +125,10 @@ public class UIPageFactionInfo : UIPaperPage
 
             // Float casts keep this from being integer division. Example: tier 50, next tier 100,
             // relation value 75 gives (75-50)/(100-50) = 0.5.
-            var barCenter = (float)(player.GetRelationValue(MapCore.Map.HumanPlayer.Faction) - (int) curRelation)/
+            var barValue = (float)(player.GetRelationValue(MapCore.Map.HumanPlayer.Faction) - (int) curRelation)/
                       (float)((int) nextRelation - (int) curRelation);
 
-            _relationBar.value = barCenter;
+            _relationBar.value = barValue;
         }
         // War can only be declared while the relation is above War.
         _warButton.isEnabled = curRelation > FactionRelation.War;

@@ -69,9 +69,8 @@ public class UIPageFactionList : UIPaperPage
     /// </summary>
     public int FactionSort(Player first, Player second)
     {
-        var list = _factionList;
-        int firstIndex = list.IndexOf(first.Faction);
-        int secondIndex = list.IndexOf(second.Faction);
+        int firstIndex = _factionList.IndexOf(first.Faction);
+        int secondIndex = _factionList.IndexOf(second.Faction);
 
         if (firstIndex == secondIndex)
         {
@@ -100,14 +99,14 @@ public class UIPageFactionList : UIPaperPage
 
     public void Refresh()
     {
-        var data = new List<Player>();
-        foreach (var item in MapCore.Map.Players)
+        var players = new List<Player>();
+        foreach (var player in MapCore.Map.Players)
         {
             // Emerald, Science and None never get an item.
-            if(item.Faction != Faction.Emerald && item.Faction != Faction.Science && item.Faction != Faction.None)
-                data.Add(item);
+            if(player.Faction != Faction.Emerald && player.Faction != Faction.Science && player.Faction != Faction.None)
+                players.Add(player);
         }
-        data.Sort(FactionSort);
+        players.Sort(FactionSort);
         
         var gridChilds = _list.GetComponentsInChildren<UIFactionItem>();
         foreach (var item in gridChilds)
@@ -120,13 +119,13 @@ public class UIPageFactionList : UIPaperPage
         }
         
         allitems.Clear();
-        foreach (var item in data)
+        foreach (var player in players)
         {
             var instance = NGUITools.AddChild(_list.gameObject, _factionItemPrefab.gameObject);
-            var background = instance.GetComponent<UIFactionItem>();
-            allitems.Add(background);
-            background.PushContext(item);
-            background.FactionClick += OnFactionSelected;
+            var factionItem = instance.GetComponent<UIFactionItem>();
+            allitems.Add(factionItem);
+            factionItem.PushContext(player);
+            factionItem.FactionClick += OnFactionSelected;
 
         }
         _list.Reposition();

@@ -20,9 +20,7 @@ public class UIPageFactionStory : UIPaperPage {
     public void SetVisible( bool isVisible ) {
 
         // Hides by alpha 0 or 1 only; the object stays active.
-        int state = isVisible ? 1 : 0;
-
-        _container.alpha = state;
+        _container.alpha = isVisible ? 1 : 0;
 
     }
 

@@ -87,23 +87,23 @@ public class UIPageStationUnits : UIPaperPage<Station> {
     /// single shared second group.
     /// </summary>
     void SelectionGroupPush() {
-        SelectionGroup group = new SelectionGroup();
+        SelectionGroup iconGroup = new SelectionGroup();
         foreach( SquadIcon item in _squadIcons ) {
             UISelector selector = item.GetComponent<UISelector>();
 
             if( selector != null ) {
                 selector.Enabled = true;
-                selector.PushSelectionGroup( group );
+                selector.PushSelectionGroup( iconGroup );
             }
         }
 
-        SelectionGroup group1 = new SelectionGroup();
+        SelectionGroup unitGroup = new SelectionGroup();
         foreach( UnitAvatar item in _unitsInSelectedSquad ) {
             UISelector selector = item.GetComponent<UISelector>();
 
             if( selector != null ) {
                 selector.Enabled = true;
-                selector.PushSelectionGroup( group1 );
+                selector.PushSelectionGroup( unitGroup );
             }
         }
 
@@ -112,7 +112,7 @@ public class UIPageStationUnits : UIPaperPage<Station> {
 
             if( selector != null ) {
                 selector.Enabled = true;
-                selector.PushSelectionGroup( group1 );
+                selector.PushSelectionGroup( unitGroup );
             }
         }
     }
@@ -178,8 +178,8 @@ public class UIPageStationUnits : UIPaperPage<Station> {
         }
     }
 
-    void OnRealUnitClick( GameObject unit ) {
-        UnitAvatar unitAv = unit.GetComponent<UnitAvatar>();
+    void OnRealUnitClick( GameObject avatar ) {
+        UnitAvatar unitAv = avatar.GetComponent<UnitAvatar>();
         if( unitAv == null || unitAv.Unit == null ) {
             return;
         }
@@ -188,14 +188,14 @@ public class UIPageStationUnits : UIPaperPage<Station> {
             UnitToViewSelected( unitAv.Unit );
         }
 
-        UISelector selector = unit.GetComponent<UISelector>();
+        UISelector selector = avatar.GetComponent<UISelector>();
         if( selector != null && !selector.Selected ) {
             selector.Select();
         }
     }
 
-    void OnHireUnitClick( GameObject unit ) {
-        HireUnitAvatar unitAv = unit.GetComponent<HireUnitAvatar>();
+    void OnHireUnitClick( GameObject avatar ) {
+        HireUnitAvatar unitAv = avatar.GetComponent<HireUnitAvatar>();
         if( unitAv == null || unitAv.Unit == null ) {
             return;
         }
@@ -204,7 +204,7 @@ public class UIPageStationUnits : UIPaperPage<Station> {
             UnitToHireSelected( unitAv.Unit, unitAv.HireInfo );
         }
 
-        UISelector selector = unit.GetComponent<UISelector>();
+        UISelector selector = avatar.GetComponent<UISelector>();
         if( selector != null ) {
             selector.Select();
         }

@@ -65,9 +65,9 @@ public class UIPageUnitAbilities : UIPaperPage<UnitData> {
 
         // Selects the first filled, enabled slot. When there is none, the detail view stays
         // hidden.
-        UIAbilityItem item1 = _abilityItems.FirstOrDefault( x => x.Context != null && x.Selector.Enabled );
-        if( item1 != null ) {
-            item1.Selector.Select();
+        UIAbilityItem firstItem = _abilityItems.FirstOrDefault( x => x.Context != null && x.Selector.Enabled );
+        if( firstItem != null ) {
+            firstItem.Selector.Select();
         }
         else {
 

@@ -120,14 +120,14 @@ public class UIPageUnitInfo : UIPaperPage<UnitContext> {
             _actionButton.isEnabled = false;
 
             string error = arg.Errors[0];
-            string formatString = string.Empty;
+            string factionSuffix = string.Empty;
             if( error.StartsWith( "no_reputation_for_hire" ) ) {
                 string[] splited = error.Split( new char[] { '*' }, StringSplitOptions.RemoveEmptyEntries );
                 error = splited[0];
-                formatString = " " + GlobalSettings.Localization.LocalizeString( GlobalSettings.CreateFactionNameKey( (Faction)Enum.Parse( typeof( Faction ), splited[1] ) ) );
+                factionSuffix = " " + GlobalSettings.Localization.LocalizeString( GlobalSettings.CreateFactionNameKey( (Faction)Enum.Parse( typeof( Faction ), splited[1] ) ) );
             }
 
-            _actionButtonError.text = GlobalSettings.Localization.LocalizeString( error ) + formatString;
+            _actionButtonError.text = GlobalSettings.Localization.LocalizeString( error ) + factionSuffix;
         }
         else {
             _actionButton.isEnabled = true;

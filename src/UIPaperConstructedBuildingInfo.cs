@@ -24,12 +24,12 @@ public class UIPaperConstructedBuildingInfo : UIPaperControl<Building, List<Buil
     protected override void OnPageShow(UIPaperPage page, string pageTitle)
     {
 
-        var uiset = page as UIPageConstructedBuildingInfo;
-        if (uiset != null)
+        var infoPage = page as UIPageConstructedBuildingInfo;
+        if (infoPage != null)
         {
-            uiset.ActionConfirmed += OnActionConfurm;
+            infoPage.ActionConfirmed += OnActionConfurm;
 
-            uiset.Initialize(ContextArg1, ContextArg3, ContextArg2);
+            infoPage.Initialize(ContextArg1, ContextArg3, ContextArg2);
         }
 
         var storyPage = page as UIPageBuildingStory;

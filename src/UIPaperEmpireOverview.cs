@@ -18,10 +18,10 @@ public class UIPaperEmpireOverview : UIPaperControl<int>
     /// </summary>
     protected override void OnPageShow(UIPaperPage page, string pageTitle)
     {
-        var uiset = page as UIPageEmpireOverview;
-        if (uiset != null)
+        var overviewPage = page as UIPageEmpireOverview;
+        if (overviewPage != null)
         {
-            uiset.Initialize(ContextArg1);
+            overviewPage.Initialize(ContextArg1);
         }
     }
 

@@ -19,11 +19,11 @@ public class UIPaperFactionList : UIPaperControl<int>
         }
     }
 
-    private void OnFactionSelected(Player faction)
+    private void OnFactionSelected(Player player)
     {
         if (FactionSelected != null)
         {
-            FactionSelected(faction);
+            FactionSelected(player);
         }
     }
 

@@ -19,8 +19,8 @@ public class UIPaperStationOverview : UIPaperControl<Station>
         // Any other page type is left uninitialized.
         if (page is UIPageStationOverview)
         {
-            var uiset = page as UIPageStationOverview;
-            uiset.Initialize(ContextArg1);
+            var overviewPage = page as UIPageStationOverview;
+            overviewPage.Initialize(ContextArg1);
         }
     }
 

@@ -70,9 +70,9 @@ public class UIPaperTabButton : MonoBehaviour
 		UpdateLayout();
 	}
 
-	public void Initialize(PaperController journal, string tabName)
+	public void Initialize(PaperController paper, string tabName)
 	{
-		_paper = journal;
+		_paper = paper;
 		_tabName = tabName;
 		_label.text = GlobalSettings.Localization[tabName];
 		_initialized = true;

@@ -15,9 +15,9 @@ public class UIStationJournal : UIJournal<Station> {
 
 	UIJournalTabStationBuildings CreateBuildings()
 	{
-		var table = new UIJournalTabStationBuildings( Left, Right );
-		table.Initialize( ContextArg1 );
-		return table;
+		var buildings = new UIJournalTabStationBuildings( Left, Right );
+		buildings.Initialize( ContextArg1 );
+		return buildings;
 	}
 
 	UIJournalTabStationOverview CreateOverview()
@@ -29,9 +29,9 @@ public class UIStationJournal : UIJournal<Station> {
 
 	UIJournalTabStationUnits CreateUnits()
 	{
-		var tooltipPanel = new UIJournalTabStationUnits( Left, Right );
-		tooltipPanel.Initialize( ContextArg1 );
-		return tooltipPanel;
+		var units = new UIJournalTabStationUnits( Left, Right );
+		units.Initialize( ContextArg1 );
+		return units;
 	}
 
 	protected override void OnJournalExit()

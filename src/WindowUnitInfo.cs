@@ -46,17 +46,17 @@ public class WindowUnitInfo : BaseInterface {
     /// <summary>
     /// Outside handlers run before the tab is cleaned up and the window goes back.
     /// </summary>
-    void OnUnitDismiss( UnitData obj ) {
+    void OnUnitDismiss( UnitData unit ) {
         if( UnitDismiss != null ) {
-            UnitDismiss( obj );
+            UnitDismiss( unit );
         }
         _unitInfo.Cleanup();
         OnButtonBackPush();
     }
 
-    void OnUnitHire( UnitData obj ) {
+    void OnUnitHire( UnitData unit ) {
         if( UnitHire != null ) {
-            UnitHire( obj );
+            UnitHire( unit );
         }
 
         _unitInfo.Cleanup();
