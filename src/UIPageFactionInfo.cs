@@ -92,7 +92,7 @@ public class UIPageFactionInfo : UIPaperPage
 
         // A relation of 100 or more counts as the top tier: no next tier or bar is shown, and
         // paying is disabled.
-        if ((int)curRelation >= 100)
+        if (curRelation >= FactionRelation.Friend)
         {
             _nextRelationValue.gameObject.SetActive(false);
             _nextRelationTitle.gameObject.SetActive(false);
