@@ -135,7 +135,7 @@ public static class UIControlsManager
         }
         while (list.Count < count)
         {
-            var copy = list.Count == 0 ? new GameObject(field, typeof(T)) : (GameObject)UnityEngine.Object.Instantiate(list[0].gameObject);
+            var copy = list.Count == 0 ? new GameObject(field, typeof(T)) : UnityEngine.Object.Instantiate(list[0].gameObject);
             copy.name = field + list.Count;
             copy.transform.SetParent(list.Count == 0 ? page.transform : list[0].transform.parent, false);
             list.Add(copy.GetComponent<T>());

@@ -28,7 +28,7 @@ public abstract class UIJournalTab<T> : UIJournalTab where T : UIPaperControl
     protected void CreateLeftPaper()
     {
         T sourcePaper = UIControlsManager.SearchForPaper<T>();
-        GameObject paperWrapperObject = (GameObject) Object.Instantiate(sourcePaper.gameObject);
+        GameObject paperWrapperObject = Object.Instantiate(sourcePaper.gameObject);
 
         // Parent first, then reset local position and scale, so the copy sits on the anchor at
         // unit scale.
@@ -46,7 +46,7 @@ public abstract class UIJournalTab<T> : UIJournalTab where T : UIPaperControl
         // first.
         DestroyRightPaper();
         X sourcePaper = UIControlsManager.SearchForPaper<X>();
-        GameObject paperWrapperObject = (GameObject)Object.Instantiate(sourcePaper.gameObject);
+        GameObject paperWrapperObject = Object.Instantiate(sourcePaper.gameObject);
 
         paperWrapperObject.transform.parent = RightPaper.ContentAnchor;
         paperWrapperObject.transform.localPosition = Vector3.zero;

@@ -61,7 +61,7 @@ public abstract class UIPaperControl : MonoBehaviour
         var pageDefinition = Pages[page];
 
         var sourceObject = UIControlsManager.SearchForPaper(pageDefinition);
-        GameObject wrapperObject = (GameObject)UnityEngine.Object.Instantiate(sourceObject.gameObject);
+        GameObject wrapperObject = UnityEngine.Object.Instantiate(sourceObject.gameObject);
         UIPaperPage uiPage = wrapperObject.GetComponent<UIPaperPage>();
 
         uiPage.transform.parent = Paper.ContentAnchor;
