@@ -12,7 +12,7 @@ using UnityEngine;
 		
 		/// <summary>
 		/// In campaign 1, tutorial steps 5 and 6 clear the tutorial objects before the click is
-		/// forwarded. Step 5 passes true.
+		/// forwarded; at step 5 the tutorial also moves on to its next step.
 		/// </summary>
 		public override void OnClicked() {
 		    if (MenuLoader.CampaignIndex == 1)
