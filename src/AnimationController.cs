@@ -469,7 +469,7 @@ public class AnimationController : PoolComponent
             {
                 if (_deathEffect != null)
                 {
-                    var o = GameObject.Instantiate(_deathEffect.gameObject) as GameObject;
+                    var o = GameObject.Instantiate(_deathEffect.gameObject);
 
                     UnitView uv = GetComponentInParent<UnitView>();
                     if (uv != null)

@@ -177,7 +177,7 @@ public class UnitOrderUI : MonoBehaviour
 			icon.SetDepth(_startDepth + _depthStep * (i - n));
 		}
 		var iconIndex = 0;
-		foreach (var toAdd in _icons.Where(x => System.Linq.Enumerable.Any(_oldOrder, y => x.Target == y)).ToList())
+		foreach (var toAdd in _icons.Where(x => _oldOrder.Any(y => x.Target == y)).ToList())
 		{
                         if (prohibitnexticons.Contains(toAdd))
                           break;
@@ -211,7 +211,7 @@ public class UnitOrderUI : MonoBehaviour
 		// existing ones.
 		_icons.AddRange(_oldOrder.Where(x => !_icons.Select(y => y.Target).Contains(x)).Select(target =>
 		{
-			var go = Instantiate(_iconPrefab) as UnitOrderUIItem;
+			var go = Instantiate(_iconPrefab);
 			go.transform.parent = transform;
 			go.transform.localPosition = _startPosition.localPosition + (Vector3.right * (n + activeIconCount) * -_hOffset) +
 										(Vector3.down * (n + activeIconCount) * -_vOffset);
