@@ -246,8 +246,7 @@ public class AnimationController : PoolComponent
 
     public float AnimationLength(UnitAnimationType targetUnitAnimationType)
     {
-        var animationState = _animation.GetClip(targetUnitAnimationType.ToString());
-        return animationState.length;
+        return _animation.GetClip(targetUnitAnimationType.ToString()).length;
     }
 
     /// <summary>

@@ -90,8 +90,7 @@ public class AuraController : MonoBehaviour
         {
             _isChanging = true;
             var nt = Mathf.Clamp01(t / _changeTime);
-            var a = Mathf.Lerp(start, alpha, nt);
-            SetAlpha(a);
+            SetAlpha(Mathf.Lerp(start, alpha, nt));
             
             yield return 0;
             t += Time.deltaTime;

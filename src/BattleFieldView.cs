@@ -281,9 +281,8 @@ using Random = UnityEngine.Random;
 				}
 
 				path.Reverse();
-				var posPath = path.Select(x => x.position).ToList();
 				
-				return posPath;
+				return path.Select(x => x.position).ToList();
 			}
 			Debug.LogWarning("NO PATH FINDED! =(");
 			return new List<Vector3>();

@@ -41,7 +41,6 @@ public class MaterialAssigner : MonoBehaviour
 
         var loader = new ResourceLoader();
 
-        var defatultMaterial = loader.LoadColdMaterial(MaterialType.Units, TexturesQuality.High, _defaultMaterial);
-        AssignMaterial(defatultMaterial);
+        AssignMaterial(loader.LoadColdMaterial(MaterialType.Units, TexturesQuality.High, _defaultMaterial));
     }
 }

@@ -35,8 +35,7 @@ public class StatusBarController : MonoBehaviour
     /// </summary>
     public void Initialize(UnitCombatController unitCombatController)
     {
-        GameObject instancePosition = new GameObject();
-        _barPositionTransform = instancePosition.transform;
+        _barPositionTransform = new GameObject().transform;
         _barPositionTransform.parent = transform;
         _barPositionTransform.localPosition = Vector3.up * _barheightOffset;
 

@@ -271,7 +271,6 @@ public class UnitOrderUI : MonoBehaviour
 			yield break;
 		}
 		var start = obj.transform.localPosition;
-		var end = toPosition;
 		var startRotation = obj.rotation;
 		var startScale = obj.transform.localScale;
 		var needScale = (startScale - toScale).magnitude >= .01f;
@@ -285,7 +284,7 @@ public class UnitOrderUI : MonoBehaviour
 				yield break;
 			}
 			var nt = t/time;
-			obj.transform.localPosition = Vector3.Lerp(start, end, Interpolate.Ease01(_easing, nt));
+			obj.transform.localPosition = Vector3.Lerp(start, toPosition, Interpolate.Ease01(_easing, nt));
 			obj.transform.localRotation = Quaternion.Lerp(startRotation, toRotation, nt);
 			if (needScale)
 			{
@@ -300,7 +299,7 @@ public class UnitOrderUI : MonoBehaviour
 			yield break;
 		}
 		// The loop exits before nt reaches 1, so the end state is set exactly here.
-		obj.transform.localPosition = end;
+		obj.transform.localPosition = toPosition;
 		if (needScale)
 		{
 			obj.transform.localScale = toScale;

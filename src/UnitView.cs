@@ -79,21 +79,19 @@ public class UnitView : MonoBehaviour
     /// </summary>
     public void ColdInitialize()
     {
-        var cachedTransform = this;
+        SpawnController = GetComponent<SpawnController>();
+        AnimationController = GetComponent<AnimationController>();
+        StatusBarController = GetComponent<StatusBarController>();
+        AuraController = GetComponentInChildren<AuraController>();
 
-        SpawnController = cachedTransform.GetComponent<SpawnController>();
-        AnimationController = cachedTransform.GetComponent<AnimationController>();
-        StatusBarController = cachedTransform.GetComponent<StatusBarController>();
-        AuraController = cachedTransform.GetComponentInChildren<AuraController>();
-
-        DamageRecieverTransform = cachedTransform.transform.Search("DamageReciever");
+        DamageRecieverTransform = transform.Search("DamageReciever");
         // BloodTransform falls back to the damage receiver when no child is named Blood.
-        BloodTransform = cachedTransform.transform.Search("Blood") ?? DamageRecieverTransform;
-        PopupTransform = cachedTransform.transform.Search("Popup");
+        BloodTransform = transform.Search("Blood") ?? DamageRecieverTransform;
+        PopupTransform = transform.Search("Popup");
 
-        AttackTransforms = cachedTransform.transform.SearchAll("attack");
-        ThrowTransforms = cachedTransform.transform.SearchAll("throw") ?? AttackTransforms;
-        HeadTransforms = cachedTransform.transform.SearchAll("headpoint") ?? AttackTransforms;
+        AttackTransforms = transform.SearchAll("attack");
+        ThrowTransforms = transform.SearchAll("throw") ?? AttackTransforms;
+        HeadTransforms = transform.SearchAll("headpoint") ?? AttackTransforms;
 
         // Places the effects popup anchor 2.2 units above the unit's origin. Each call adds a new
         // child.
@@ -102,7 +100,7 @@ public class UnitView : MonoBehaviour
         go.transform.localPosition = Vector3.up * 2.2f;
         EffectsPopupTransform = go.transform;
 
-        var mAssigner = cachedTransform.GetComponent<MaterialAssigner>();
+        var mAssigner = GetComponent<MaterialAssigner>();
         mAssigner.AssignDefaultMaterial();
 
         AnimationController.OnPoolActivation();
