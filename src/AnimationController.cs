@@ -468,12 +468,12 @@ public class AnimationController : PoolComponent
             {
                 if (_deathEffect != null)
                 {
-                    var o = GameObject.Instantiate(_deathEffect.gameObject);
+                    var deathEffect = GameObject.Instantiate(_deathEffect.gameObject);
 
-                    UnitView uv = GetComponentInParent<UnitView>();
-                    if (uv != null)
+                    UnitView unitView = GetComponentInParent<UnitView>();
+                    if (unitView != null)
                     {
-                        o.transform.position = uv.BloodTransform.position;
+                        deathEffect.transform.position = unitView.BloodTransform.position;
                     }
                 }
                 _deathEffectSpawned = true;

@@ -88,8 +88,8 @@ public class UnitTouchReciever : TouchReciever
 			InterfaceManager.HidePressTimer();
 			if (!InterfaceManager.InterfaceOpened)
 			{
-				WindowUnitInfo windowUnitInfo2 = InterfaceManager.ShowInterface<WindowUnitInfo>();
-				windowUnitInfo2.Initialize(new Context.UnitContext
+				WindowUnitInfo windowUnitInfo = InterfaceManager.ShowInterface<WindowUnitInfo>();
+				windowUnitInfo.Initialize(new Context.UnitContext
 				{
 					Unit = _unit.Data,
 					Action = UnitAction.ReadOnly

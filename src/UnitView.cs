@@ -290,7 +290,7 @@ public class UnitView : MonoBehaviour
     {
         var affectors = UnitController.Affectors.Where(x => (x.ChargesLeft > 0 || x.InfiniteCharges) &&
                                                 !string.IsNullOrEmpty(x.Info.VisualShoot));
-        foreach (var a in affectors)
+        foreach (var affector in affectors)
         {
             Debug.LogWarning("stun effect?!");
             var vEffect = ResourceLoader.LoadOriginal(EffectType.Attack, "StunOnce");
@@ -298,8 +298,8 @@ public class UnitView : MonoBehaviour
             vEffectInstance.transform.position = PopupTransform.position;
 
             // Positive colour when initiator and owner are on the same side, negative otherwise.
-            Color popupColor = a.Initiator.Side == a.Owner.Side ? ColorPalet.Instance.PopupTextColors.PositiveEffects : ColorPalet.Instance.PopupTextColors.NegativeEffect;
-            StartCoroutine(PopupManager.Instance.PopupString(GlobalSettings.Localization[a.Info.OriginalData.LocalizationKey], GUIPopupTransform, popupColor));
+            Color popupColor = affector.Initiator.Side == affector.Owner.Side ? ColorPalet.Instance.PopupTextColors.PositiveEffects : ColorPalet.Instance.PopupTextColors.NegativeEffect;
+            StartCoroutine(PopupManager.Instance.PopupString(GlobalSettings.Localization[affector.Info.OriginalData.LocalizationKey], GUIPopupTransform, popupColor));
         }
     }
 
@@ -389,10 +389,10 @@ public class UnitView : MonoBehaviour
     {
         if (GUIPopupTransform != null && PopupTransform != null)
         {
-            var ptr = BattleCore.BattleCore.BattleCamera.WorldToViewportPoint(PopupTransform.position);
-            var ptvp = BattleCore.BattleCore.UiCamera.GetComponent<Camera>().ViewportToWorldPoint(ptr);
-            ptvp.z = 0;
-            GUIPopupTransform.position = ptvp;
+            var viewportPosition = BattleCore.BattleCore.BattleCamera.WorldToViewportPoint(PopupTransform.position);
+            var guiPosition = BattleCore.BattleCore.UiCamera.GetComponent<Camera>().ViewportToWorldPoint(viewportPosition);
+            guiPosition.z = 0;
+            GUIPopupTransform.position = guiPosition;
         }
     }
 
