@@ -232,7 +232,7 @@ using Random = UnityEngine.Random;
 				{
 					new PathWave { Position = startWp, Back = null }
 				};
-			var emptyList = new List<PathWave>();
+			var newWave = new List<PathWave>();
 
 			var isPathFinded = false;
 			PathWave pathStart = null;
@@ -240,7 +240,7 @@ using Random = UnityEngine.Random;
 			var maxSize = ((_echelons.Count()*2+1)*7);
 			while (nextWave.Count > 0 && !isPathFinded && closed.Count<maxSize) {
 				closed.AddRange(nextWave);
-				emptyList = new List<PathWave>();
+				newWave = new List<PathWave>();
 				foreach (var prev in nextWave) {
 					foreach (var wp in prev.Position.ConnectedPositions) {
 						if (wp == null) {
@@ -253,12 +253,12 @@ using Random = UnityEngine.Random;
 							pathStart = new PathWave { Position = wp, Back = prev };
 							break;
 						} else if (closed.All(x => x != null && x.Position != wp)
-							&& emptyList.All(x => x != null && x.Position != wp)) {
+							&& newWave.All(x => x != null && x.Position != wp)) {
 							if (wp.Occupied || wp.HasCover) {
 								continue;
 							}
 							var node = new PathWave { Position = wp, Back = prev };
-							emptyList.Add(node);
+							newWave.Add(node);
 						}
 					}
 					
@@ -267,7 +267,7 @@ using Random = UnityEngine.Random;
 					}
 				}
 				nextWave = new List<PathWave>();
-				nextWave.AddRange(emptyList);
+				nextWave.AddRange(newWave);
 			}
 			
 			if (isPathFinded) {

@@ -35,8 +35,8 @@ using UnityEngine;
 		/// The hit point list for that side must not be empty, or the indexing throws.
 		/// </summary>
 		public Transform GetBulletPosition(UnitBattleSide side) {
-			var pos = side == UnitBattleSide.Ally ? AllyPositionInformation : EnemyPositionInformation;
-			return pos.BulletHitPositions[RuntimeVariables.RandomInteger(0, pos.BulletHitPositions.Count)];
+			var information = side == UnitBattleSide.Ally ? AllyPositionInformation : EnemyPositionInformation;
+			return information.BulletHitPositions[RuntimeVariables.RandomInteger(0, information.BulletHitPositions.Count)];
 		}
 
 		public override void OnPoolInitialization()

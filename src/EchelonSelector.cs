@@ -29,9 +29,9 @@ using UnityEngine;
 				// Constants.EchelonCount must not exceed the rows in BattleFieldView, or
 				// GetEchelon logs an error and returns null.
 				for (int i = 0; i < Constants.EchelonCount; i++) {
-					var etr = _battleFieldView.GetEchelon(i).GetComponent<EchelonTouchReciever>();
-					if (etr != null) {
-						etr.OnClick += OnEchelonClick;
+					var touchReciever = _battleFieldView.GetEchelon(i).GetComponent<EchelonTouchReciever>();
+					if (touchReciever != null) {
+						touchReciever.OnClick += OnEchelonClick;
 					}
 				}
 			}
@@ -84,8 +84,8 @@ using UnityEngine;
 				_marks = new List<tk2dBaseSprite>();
 				_coverMarkers = new List<GameObject>();
 				foreach (var echelon in _selectedEchelons) {
-					var obj = Pool.Pull(_selectPrefab, echelon.Key.transform);
-					var sprite = obj.GetComponentInChildren<tk2dBaseSprite>();
+					var markObject = Pool.Pull(_selectPrefab, echelon.Key.transform);
+					var sprite = markObject.GetComponentInChildren<tk2dBaseSprite>();
 					
 					if (sprite == null) {
 						continue;
@@ -101,7 +101,7 @@ using UnityEngine;
 						BattleCore.BattleCore.BattleController.ActiveUnit.Data.MovementType == AbilityData.MovementType.Covered
 						) {
 						foreach (var cover in echelon.Key.GetUnusedCovers()) {
-							var tempObject = NGUITools.AddChild(_coverMarksPanel.gameObject,_coverSelectionPrefab);
+							var coverMarker = NGUITools.AddChild(_coverMarksPanel.gameObject,_coverSelectionPrefab);
 							
 							// Projects through the battle camera's viewport into the UI camera so
 							// the NGUI marker sits over the cover. z is zeroed onto the panel
@@ -110,8 +110,8 @@ using UnityEngine;
 							pos = BattleCore.BattleCore.UiCamera.GetComponent<Camera>().ViewportToWorldPoint(pos);
 							pos.z = 0;
 							
-							tempObject.transform.position = pos;
-							_coverMarkers.Add(tempObject);
+							coverMarker.transform.position = pos;
+							_coverMarkers.Add(coverMarker);
 						}
 					}
 					
@@ -129,8 +129,8 @@ using UnityEngine;
 				foreach (var mark in _marks) {
 					Pool.ReturnToPool(mark.gameObject);
 				}
-				foreach (var gameObject in _coverMarkers) {
-					NGUITools.Destroy(gameObject.gameObject);
+				foreach (var coverMarker in _coverMarkers) {
+					NGUITools.Destroy(coverMarker);
 				}
 				_coverMarkers.Clear();
 				_marks.Clear();

@@ -65,12 +65,12 @@ using UnityEngine;
 				Debug.LogWarning("No free cover found. mistake? UNIT " + unit.Data.Name + " " + unit.Echelon + " " + name);
 				return null;
 			}
-			var resCover = uncoveredCovers[0];
+			var nearestCover = uncoveredCovers[0];
 			var unitPosition = unit.View.transform;
 			foreach (var cover in uncoveredCovers) {
 				if ((cover.transform.position - unitPosition.position).magnitude
-				     < (resCover.transform.position - unitPosition.position).magnitude) {
-					resCover = cover;
+				     < (nearestCover.transform.position - unitPosition.position).magnitude) {
+					nearestCover = cover;
 				}
 			}
 
@@ -81,10 +81,10 @@ using UnityEngine;
 			if (heldCover != null) {
 				heldCover.Unit = null;
 			}
-			resCover.Unit = unit;
-			var resPosition = resCover.GetInCoverPosition(unit.Side);
-			resPosition.ReisgsterUnit(unit);
-			return resPosition;
+			nearestCover.Unit = unit;
+			var coverPosition = nearestCover.GetInCoverPosition(unit.Side);
+			coverPosition.ReisgsterUnit(unit);
+			return coverPosition;
 		}
 		
 		public EchelonPosition FindFreePosition() {
@@ -103,18 +103,18 @@ using UnityEngine;
 				Debug.LogWarning("No free positions found. mistake?");
 				return null;
 			}
-			var resPosition = freePositions[RuntimeVariables.RandomInteger(0, freePositions.Count)];
+			var position = freePositions[RuntimeVariables.RandomInteger(0, freePositions.Count)];
 
 			if (onlySpawn)
 			{
-				resPosition = freePositions[RuntimeVariables.RandomInteger(0, freePositions.Count)];
+				position = freePositions[RuntimeVariables.RandomInteger(0, freePositions.Count)];
 			}
 			else
 			{
 				foreach (var freePosition in freePositions) {
 					if ((freePosition.transform.position - unit.View.transform.position).magnitude
-					    < (resPosition.transform.position - unit.View.transform.position).magnitude) {
-						resPosition = freePosition;
+					    < (position.transform.position - unit.View.transform.position).magnitude) {
+						position = freePosition;
 					}
 				}
 
@@ -124,8 +124,8 @@ using UnityEngine;
 					unit.EchelonPosition.UnregisterUnit();
 				}
 			}
-			resPosition.ReisgsterUnit(unit);
-			return resPosition;
+			position.ReisgsterUnit(unit);
+			return position;
 		}
 
 		/// <summary>
@@ -169,15 +169,15 @@ using UnityEngine;
 			if (num < 3) {
 				pos = _coverSpawns[num].transform.position;
 
-				var objInstance = Pool.Pull(barricadePrefab, transform).GetComponent<CoverView>();
+				var coverView = Pool.Pull(barricadePrefab, transform).GetComponent<CoverView>();
 
-				_coverSpawns[num].Cover = objInstance;
-				objInstance.transform.position = pos;
-				objInstance.RegisterCover(_coverPoints[num], _coverPoints[num + 3]);
+				_coverSpawns[num].Cover = coverView;
+				coverView.transform.position = pos;
+				coverView.RegisterCover(_coverPoints[num], _coverPoints[num + 3]);
 
-				_covers.Add(objInstance);
+				_covers.Add(coverView);
 
-				return objInstance;
+				return coverView;
 			}
 
 			return null;
