@@ -177,11 +177,11 @@ public class UnitOrderUI : MonoBehaviour
 			icon.SetDepth(_startDepth + _depthStep * (i - n));
 		}
 		var iconIndex = 0;
-		foreach (var toAdd in _icons.Where(x => _oldOrder.Any(y => x.Target == y)).ToList())
+		foreach (var toMove in _icons.Where(x => _oldOrder.Any(y => x.Target == y)).ToList())
 		{
-                        if (prohibitnexticons.Contains(toAdd))
+                        if (prohibitnexticons.Contains(toMove))
                           break;
-			yield return StartCoroutine(MoveIcon(toAdd.transform, .2f, _firstItemPosition.localPosition + Vector3.right * _hOffset * (n + iconIndex) + Vector3.down * _vOffset * (n + iconIndex), GenerateRandomRotation(), _normalScale));
+			yield return StartCoroutine(MoveIcon(toMove.transform, .2f, _firstItemPosition.localPosition + Vector3.right * _hOffset * (n + iconIndex) + Vector3.down * _vOffset * (n + iconIndex), GenerateRandomRotation(), _normalScale));
 			iconIndex++;
 		}
 		foreach (var toTarget in _icons.Where(x => _oldOrder.Any(y => x.Target == y)).ToList())
@@ -211,16 +211,16 @@ public class UnitOrderUI : MonoBehaviour
 		// existing ones.
 		_icons.AddRange(_oldOrder.Where(x => !_icons.Select(y => y.Target).Contains(x)).Select(target =>
 		{
-			var go = Instantiate(_iconPrefab);
-			go.transform.parent = transform;
-			go.transform.localPosition = _startPosition.localPosition + (Vector3.right * (n + activeIconCount) * -_hOffset) +
+			var item = Instantiate(_iconPrefab);
+			item.transform.parent = transform;
+			item.transform.localPosition = _startPosition.localPosition + (Vector3.right * (n + activeIconCount) * -_hOffset) +
 										(Vector3.down * (n + activeIconCount) * -_vOffset);
-			go.transform.localRotation = GenerateRandomRotation();
-			go.transform.localScale = Vector3.one;
-			go.SetDepth(_startDepth + _depthStep * (n + activeIconCount));
-			go.Initialize(target);
+			item.transform.localRotation = GenerateRandomRotation();
+			item.transform.localScale = Vector3.one;
+			item.SetDepth(_startDepth + _depthStep * (n + activeIconCount));
+			item.Initialize(target);
 			activeIconCount++;
-			return go;
+			return item;
 		}));
 		// Each slot waits 0.2 s even when no move is needed, so six icons take at least 1.2 s.
 		for (var i = 0; i < _icons.Count; i++)
@@ -264,47 +264,47 @@ public class UnitOrderUI : MonoBehaviour
 		return Quaternion.Euler(new Vector3(0f, 0f, RuntimeVariables.RandomDecimal(-2f, 2f)));
 	}
 	
-	public IEnumerator MoveIcon(Transform obj, float time, Vector3 toPosition, Quaternion toRotation, Vector3 toScale)
+	public IEnumerator MoveIcon(Transform icon, float time, Vector3 toPosition, Quaternion toRotation, Vector3 toScale)
 	{
-		if (obj == null)
+		if (icon == null)
 		{
 			yield break;
 		}
-		var start = obj.transform.localPosition;
-		var startRotation = obj.rotation;
-		var startScale = obj.transform.localScale;
+		var start = icon.transform.localPosition;
+		var startRotation = icon.rotation;
+		var startScale = icon.transform.localScale;
 		var needScale = (startScale - toScale).magnitude >= .01f;
 		var t = 0f;
 		while (t < time)
 		{
 			// Unity reports destroyed objects as null, and an icon can be destroyed mid-move, so
 			// this is checked every frame.
-			if (obj == null)
+			if (icon == null)
 			{
 				yield break;
 			}
 			var nt = t/time;
-			obj.transform.localPosition = Vector3.Lerp(start, toPosition, Interpolate.Ease01(_easing, nt));
-			obj.transform.localRotation = Quaternion.Lerp(startRotation, toRotation, nt);
+			icon.transform.localPosition = Vector3.Lerp(start, toPosition, Interpolate.Ease01(_easing, nt));
+			icon.transform.localRotation = Quaternion.Lerp(startRotation, toRotation, nt);
 			if (needScale)
 			{
-				obj.transform.localScale = Vector3.Lerp(startScale, toScale, nt);
+				icon.transform.localScale = Vector3.Lerp(startScale, toScale, nt);
 			}
 			yield return null;
 			// Time advances after the yield, so the first frame uses nt = 0.
 			t += tk2dUITime.deltaTime;
 		}
-		if (obj == null)
+		if (icon == null)
 		{
 			yield break;
 		}
 		// The loop exits before nt reaches 1, so the end state is set exactly here.
-		obj.transform.localPosition = toPosition;
+		icon.transform.localPosition = toPosition;
 		if (needScale)
 		{
-			obj.transform.localScale = toScale;
+			icon.transform.localScale = toScale;
 		}
-		obj.transform.rotation = toRotation;
+		icon.transform.rotation = toRotation;
 	}
 
 	private void Hide()
