@@ -23,10 +23,10 @@ public static class Extensions
         }
     }
 
-    public static Coroutine<T> StartCoroutine<T>(this MonoBehaviour obj, IEnumerator coroutine)
+    public static Coroutine<T> StartCoroutine<T>(this MonoBehaviour target, IEnumerator coroutine)
     {
         Coroutine<T> coroutineObj = new Coroutine<T>();
-        coroutineObj.Routine = obj.StartCoroutine(coroutineObj.InternalRoutine(coroutine));
+        coroutineObj.Routine = target.StartCoroutine(coroutineObj.InternalRoutine(coroutine));
         return coroutineObj;
     }
 

@@ -10,15 +10,15 @@ using UnityEngine;
 public class Coroutine<T>
 {
     private T _returnVal;
-    private Exception _e;
+    private Exception _exception;
 
     public T Value
     {
         get
         {
-            if (null != _e)
+            if (null != _exception)
             {
-                throw _e;
+                throw _exception;
             }
 
             return _returnVal;
@@ -39,7 +39,7 @@ public class Coroutine<T>
             }
             catch (Exception e)
             {
-                _e = e;
+                _exception = e;
                 break;
             }
 
