@@ -20,8 +20,8 @@ namespace Host
             { "battle", "BattleCore.BattleCore" },
         };
 
-        /// <summary>Registers each scene whose root class is in the build; one whose root is not
-        /// written yet loads as its bare root object.</summary>
+        /// <summary>Registers each scene whose root class is in the build; one whose root class is
+        /// not in the build loads as a bare root object.</summary>
         public static void Register()
         {
             foreach (var scene in Roots)
@@ -32,7 +32,7 @@ namespace Host
         }
     }
 
-    /// <summary>The root of a scene whose game root class is not in the build yet.</summary>
+    /// <summary>The root of a scene whose game root class is not in the build.</summary>
     public class SceneRoot : MonoBehaviour
     {
     }

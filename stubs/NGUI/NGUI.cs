@@ -1,7 +1,7 @@
 // A small working replacement of NGUI, the UI toolkit the game's screens are built with: widgets
 // keep their text, sprite, colour, alpha and size; buttons, toggles and event delegates react to
 // the messages the host's console sends (OnClick, OnPress); grids and tables lay out children;
-// tweens run on simulated time. Nothing is drawn. Written from the game's callers.
+// tweens run on simulated time. Nothing is drawn. Only the members the game calls are here.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -117,13 +117,13 @@ namespace UnityEngine
                     return coll;
                 }
                 if (!force && (!t.IsSerializable || (t.Namespace ?? "").StartsWith("System"))) return value;
-                object obj = RuntimeHelpers.GetUninitializedObject(t);
-                _map[value] = obj;
+                object copy = RuntimeHelpers.GetUninitializedObject(t);
+                _map[value] = copy;
                 for (Type bt = t; bt != null && bt != typeof(object); bt = bt.BaseType)
                     foreach (FieldInfo f in bt.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                        f.SetValue(obj, Copy(f.GetValue(value), false));
-                if (obj is Object) ((Object)obj).DestroyPending = false;
-                return obj;
+                        f.SetValue(copy, Copy(f.GetValue(value), false));
+                if (copy is Object) ((Object)copy).DestroyPending = false;
+                return copy;
             }
 
             private Delegate CopyDelegate(Delegate del)

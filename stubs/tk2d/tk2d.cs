@@ -1,6 +1,6 @@
 // A small working replacement of tk2d, the 2D toolkit of the game's map and battle views: sprites
 // keep their name, colour and scale, text meshes their text, and UI items raise their events
-// when the host's console presses them. Nothing is drawn. Written from the game's callers.
+// when the host's console presses them. Nothing is drawn. Only the members the game calls are here.
 using System;
 using UnityEngine;
 
