@@ -1,8 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-
-using System.Collections.Generic;
-using System.Linq;
 using System.Xml.Serialization;
 
 public class LocalDataContext

@@ -183,7 +183,6 @@ public class MapPathFinder
         int iter = 0;
         bool findWay = false;
         bool wayAwail = true;
-        APoint cur = null;
         while (!findWay && wayAwail && (iter < pathIter))
         {
             iter++;

@@ -455,7 +455,6 @@ public class Player
 
     public int GetRelationValue(Faction faction)
     {
-        var list = Enum.GetValues(typeof(FactionRelation)).Cast<FactionRelation>().ToList();
         return Relations[(int)faction];
     }
 
