@@ -215,8 +215,7 @@ public class SquadsCountValue : GlobalValue
         if (squads.Count < 1) return 0;
         squads = squads.Where(x => GlobalCP.CheckSquadByFaction(x, _faction)).ToList();
         if (squads.Count < 1) return 0;
-        int result = squads.Count(x => GlobalCP.CheckSquadByBehaviour(x, _behaviour));
-        return result;
+        return squads.Count(x => GlobalCP.CheckSquadByBehaviour(x, _behaviour));
         
     }
 }

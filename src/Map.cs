@@ -557,7 +557,7 @@ public partial class Map : MonoBehaviour
 
     public IEnumerator HandleEncounter(Squad squad)
     {
-        var encounter = squad.CurrentPoint.GetEncounter(squad);
+        squad.CurrentPoint.GetEncounter(squad);
         yield return 0;
     }
     #endregion

@@ -256,8 +256,7 @@ public class Player
 
         foreach (Station station in Stations)
         {
-            StationUpkeepLog stationUpkeepLog = station.Upkeep();
-            UpkeepLog.StationUpkeepLogs.Add(stationUpkeepLog);
+            UpkeepLog.StationUpkeepLogs.Add(station.Upkeep());
         }
 
         // When food runs out, it is zeroed. Starvation is advanced only for the human player.

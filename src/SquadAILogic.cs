@@ -125,12 +125,11 @@ public class SquadAILogic
         MapPoint endPoint = null;
         // Patrol only considers directly connected, normally passable points whose station belongs
         // to the squad's own faction. With no such neighbour the squad gets no target.
-        var realTarget = _squad.CurrentPoint.GetNormalPassableConnections()
+        var targets = _squad.CurrentPoint.GetNormalPassableConnections()
             .Where(x => x.GetStation()!=null
                         && _squad.Player.GetRelation(x.GetStation().Owner.Faction) == FactionRelation.Owner).ToList();
-        if (realTarget.Count < 1)
+        if (targets.Count < 1)
             return null;
-        var targets = realTarget;
         
         // Unvisited neighbours are preferred. Once all have been visited, the memory is reset and
         // any neighbour may be picked.
@@ -159,8 +158,7 @@ public class SquadAILogic
         List<MapPoint> targets = MapCore.Map.Stations.Where(x => x.Owner.Faction == raidFaction).Select(x => x.Position).ToList();
         if (targets.Count < 1)
             return null;
-        var target = MapCore.Map.PathFinder.FindClosest(new List<MapPoint> { _squad.CurrentPoint }, targets, _squad, true);
-        return target;
+        return MapCore.Map.PathFinder.FindClosest(new List<MapPoint> { _squad.CurrentPoint }, targets, _squad, true);
     }
     #endregion
 

@@ -77,13 +77,12 @@ public class UnitPair
         {
             Debug.LogWarning(string.Format("UNIT {0} IN SQUAD {1} STANDS ON WRONG ECHELON {2}", values[0], presetName, echelonNum.ToString()));
         }
-        var unitPair =  new UnitPair
+        return new UnitPair
                {
                    Echelon = echelonNum,
                    UnitName = values[0],
                    Exp = xp
                };
-        return unitPair;
     }
 }
 
@@ -144,8 +143,7 @@ public class SquadPresetDataBase : EnumerableEntityDataBase<SquadPreset>
         var interimList = ResourceTextLoader.LoadData(Path);
         foreach (var pair in interimList)
         {
-            var pr = Parse(pair.Value);
-            _squadPresets.Add(pr);
+            _squadPresets.Add(Parse(pair.Value));
         }
     }
 
