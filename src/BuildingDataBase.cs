@@ -63,37 +63,37 @@ public class BuildingDataBase : EnumerableEntityDataBase<BuildingOriginalData>
         return _buildings.Values.GetEnumerator();
     }
 
-    public BuildingOriginalData Parse(string unitString)
+    public BuildingOriginalData Parse(string buildingString)
     {
         BuildingOriginalData buildingData = new BuildingOriginalData();
         string[] parameters;
         // Unlike abilities, the row is not lower-cased. "none", "yes", "food" and "money" are
         // matched case-sensitively, while enum columns ignore case.
-        var unitParts = unitString.Split(GlobalParser.SeparatorColumns, StringSplitOptions.RemoveEmptyEntries).Select(x => x.Trim()).ToArray();
+        var buildingParts = buildingString.Split(GlobalParser.SeparatorColumns, StringSplitOptions.RemoveEmptyEntries).Select(x => x.Trim()).ToArray();
 
         // SysName, LocalKey and construction requirements are lower-cased. Technologies and the
         // sprite name keep the table's case.
-        buildingData.SysName = unitParts[(int)DataColumns.SystemName].ToLower();
+        buildingData.SysName = buildingParts[(int)DataColumns.SystemName].ToLower();
 
         // LocalKey stays null when the column is "none".
-        if (unitParts[(int)DataColumns.LocalKey] != "none")
+        if (buildingParts[(int)DataColumns.LocalKey] != "none")
         {
-            buildingData.LocalKey = unitParts[(int)DataColumns.LocalKey].ToLower();
+            buildingData.LocalKey = buildingParts[(int)DataColumns.LocalKey].ToLower();
         }
 
         // Only the exact text "yes" marks the building as not constructable by the player.
-        if (unitParts[(int)DataColumns.UnConstructable] == "yes")
+        if (buildingParts[(int)DataColumns.UnConstructable] == "yes")
             {buildingData.UnConstructableByPlayer = true;}
         else
             {buildingData.UnConstructableByPlayer = false;}
 
-        buildingData.ConstructionType = (ConstructionType)Enum.Parse(typeof(ConstructionType), unitParts[(int)DataColumns.ConstructionType], true);
+        buildingData.ConstructionType = (ConstructionType)Enum.Parse(typeof(ConstructionType), buildingParts[(int)DataColumns.ConstructionType], true);
 
         buildingData.ConstructionReq = new List<string>();
 
-        if (unitParts[(int)DataColumns.RequireConstruction] != "none")
+        if (buildingParts[(int)DataColumns.RequireConstruction] != "none")
         {
-            parameters = unitParts[(int)DataColumns.RequireConstruction].ToLower().Split(GlobalParser.SeparatorList, StringSplitOptions.RemoveEmptyEntries);
+            parameters = buildingParts[(int)DataColumns.RequireConstruction].ToLower().Split(GlobalParser.SeparatorList, StringSplitOptions.RemoveEmptyEntries);
             foreach (var param in parameters)
             {
                 buildingData.ConstructionReq.Add(param);
@@ -101,9 +101,9 @@ public class BuildingDataBase : EnumerableEntityDataBase<BuildingOriginalData>
         }
 
         buildingData.ResourceReq = new ResourcesContainer();
-        if (unitParts[(int)DataColumns.RequireResourses] != "none")
+        if (buildingParts[(int)DataColumns.RequireResourses] != "none")
         {
-            parameters = unitParts[(int)DataColumns.RequireResourses].Split(GlobalParser.SeparatorList, StringSplitOptions.RemoveEmptyEntries);
+            parameters = buildingParts[(int)DataColumns.RequireResourses].Split(GlobalParser.SeparatorList, StringSplitOptions.RemoveEmptyEntries);
 
             foreach (var param in parameters)
             {
@@ -125,9 +125,9 @@ public class BuildingDataBase : EnumerableEntityDataBase<BuildingOriginalData>
 
 
         buildingData.RelationRequirements = new List<RelationRequirement>();
-        if (unitParts[(int)DataColumns.FactionRequirements] != "none")
+        if (buildingParts[(int)DataColumns.FactionRequirements] != "none")
         {
-            parameters = unitParts[(int)DataColumns.FactionRequirements].Split(GlobalParser.SeparatorList, StringSplitOptions.RemoveEmptyEntries);
+            parameters = buildingParts[(int)DataColumns.FactionRequirements].Split(GlobalParser.SeparatorList, StringSplitOptions.RemoveEmptyEntries);
             foreach (var param in parameters)
             {
                 var newReq = new RelationRequirement();
@@ -142,13 +142,13 @@ public class BuildingDataBase : EnumerableEntityDataBase<BuildingOriginalData>
         }
 
         // Workers, storage and build time keep their default value when the column is "none".
-        if (unitParts[(int)DataColumns.Workers] != "none")
-        { buildingData.Workers = Int32.Parse(unitParts[(int)DataColumns.Workers]); }
+        if (buildingParts[(int)DataColumns.Workers] != "none")
+        { buildingData.Workers = Int32.Parse(buildingParts[(int)DataColumns.Workers]); }
 
         buildingData.UnitsToHire = new List<UnitToHire>();
-        if (unitParts[(int)DataColumns.Hire] != "none")
+        if (buildingParts[(int)DataColumns.Hire] != "none")
         {
-            parameters = unitParts[(int)DataColumns.Hire].Split(GlobalParser.SeparatorList, StringSplitOptions.RemoveEmptyEntries);
+            parameters = buildingParts[(int)DataColumns.Hire].Split(GlobalParser.SeparatorList, StringSplitOptions.RemoveEmptyEntries);
             foreach (var param in parameters)
             {
                 var newHire = UnitToHire.Parse(param);
@@ -158,9 +158,9 @@ public class BuildingDataBase : EnumerableEntityDataBase<BuildingOriginalData>
         }
 
         buildingData.Technologies = new List<string>();
-        if (unitParts[(int)DataColumns.Technologies] != "none")
+        if (buildingParts[(int)DataColumns.Technologies] != "none")
         {
-            parameters = unitParts[(int)DataColumns.Technologies].Split(GlobalParser.SeparatorList, StringSplitOptions.RemoveEmptyEntries);
+            parameters = buildingParts[(int)DataColumns.Technologies].Split(GlobalParser.SeparatorList, StringSplitOptions.RemoveEmptyEntries);
             foreach (var param in parameters)
             {
                 buildingData.Technologies.Add(param);
@@ -169,9 +169,9 @@ public class BuildingDataBase : EnumerableEntityDataBase<BuildingOriginalData>
 
         buildingData.ProductionAdditions = new ResourcesContainer();
         buildingData.ProductionMultipliers = new ResourcesContainer();
-        if (unitParts[(int)DataColumns.Production] != "none")
+        if (buildingParts[(int)DataColumns.Production] != "none")
         {
-            parameters = unitParts[(int)DataColumns.Production].Split(GlobalParser.SeparatorList, StringSplitOptions.RemoveEmptyEntries);
+            parameters = buildingParts[(int)DataColumns.Production].Split(GlobalParser.SeparatorList, StringSplitOptions.RemoveEmptyEntries);
 
             foreach (var param in parameters)
             {
@@ -214,9 +214,9 @@ public class BuildingDataBase : EnumerableEntityDataBase<BuildingOriginalData>
 
         buildingData.OtherBonusPairs = new List<OtherBonusPair>();
 
-        if (unitParts[(int)DataColumns.OtherBonuses] != "none")
+        if (buildingParts[(int)DataColumns.OtherBonuses] != "none")
         {
-            parameters = unitParts[(int)DataColumns.OtherBonuses].Split(GlobalParser.SeparatorList, StringSplitOptions.RemoveEmptyEntries);
+            parameters = buildingParts[(int)DataColumns.OtherBonuses].Split(GlobalParser.SeparatorList, StringSplitOptions.RemoveEmptyEntries);
 
             foreach (var param in parameters)
             {
@@ -230,9 +230,9 @@ public class BuildingDataBase : EnumerableEntityDataBase<BuildingOriginalData>
             }
         }
 
-        if (unitParts[(int)DataColumns.MaxPerStation] != "none")
+        if (buildingParts[(int)DataColumns.MaxPerStation] != "none")
         {
-            buildingData.MaxPerStation = Int32.Parse(unitParts[(int)DataColumns.MaxPerStation]);
+            buildingData.MaxPerStation = Int32.Parse(buildingParts[(int)DataColumns.MaxPerStation]);
         }
         else
         {
@@ -240,22 +240,22 @@ public class BuildingDataBase : EnumerableEntityDataBase<BuildingOriginalData>
             buildingData.MaxPerStation = 9000;
         }
 
-        if (unitParts[(int)DataColumns.MaxPerPlayer] != "none")
+        if (buildingParts[(int)DataColumns.MaxPerPlayer] != "none")
         {
-            buildingData.MaxPerPlayer = Int32.Parse(unitParts[(int)DataColumns.MaxPerPlayer]);
+            buildingData.MaxPerPlayer = Int32.Parse(buildingParts[(int)DataColumns.MaxPerPlayer]);
         }
         else
         {
             buildingData.MaxPerPlayer = 9000;
         }
 
-        if (unitParts[(int)DataColumns.Storage] != "none")
-        { buildingData.StorageCapacity = Int32.Parse(unitParts[(int)DataColumns.Storage]); }
+        if (buildingParts[(int)DataColumns.Storage] != "none")
+        { buildingData.StorageCapacity = Int32.Parse(buildingParts[(int)DataColumns.Storage]); }
 
-        if (unitParts[(int)DataColumns.BuidTime] != "none")
-        { buildingData.BuildTime = Int32.Parse(unitParts[(int)DataColumns.BuidTime]); }
+        if (buildingParts[(int)DataColumns.BuidTime] != "none")
+        { buildingData.BuildTime = Int32.Parse(buildingParts[(int)DataColumns.BuidTime]); }
 
-        buildingData.SpriteName = unitParts[(int)DataColumns.SpriteName];
+        buildingData.SpriteName = buildingParts[(int)DataColumns.SpriteName];
 
         return buildingData;
     }

@@ -189,14 +189,14 @@ public class ConditionLogicContainer
         player1.IncreaseRelation(faction2, value);
         player2.IncreaseRelation(faction1, value);
     }
-    public void AddUnit(string unitName, string stationName, Faction factionName, int count)
+    public void AddUnit(string unitName, string stationName, Faction faction, int count)
     {
         var unitTemplate = GameCore.DataBase.Units[unitName];
         if(unitTemplate==null)
             return;
         // Dead squads count only if they are garrisons.
         var squads = MapCore.Map.Squads.Where(x =>
-                x.Player.Faction == factionName && (x.Alive||x.SquadType == SquadType.Garissoned) 
+                x.Player.Faction == faction && (x.Alive||x.SquadType == SquadType.Garissoned) 
                                          && x.CurrentPoint.SysName == stationName).OrderBy(x=>x.SquadType).ToList(); //гаран идет первым в списке
         if (squads.Count < 1)
             return;

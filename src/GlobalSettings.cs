@@ -219,9 +219,9 @@ public static class GlobalSettings
 	/// <summary>
 	/// Create key for station
 	/// </summary>
-	internal static string CreateStationStoryKey (Station arg)
+	internal static string CreateStationStoryKey (Station station)
 	{
-		return arg.Position.SysName + "_story";
+		return station.Position.SysName + "_story";
 	}
 
 	/// <summary>

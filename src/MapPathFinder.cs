@@ -108,11 +108,11 @@ public class MapPathFinder
                     var station = connection.End.GetStation();
                     if (station != null)
                     {
-                        FactionRelation faction = squad.Player.GetRelation(station.Owner.Faction);
+                        FactionRelation relation = squad.Player.GetRelation(station.Owner.Faction);
                         // Neutral and Friendly-or-better owners can be entered. Any lower relation
                         // blocks the point, except a finish at war, which the squad attacks.
-                        if (faction != FactionRelation.Neutral && faction < FactionRelation.Friendly
-                            && !(faction == FactionRelation.War && connection.End == finishPoint))
+                        if (relation != FactionRelation.Neutral && relation < FactionRelation.Friendly
+                            && !(relation == FactionRelation.War && connection.End == finishPoint))
                         {
                             continue;
                         }
@@ -212,9 +212,9 @@ public class MapPathFinder
                     var station = connection.End.GetStation();
                     if (station != null)
                     {
-                        FactionRelation faction = squad.Player.GetRelation(station.Owner.Faction);
-                        if (faction != FactionRelation.Neutral && faction < FactionRelation.Friendly
-                            && !(faction == FactionRelation.War && finishPoints.Contains(connection.End)))
+                        FactionRelation relation = squad.Player.GetRelation(station.Owner.Faction);
+                        if (relation != FactionRelation.Neutral && relation < FactionRelation.Friendly
+                            && !(relation == FactionRelation.War && finishPoints.Contains(connection.End)))
                         {
                             continue;
                         }

@@ -210,11 +210,11 @@ public class QuestManager {
     public void TriggerSideQuest(string sysname) {
         // Case-insensitive. An unknown or already queued name changes nothing, but the event still
         // fires.
-        Quest trigger = _sideQuests.FirstOrDefault (x => x.SystemName.Equals (sysname, System.StringComparison.OrdinalIgnoreCase));
-        if (trigger != null) {
+        Quest quest = _sideQuests.FirstOrDefault (x => x.SystemName.Equals (sysname, System.StringComparison.OrdinalIgnoreCase));
+        if (quest != null) {
             // Queued quests reach SideQuests only at the next HadleEndTurn.
-            _sideQuestsToTrigger.Add (trigger);
-            _sideQuests.Remove (trigger);
+            _sideQuestsToTrigger.Add (quest);
+            _sideQuests.Remove (quest);
         }
 		FireActiveQuestsChanged ();
     }

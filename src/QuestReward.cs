@@ -28,8 +28,8 @@ public class QuestReward {
         }
 
         var list = new List<QuestReward>();
-        var movementList = source.Split(_listSeparator, System.StringSplitOptions.RemoveEmptyEntries);
-        foreach (var item in movementList) {
+        var entries = source.Split(_listSeparator, System.StringSplitOptions.RemoveEmptyEntries);
+        foreach (var item in entries) {
             list.Add(ParseQuestReward(item));
         }
         return list;
@@ -43,18 +43,18 @@ public class QuestReward {
             return null;
         }
 
-        var trigger = new QuestReward();
+        var reward = new QuestReward();
         // Case-insensitive; an unknown name throws ArgumentException.
-        trigger.Reward               = (RewardType) System.Enum.Parse(typeof(RewardType), values[0], true);
-        trigger.Args                 = new List<string>();
+        reward.Reward               = (RewardType) System.Enum.Parse(typeof(RewardType), values[0], true);
+        reward.Args                 = new List<string>();
 
         for (int i = 1; i < values.Length; i++)
         {
-            trigger.Args.Add (values [i]);
+            reward.Args.Add (values [i]);
         }
     
 
-        return trigger;
+        return reward;
     }
 
     public enum RewardType {

@@ -31,8 +31,8 @@ using System.Collections.Generic;
             }
             
             var list = new List<QuestTargetData>();
-            var movementList = source.Split(_listSeparator, System.StringSplitOptions.RemoveEmptyEntries);
-            foreach (var item in movementList) {
+            var entries = source.Split(_listSeparator, System.StringSplitOptions.RemoveEmptyEntries);
+            foreach (var item in entries) {
                 list.Add(ParseSingleTarget(item));
             }
             return list;
