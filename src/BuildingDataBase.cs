@@ -107,17 +107,17 @@ public class BuildingDataBase : EnumerableEntityDataBase<BuildingOriginalData>
 
             foreach (var param in parameters)
             {
-                var p2 = param.Split(GlobalParser.SeparatorParameter, StringSplitOptions.RemoveEmptyEntries);
+                var parts = param.Split(GlobalParser.SeparatorParameter, StringSplitOptions.RemoveEmptyEntries);
                 // Resource names other than "food" and "money" are ignored. Amounts use the
                 // invariant culture, so '.' is the decimal separator on any device locale. A
                 // repeated name keeps the last value.
-                switch (p2[0])
+                switch (parts[0])
                 {
                     case "food":
-                        buildingData.ResourceReq.Food = Convert.ToSingle(p2[1], CultureInfo.InvariantCulture);
+                        buildingData.ResourceReq.Food = Convert.ToSingle(parts[1], CultureInfo.InvariantCulture);
                         break;
                     case "money":
-                        buildingData.ResourceReq.Money = Convert.ToSingle(p2[1], CultureInfo.InvariantCulture);
+                        buildingData.ResourceReq.Money = Convert.ToSingle(parts[1], CultureInfo.InvariantCulture);
                         break;
                 }
             }
@@ -132,10 +132,10 @@ public class BuildingDataBase : EnumerableEntityDataBase<BuildingOriginalData>
             {
                 var newReq = new RelationRequirement();
 
-                var p2 = param.Split(GlobalParser.SeparatorParameter, StringSplitOptions.RemoveEmptyEntries);
+                var parts = param.Split(GlobalParser.SeparatorParameter, StringSplitOptions.RemoveEmptyEntries);
 
-                newReq.Faction = (Faction)Enum.Parse(typeof(Faction), p2[0], true);
-                newReq.FactionRelation = (FactionRelation)Enum.Parse(typeof(FactionRelation), p2[1], true);
+                newReq.Faction = (Faction)Enum.Parse(typeof(Faction), parts[0], true);
+                newReq.FactionRelation = (FactionRelation)Enum.Parse(typeof(FactionRelation), parts[1], true);
 
                 buildingData.RelationRequirements.Add(newReq);
             }
@@ -175,37 +175,37 @@ public class BuildingDataBase : EnumerableEntityDataBase<BuildingOriginalData>
 
             foreach (var param in parameters)
             {
-                var p2 = param.Split(GlobalParser.SeparatorParameter, StringSplitOptions.RemoveEmptyEntries);
+                var parts = param.Split(GlobalParser.SeparatorParameter, StringSplitOptions.RemoveEmptyEntries);
                 bool mult = false;
 
                 // A leading '^' makes the value a multiplier: food "^1.5" sets
                 // ProductionMultipliers.Food to 1.5, while food "3" sets ProductionAdditions.Food
                 // to 3. A later entry for the same resource overwrites an earlier one.
-                if (p2[1].StartsWith("^"))
+                if (parts[1].StartsWith("^"))
                 {
                     mult = true;
-                    p2[1] = p2[1].Remove(0, 1);
+                    parts[1] = parts[1].Remove(0, 1);
                 }
-                switch (p2[0])
+                switch (parts[0])
                 {
                     case "food":
                         if (mult)
                         {
-                            buildingData.ProductionMultipliers.Food = Convert.ToSingle(p2[1], CultureInfo.InvariantCulture);
+                            buildingData.ProductionMultipliers.Food = Convert.ToSingle(parts[1], CultureInfo.InvariantCulture);
                         }
                         else
                         {
-                            buildingData.ProductionAdditions.Food = Convert.ToSingle(p2[1], CultureInfo.InvariantCulture);
+                            buildingData.ProductionAdditions.Food = Convert.ToSingle(parts[1], CultureInfo.InvariantCulture);
                         }
                         break;
                     case "money":
                         if (mult)
                         {
-                            buildingData.ProductionMultipliers.Money = Convert.ToSingle(p2[1], CultureInfo.InvariantCulture);
+                            buildingData.ProductionMultipliers.Money = Convert.ToSingle(parts[1], CultureInfo.InvariantCulture);
                         }
                         else
                         {
-                            buildingData.ProductionAdditions.Money = Convert.ToSingle(p2[1], CultureInfo.InvariantCulture);
+                            buildingData.ProductionAdditions.Money = Convert.ToSingle(parts[1], CultureInfo.InvariantCulture);
                         }
                         break;
                 }
@@ -221,10 +221,10 @@ public class BuildingDataBase : EnumerableEntityDataBase<BuildingOriginalData>
             foreach (var param in parameters)
             {
                 var newBonusPair = new OtherBonusPair();
-                var p2 = param.Split(GlobalParser.SeparatorParameter, StringSplitOptions.RemoveEmptyEntries);
+                var parts = param.Split(GlobalParser.SeparatorParameter, StringSplitOptions.RemoveEmptyEntries);
 
-                newBonusPair.Bonus = (OtherBonusType)Enum.Parse(typeof(OtherBonusType), p2[0], true);
-                newBonusPair.Value = Convert.ToSingle(p2[1], CultureInfo.InvariantCulture);
+                newBonusPair.Bonus = (OtherBonusType)Enum.Parse(typeof(OtherBonusType), parts[0], true);
+                newBonusPair.Value = Convert.ToSingle(parts[1], CultureInfo.InvariantCulture);
 
                 buildingData.OtherBonusPairs.Add(newBonusPair);
             }

@@ -263,14 +263,14 @@ public static class GlobalCP
 
     public static Station PickStation(string stationname)
     {
-        List<MapPoint> MapPoints = MapCore.Map.MapPoints;
-        foreach (MapPoint m in MapPoints)
+        List<MapPoint> mapPoints = MapCore.Map.MapPoints;
+        foreach (MapPoint mapPoint in mapPoints)
         {
             // The first map point with this exact name is used. The result is null when no point
             // matches.
-            if (m.SysName == stationname)
+            if (mapPoint.SysName == stationname)
             {
-                return m.GetStation();
+                return mapPoint.GetStation();
             }
         }
         return null;

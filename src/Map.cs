@@ -125,13 +125,13 @@ public partial class Map : MonoBehaviour
     IEnumerator SetBonusForWin()
     {
         yield return new WaitForSeconds(4);
-        ResourcesContainer res = new ResourcesContainer();
+        ResourcesContainer reward = new ResourcesContainer();
 
 
-        res.Food = BattleController.mushroomsformatch;
-        res.Money = BattleController.bulletaformatch;
+        reward.Food = BattleController.mushroomsformatch;
+        reward.Money = BattleController.bulletaformatch;
 
-       MapCore.Map.GetHumanPlayer().AddResourses(res, 0);
+       MapCore.Map.GetHumanPlayer().AddResourses(reward, 0);
 
     }
 

@@ -46,10 +46,10 @@ public class NewsDataBase : EnumerableEntityDataBase<News>
         {
              // The row is lower-cased before parsing, so titles, texts and picture names come out
              // lower-case.
-             News n = Parse(newsItem.Value.ToLower());
-             if (n != null)
+             News parsedNews = Parse(newsItem.Value.ToLower());
+             if (parsedNews != null)
             {
-                 _news.Add(newsItem.Key.ToLower(), n);
+                 _news.Add(newsItem.Key.ToLower(), parsedNews);
             }
         }
     }

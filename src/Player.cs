@@ -246,11 +246,11 @@ public class Player
     public void UpKeep()
     {
         UpkeepLog = new UpkeepLog();
-        var resId = GetStationsIncome();
-        var urId = GetUnitSalary();
+        var stationsIncome = GetStationsIncome();
+        var unitSalary = GetUnitSalary();
 
-        this.UpkeepLog.OverAllIncome = resId;
-        this.UpkeepLog.ClearIncome = resId + urId;
+        this.UpkeepLog.OverAllIncome = stationsIncome;
+        this.UpkeepLog.ClearIncome = stationsIncome + unitSalary;
 
         _resources += this.UpkeepLog.ClearIncome;
 
@@ -382,10 +382,10 @@ public class Player
             station.StopStarving();
             if (MapCore.Map.SelectedMapPoint != null)
             {
-                Station _station = MapCore.Map.SelectedMapPoint.GetStation();
-                if (_station != null && _station == station)
+                Station selectedStation = MapCore.Map.SelectedMapPoint.GetStation();
+                if (selectedStation != null && selectedStation == station)
                 {
-                    MapCore.Map.MapGui.RefreshMapPoint(_station.Position);
+                    MapCore.Map.MapGui.RefreshMapPoint(selectedStation.Position);
                 }
             }
         }
@@ -512,9 +512,9 @@ public class Player
         var factionForpost = GameCore.DataBase.Buildings.Where(x => x.SysName.ToLower().Contains("forpost"));
         foreach (BuildingOriginalData building in factionForpost)
         {
-            BuildingOriginalData b = GameCore.DataBase.Buildings[building.SysName];
-            if (b.CheckFactionReq(this))
-                return b;
+            BuildingOriginalData forpost = GameCore.DataBase.Buildings[building.SysName];
+            if (forpost.CheckFactionReq(this))
+                return forpost;
         }
         return null;
     }

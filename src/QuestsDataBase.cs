@@ -51,11 +51,11 @@ public class QuestsDataBase : EnumerableEntityDataBase<Quest> {
     private Quest Parse(string input) {
         // Quotes and all spaces are removed and the row is lowercased, so every name, key and
         // argument below is lowercase with no spaces.
-        var temp = input.Replace('"', ' ').Replace(" ", string.Empty).ToLower();
-        if (string.IsNullOrEmpty(temp)) {
+        var row = input.Replace('"', ' ').Replace(" ", string.Empty).ToLower();
+        if (string.IsNullOrEmpty(row)) {
             return null;
         }
-        var values              = temp.Split(GlobalParser.SeparatorColumns);
+        var values              = row.Split(GlobalParser.SeparatorColumns);
         var source              = string.Empty;
         var quest               = new Quest();
 

@@ -42,33 +42,33 @@ public class ResourcesContainer
     /// These operators always return a new instance and leave both operands unchanged. A null
     /// operand throws.
     /// </summary>
-    public static ResourcesContainer operator +(ResourcesContainer res1, ResourcesContainer res2)
+    public static ResourcesContainer operator +(ResourcesContainer left, ResourcesContainer right)
     {
         return new ResourcesContainer
         {
-            Money = res1.Money + res2.Money,
-            Food = res1.Food + res2.Food
+            Money = left.Money + right.Money,
+            Food = left.Food + right.Food
         } ;
     }
 
-    public static ResourcesContainer operator -(ResourcesContainer res1, ResourcesContainer res2)
+    public static ResourcesContainer operator -(ResourcesContainer left, ResourcesContainer right)
     {
         return new ResourcesContainer
         {
-            Money = res1.Money - res2.Money,
-            Food = res1.Food - res2.Food
+            Money = left.Money - right.Money,
+            Food = left.Food - right.Food
         };
     }
 
     /// <summary>
     /// Component-wise: {100, 10} * {0.5, 2} gives {50, 20}.
     /// </summary>
-    public static ResourcesContainer operator *(ResourcesContainer res1, ResourcesContainer res2)
+    public static ResourcesContainer operator *(ResourcesContainer left, ResourcesContainer right)
     {
         return new ResourcesContainer
         {
-            Money = res1.Money * res2.Money,
-            Food = res1.Food * res2.Food
+            Money = left.Money * right.Money,
+            Food = left.Food * right.Food
         };
     }
 }

@@ -117,15 +117,15 @@ public class SquadPresetDataBase : EnumerableEntityDataBase<SquadPreset>
                 if (_squadPresets.Count(x => x.SysName == key) > 1)
                 {
                     var choice =_squadPresets.Where(x => x.SysName == key).ToList();
-                    var res = choice[RuntimeVariables.RandomInteger(0, choice.Count)];
-                    res.RefreshUnits();
-                    return res;
+                    var preset = choice[RuntimeVariables.RandomInteger(0, choice.Count)];
+                    preset.RefreshUnits();
+                    return preset;
                 }
                 else
                 {
-                    var res = _squadPresets.FirstOrDefault(x => x.SysName == key);
-                    res.RefreshUnits();
-                    return res;
+                    var preset = _squadPresets.FirstOrDefault(x => x.SysName == key);
+                    preset.RefreshUnits();
+                    return preset;
                 }
             }
 
