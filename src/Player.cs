@@ -151,14 +151,14 @@ public class Player
         {
             if (faction != Faction.Squirrels && playerFaction != Faction.Squirrels)
             {
-                player.Relations.Add(40);
+                player.Relations.Add((int)FactionRelation.Neutral);
             }
             else
             {
-                player.Relations.Add(0);
+                player.Relations.Add((int)FactionRelation.War);
             }
         }
-        player.Relations[(int)player.Faction] = 110;
+        player.Relations[(int)player.Faction] = (int)FactionRelation.Owner;
 
         return player;
 
@@ -190,15 +190,15 @@ public class Player
         {
             if (faction != Faction.Squirrels && playerFaction != Faction.Squirrels)
             {
-                player.Relations.Add(40);
+                player.Relations.Add((int)FactionRelation.Neutral);
             }
             else
             {
-                player.Relations.Add(0);
+                player.Relations.Add((int)FactionRelation.War);
             }
         }
 
-        player.Relations[(int)playerFaction] = 110;
+        player.Relations[(int)playerFaction] = (int)FactionRelation.Owner;
         return player;
     }
 

@@ -146,23 +146,23 @@ public class QuestsDataBase : EnumerableEntityDataBase<Quest> {
 
         // Each check guards its own column index. QuestTargets is index 15, so it needs at least
         // 16 fields; shorter rows leave later fields unset.
-        if (values.Length > 15)
+        if (values.Length > (int)DataColumns.QuestTargets)
             quest.QuestTargets = QuestTargetData.ParseTargetList(values[(int)DataColumns.QuestTargets]);
-        if (values.Length > 16)
+        if (values.Length > (int)DataColumns.FocusTargets)
             quest.FocusTargets = QuestFocusData.ParseQuestFocusList(values[(int)DataColumns.FocusTargets]);
-        if (values.Length > 17)
+        if (values.Length > (int)DataColumns.QuestRewards)
             quest.QuestRewards = QuestReward.ParseQuestRewardList(values[(int)DataColumns.QuestRewards]);
 
-        if (values.Length > 18)
+        if (values.Length > (int)DataColumns.DialogData)
             quest.QuestDialogDatas = QuestDialogData.ParseTargetList (values [(int)DataColumns.DialogData]);
 
         bool rejectable;
         // bool.TryParse accepts "true" or "false" in any case. Other text leaves IsRejectable at
         // its default.
-        if (values.Length > 19 && bool.TryParse(values [(int)DataColumns.IsRejectable], out rejectable))
+        if (values.Length > (int)DataColumns.IsRejectable && bool.TryParse(values [(int)DataColumns.IsRejectable], out rejectable))
             quest.IsRejectable = rejectable;
 
-        if (values.Length > 20)
+        if (values.Length > (int)DataColumns.Picture)
             quest.Picture = values [(int)DataColumns.Picture];
         
         return quest;
