@@ -347,32 +347,32 @@ public static class GlobalCP
     public static List<Spawn> PickSpawn(SpawnSuggestion suggestion)
     {
         // Only active spawns are considered. Precedence is Names, Tag, Any.
-        List<Spawn> spawn = MapCore.SpawnManager.Spawns.Where(x => x.IsActive).ToList();
+        List<Spawn> spawns = MapCore.SpawnManager.Spawns.Where(x => x.IsActive).ToList();
         if ((suggestion.Names != null) && (suggestion.Names.Count > 0))
         {
-            return spawn.Where(x => suggestion.Names.Any(y => y == x.SpawnData.SystemName)).ToList();
+            return spawns.Where(x => suggestion.Names.Any(y => y == x.SpawnData.SystemName)).ToList();
         }
         if (!string.IsNullOrEmpty(suggestion.Tag))
         {
-            return spawn.Where(x => x.SpawnData.Tag == suggestion.Tag).ToList();
+            return spawns.Where(x => x.SpawnData.Tag == suggestion.Tag).ToList();
         }
-        if (suggestion.Any) return spawn;
+        if (suggestion.Any) return spawns;
         return new List<Spawn>();
     }
 
     public static List<SpawnOriginalData> PickSpawnDatas(SpawnSuggestion suggestion)
     {
         // Draws from all spawn definitions, whether or not a spawn built from them is active.
-        List<SpawnOriginalData> spawn = MapCore.SpawnManager.SpawnDatas.Values.ToList();
+        List<SpawnOriginalData> spawns = MapCore.SpawnManager.SpawnDatas.Values.ToList();
         if ((suggestion.Names != null) && (suggestion.Names.Count > 0))
         {
-            return spawn.Where(x => suggestion.Names.Any(y => y == x.SystemName)).ToList();
+            return spawns.Where(x => suggestion.Names.Any(y => y == x.SystemName)).ToList();
         }
         if (!string.IsNullOrEmpty(suggestion.Tag))
         {
-            return spawn.Where(x => x.Tag == suggestion.Tag).ToList();
+            return spawns.Where(x => x.Tag == suggestion.Tag).ToList();
         }
-        if (suggestion.Any) return spawn;
+        if (suggestion.Any) return spawns;
         return new List<SpawnOriginalData>();
     }
 }

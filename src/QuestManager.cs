@@ -100,14 +100,14 @@ public class QuestManager {
     /// </summary>
     public IEnumerator CheckQuests() {
         while (MapCore.Map != null) {
-            int goneQ = 0;
+            int handledCount = 0;
             for (int i = 0; i < _activeQuests.Count; i++) {
-                // goneQ is shared by both loops, so the per-frame limit counts active and waiting
+                // handledCount is shared by both loops, so the per-frame limit counts active and waiting
                 // quests together. With a limit of 5, the pass yields before the 6th, 11th, and so
                 // on.
-                if (goneQ > 0 && goneQ % Constants.QuestCountToHandlePerFrame == 0)
+                if (handledCount > 0 && handledCount % Constants.QuestCountToHandlePerFrame == 0)
                     yield return null;
-                goneQ++;
+                handledCount++;
 
                 Quest quest = _activeQuests [i];
                 
@@ -167,9 +167,9 @@ public class QuestManager {
             }
 
             for (int i = 0; i < _ergentQuests.Count; i++) {
-                if (goneQ > 0 && goneQ % Constants.QuestCountToHandlePerFrame == 0)
+                if (handledCount > 0 && handledCount % Constants.QuestCountToHandlePerFrame == 0)
                     yield return null;
-                goneQ++;
+                handledCount++;
 
            
                 Quest quest = _ergentQuests [i];
